@@ -1,0 +1,1077 @@
+using System;
+using System.Diagnostics;
+using System.Runtime.CompilerServices;
+using System.Runtime.ConstrainedExecution;
+using System.Runtime.InteropServices;
+using System.Security;
+using System.Threading;
+
+internal partial class Module1
+{
+	internal static unsafe void RegisterRuleCounterExit()
+	{
+		_atexit_m(&aznw);
+	}
+
+	internal static unsafe int IsRuleMarkUnset(CRuleCounterMark* self)
+	{
+		return !bbgc((ATL.StringRefHeader*)self) ? 1 : 0;
+	}
+
+	internal static unsafe int IsRuleMarkMatching(CRuleCounterMark* self, ATL.ManagedString* strRuleUid)
+	{
+		int result;
+		if (bbgc((ATL.StringRefHeader*)self) || bbjb((ATL.ManagedString*)self, bbfd((ATL.StringRefHeader*)strRuleUid)) != 0)
+		{
+			result = 0;
+		}
+		else
+		{
+			result = 1;
+		}
+		return result;
+	}
+
+	internal static unsafe void ResetRuleMark(CRuleCounterMark* self)
+	{
+		bbhz((ATL.StringRefHeader*)self);
+	}
+
+	internal static unsafe ATL.ManagedString* ToRuleUidPointer(CRuleCounterMark* self)
+	{
+		return (ATL.ManagedString*)self;
+	}
+
+	internal static unsafe int IsCounterFlagSet(CRuleCounter* self, CRuleCounter.counterData_t* cd, uint nMask)
+	{
+		int result;
+		if ((*(byte*)cd & (ulong)nMask) == 0L)
+		{
+			result = 0;
+		}
+		else
+		{
+			result = 1;
+		}
+		return result;
+	}
+
+	internal static unsafe void SetCounterFlag(CRuleCounter* self, CRuleCounter.counterData_t* cd, uint nMask)
+	{
+		*(sbyte*)cd = (sbyte)((long)(*(byte*)cd) | ((long)nMask));
+	}
+
+	internal static unsafe void ClearCounterFlag(CRuleCounter* self, CRuleCounter.counterData_t* cd, uint nMask)
+	{
+		*(sbyte*)cd = (sbyte)((long)(*(byte*)cd) & ~((long)nMask));
+	}
+
+	internal static unsafe void ClearPointerMap(StringPtrMap* self)
+	{
+		bbow((CMapStringToPtr*)self);
+	}
+
+	internal static unsafe void ReleaseRuleMark(CRuleCounterMark* self)
+	{
+		bbfg((ATL.ManagedString*)self);
+	}
+
+	internal static unsafe int IsCounterEnabled(CRuleCounter* self)
+	{
+		return azpc(self, 1);
+	}
+
+	internal static unsafe int GetCounterValue(CRuleCounter* self)
+	{
+		return azpd(self);
+	}
+
+	internal static unsafe int TryLookupRuleMark(StringPtrMap* self, char* key, CRuleCounterMark** rValue)
+	{
+		return bbou((CMapStringToPtr*)self, key, (void**)rValue);
+	}
+
+	internal static unsafe void RegisterRuleCounterShutdown()
+	{
+		_atexit_m(&azqz);
+	}
+
+	internal static unsafe int ShareDataEquals(ShareData* self, ShareData* Info)
+	{
+		return (azrd(self, Info) == 0) ? 1 : 0;
+	}
+
+	internal static unsafe ShareInfo* AssignShareInfo(ShareInfo* self, ShareInfo* Info)
+	{
+		if (self == Info)
+		{
+			return self;
+		}
+		azrh(self, Info);
+		return self;
+	}
+
+	internal static unsafe int ShareInfoEquals(ShareInfo* self, ShareInfo* Info)
+	{
+		return (azri(self, Info) == 0) ? 1 : 0;
+	}
+
+	internal static unsafe void RegisterVpnExit()
+	{
+		_atexit_m(&azsu);
+	}
+
+	internal static unsafe VPNInfo* AssignVpnInfo(VPNInfo* self, VPNInfo* Info)
+	{
+		if (self == Info)
+		{
+			return self;
+		}
+		azsx(self, Info);
+		return self;
+	}
+
+	internal static unsafe int VpnInfoEquals(VPNInfo* self, VPNInfo* Info)
+	{
+		return (azsy(self, Info) == 0) ? 1 : 0;
+	}
+
+	internal static unsafe void RegisterHotSpotExit()
+	{
+		_atexit_m(&azuh);
+	}
+
+	internal static unsafe int HotSpotInfoEquals(HotSpotInfo* self, HotSpotInfo* Info)
+	{
+		return (azul(self, Info) == 0) ? 1 : 0;
+	}
+
+	internal static unsafe void RegisterMapDriveDataExit()
+	{
+		_atexit_m(&azvu);
+	}
+
+	internal static unsafe void RegisterShareInfoExit()
+	{
+		_atexit_m(&azxh);
+	}
+
+	internal static unsafe void RegisterMapDriveInfoExit()
+	{
+		_atexit_m(&azyu);
+	}
+
+	internal static unsafe int MapDriveDataEquals(MapDriveData* self, MapDriveData* Info)
+	{
+		return (azyy(self, Info) == 0) ? 1 : 0;
+	}
+
+	internal static unsafe MapDriveInfo* AssignMapDriveInfo(MapDriveInfo* self, MapDriveInfo* Info)
+	{
+		if (self == Info)
+		{
+			return self;
+		}
+		azzc(self, Info);
+		return self;
+	}
+
+	internal static unsafe int MapDriveInfoEquals(MapDriveInfo* self, MapDriveInfo* Info)
+	{
+		return (azzd(self, Info) == 0) ? 1 : 0;
+	}
+
+	internal static unsafe long GetTimeValue(ATL.CTime* self)
+	{
+		return *(long*)self;
+	}
+
+	internal static unsafe CArchive* SerializeObject(CArchive* ar, CObject* pOb)
+	{
+		bbyj(ar, pOb);
+		return ar;
+	}
+
+	internal static unsafe void RegisterActionExit()
+	{
+		_atexit_m(&baaw);
+	}
+
+	internal static unsafe CObject* CreateActionRecord()
+	{
+		void* data = @new(200uL);
+		bool constructed = false;
+		try
+		{
+			void* result;
+			if (data != null)
+			{
+				result = baay((ActionRecord*)data);
+				constructed = true;
+				return (CObject*)result;
+			}
+			result = null;
+			constructed = true;
+			return (CObject*)result;
+		}
+		finally
+		{
+			if (!constructed)
+			{
+				___CxxCallUnwindDelDtor(&akcf, data);
+			}
+		}
+	}
+
+	internal static unsafe CRuntimeClass* GetActionRuntimeClass()
+	{
+		return bbyl();
+	}
+
+	internal static unsafe ActionRecord* FindActionRecord(ushort* hash)
+	{
+		return babs(hash);
+	}
+
+	internal static unsafe CArchive* WriteUnicodeString(CArchive* self, ATL.ManagedString* str)
+	{
+		AfxWriteStringLength(self, (ulong)bbfe((ATL.StringRefHeader*)str), 1u);
+		bbjd(self, bbfd((ATL.StringRefHeader*)str), (uint)(bbfe((ATL.StringRefHeader*)str) * 2L));
+		return self;
+	}
+
+	internal static unsafe sbyte* GetByteBuffer(ATL.ByteBufferHandle* self)
+	{
+		return *(sbyte**)self;
+	}
+
+	internal static unsafe char* GetCharBuffer(ATL.CharBufferHandle* self)
+	{
+		return *(char**)self;
+	}
+
+	internal static unsafe void FreeByteBuffer(ATL.ByteBufferHandle* self)
+	{
+		free(*(void**)self);
+	}
+
+	internal static unsafe void FreeCharBuffer(ATL.CharBufferHandle* self)
+	{
+		free(*(void**)self);
+	}
+
+	internal static unsafe void AllocateByteBuffer(ATL.ByteBufferHandle* self, ulong nBytes)
+	{
+		void* ptr = malloc(nBytes);
+		if (ptr == null)
+		{
+			ajqd(-2147024882);
+		}
+		*(sbyte**)self = (sbyte*)ptr;
+	}
+
+	internal static unsafe void AllocateCharBuffer(ATL.CharBufferHandle* self, ulong nBytes)
+	{
+		void* ptr = malloc(nBytes);
+		if (ptr == null)
+		{
+			ajqd(-2147024882);
+		}
+		*(char**)self = (char*)ptr;
+	}
+
+	internal static unsafe int ElementsEqualUShort(ushort* pElement1, ushort* pElement2)
+	{
+		if (pElement1 == null || pElement2 == null)
+		{
+			AfxThrowInvalidArgException();
+		}
+		return ((*pElement1 != *pElement2) ? 0 : 1);
+	}
+
+	internal static unsafe CEvent* AsEventBase(CEvGState* self)
+	{
+		return (CEvent*)self;
+	}
+
+	internal static unsafe int IsEventThreadBase(CEvGThBase* self)
+	{
+		return 1;
+	}
+
+	internal static unsafe void ShutdownEventThread(CEvGTh* self)
+	{
+		bbyq((CWinThread*)self);
+	}
+
+	internal static unsafe void OnEventThreadQuit(CEvGTh* self, ulong wParam, long lParam)
+	{
+		PostQuitMessage(0);
+	}
+
+	internal static unsafe CObject* CreateConnMgrThread()
+	{
+		void* data = @new(232uL);
+		bool constructed = false;
+		try
+		{
+			void* result;
+			if (data != null)
+			{
+				result = baft((ConnMgrThread*)data);
+				constructed = true;
+				return (CObject*)result;
+			}
+			result = null;
+			constructed = true;
+			return (CObject*)result;
+		}
+		finally
+		{
+			if (!constructed)
+			{
+				___CxxCallUnwindDelDtor(&akcf, data);
+			}
+		}
+	}
+
+	internal static unsafe CRuntimeClass* GetConnMgrRuntimeClass()
+	{
+		return bbyt();
+	}
+
+	internal static unsafe void OnConnMgrThreadQuit(ConnMgrThread* self, ulong wParam, long lParam)
+	{
+		PostQuitMessage(0);
+	}
+
+	internal static unsafe void SetHotSpotLoggedIn(HotSpot* self, int bLoggedIn)
+	{
+	}
+
+	internal static unsafe int IsHotSpotManagerReady(HotSpotMgr* self)
+	{
+		return 1;
+	}
+
+	internal static unsafe void SetVpnRunning(Vpn* self, int bRunning)
+	{
+	}
+
+	internal static unsafe void SetVpnThreadState(Vpn* self, int bThread)
+	{
+	}
+
+	internal static unsafe int IsVpnStopped(Vpn* self)
+	{
+		return 0;
+	}
+
+	internal static unsafe int ValidateRasEntryName(tagRASENTRYNAMEW* lpTempRasEntryName)
+	{
+		return 1;
+	}
+
+	internal static unsafe int IsCiscoVpnActive(CiscoVpn* self)
+	{
+		return 0;
+	}
+
+	internal static unsafe int CanCiscoVpnConnect(CiscoVpn* self)
+	{
+		return 0;
+	}
+
+	internal static int IsFeatureDisabled()
+	{
+		return 0;
+	}
+
+	internal static unsafe void ClearShareInfoMap(ShareInfoMap* self)
+	{
+		bbow((CMapStringToPtr*)self);
+	}
+
+	internal static unsafe int IsShareManagerReady(ShareMgr* self)
+	{
+		return 1;
+	}
+
+	internal static unsafe ShareMgr.tagLAUNCH_SHARE_THREAD_INFO* CleanupShareThread(ShareMgr.tagLAUNCH_SHARE_THREAD_INFO* self)
+	{
+		azrf((ShareInfo*)self);
+		return self;
+	}
+
+	internal static unsafe void* DestroyShareThreadInfo(ShareMgr.tagLAUNCH_SHARE_THREAD_INFO* self, uint flags)
+	{
+		banj((ShareMgr.tagLAUNCH_SHARE_THREAD_INFO*)self);
+		if ((flags & 1) != 0)
+		{
+			delete(self);
+		}
+		return self;
+	}
+
+	internal static unsafe void GetShareInfoEntry(ShareInfoMap* self, __POSITION** rPosition, ATL.ManagedString* rKey, ShareInfo** rValue)
+	{
+		bbxk((CMapStringToPtr*)self, rPosition, rKey, (void**)rValue);
+	}
+
+	internal static unsafe int IsPrintManagerReady(PrintMgr* self)
+	{
+		return 1;
+	}
+
+	internal static unsafe int IsScriptManagerReady(ScriptMgr* self)
+	{
+		return 1;
+	}
+
+	internal static unsafe ScriptMgr.tagLAUNCH_SCRIPTS_THREAD_INFO* InitScriptThreadInfo(ScriptMgr.tagLAUNCH_SCRIPTS_THREAD_INFO* self)
+	{
+		bbff((ATL.ManagedString*)self);
+		return self;
+	}
+
+	internal static unsafe void* DestroyScriptThreadInfo(ScriptMgr.tagLAUNCH_SCRIPTS_THREAD_INFO* self, uint flags)
+	{
+		bbfg((ATL.ManagedString*)self);
+		if ((flags & 1) != 0)
+		{
+			delete(self);
+		}
+		return self;
+	}
+
+	internal static unsafe void ReleaseScriptThreadInfo(ScriptMgr.tagLAUNCH_SCRIPTS_THREAD_INFO* self)
+	{
+		bbfg((ATL.ManagedString*)self);
+	}
+
+	internal static unsafe void ClearMapDriveInfoMap(MapDriveInfoMap* self)
+	{
+		bbow((CMapStringToPtr*)self);
+	}
+
+	internal static unsafe int IsMapDriveManagerReady(MapDriveMgr* self)
+	{
+		return 1;
+	}
+
+	internal static unsafe MapDriveMgr.tagLAUNCH_MAP_THREAD_INFO* CleanupMapDriveThread(MapDriveMgr.tagLAUNCH_MAP_THREAD_INFO* self)
+	{
+		azza((MapDriveInfo*)self);
+		return self;
+	}
+
+	internal static unsafe void RequestMapDriveState(MapDriveMgr* self, MapDriveInfo* pInfo, int bStart)
+	{
+		bapl(self, pInfo, bStart, 1u);
+		bapl(self, pInfo, bStart, 3u);
+	}
+
+	internal static unsafe void GetMapDriveEntry(MapDriveInfoMap* self, __POSITION** rPosition, ATL.ManagedString* rKey, MapDriveInfo** rValue)
+	{
+		bbxk((CMapStringToPtr*)self, rPosition, rKey, (void**)rValue);
+	}
+
+	internal static unsafe void RegisterPolicyExit()
+	{
+		_atexit_m(&bard);
+	}
+
+	internal static unsafe AFX_MSGMAP* GetPolicyMessageMap(PolicyMgr* self)
+	{
+		return baro();
+	}
+
+	internal static unsafe void ClearPolicyEventList(PolicyEventList* self)
+	{
+		bbop((CPtrList*)self);
+	}
+
+	internal static unsafe void ClearAdapterTimeoutMap(AdapterTimeoutMap* self)
+	{
+		bbow((CMapStringToPtr*)self);
+	}
+
+	internal static unsafe void ClearPolicyPtrList(ContextBlockD* self)
+	{
+		bbop((CPtrList*)self);
+	}
+
+	internal static unsafe int IsAdapterAllowed(PolicyMgr* self, AdapterInfo* info)
+	{
+		return baso(self, info);
+	}
+
+	internal static unsafe int IsAdapterFullyAllowed(PolicyMgr* self, AdapterInfo* info)
+	{
+		int result;
+		if (baso(self, info) != 0 && baso(self, info) != 0 && basr(self, info) != 0)
+		{
+			result = 1;
+		}
+		else
+		{
+			result = 0;
+		}
+		return result;
+	}
+
+	internal static unsafe long OnPolicyMessage(PolicyMgr* self, ulong wParam, long lParam)
+	{
+		basx(self);
+		return 1L;
+	}
+
+	internal static unsafe void RegisterPolicyMapExit()
+	{
+		_atexit_m(&batt);
+	}
+
+	internal static unsafe void RegisterPolicyDataExit()
+	{
+		_atexit_m(&batv);
+	}
+
+	internal static unsafe __POSITION* AddEventToList(PolicyEventList* self, CEvG* newElement)
+	{
+		return bbon((CPtrList*)self, (void*)newElement);
+	}
+
+	internal static unsafe int TryGetAdapterTimeout(AdapterTimeoutMap* self, char* key, PolicyMgr.ADAPTER_IP_TIMEOUT_TAG** rValue)
+	{
+		return bbou((CMapStringToPtr*)self, key, (void**)rValue);
+	}
+
+	internal static unsafe PolicyMgr.ADAPTER_IP_TIMEOUT_TAG** GetAdapterTimeoutSlot(AdapterTimeoutMap* self, char* key)
+	{
+		return (PolicyMgr.ADAPTER_IP_TIMEOUT_TAG**)bbov((CMapStringToPtr*)self, key);
+	}
+
+	internal static unsafe void GetAdapterTimeoutEntry(AdapterTimeoutMap* self, __POSITION** rPosition, ATL.ManagedString* rKey, PolicyMgr.ADAPTER_IP_TIMEOUT_TAG** rValue)
+	{
+		bbxk((CMapStringToPtr*)self, rPosition, rKey, (void**)rValue);
+	}
+
+	internal static unsafe int UIntPointersEqual(uint* pElement1, uint* pElement2)
+	{
+		if (pElement1 == null || pElement2 == null)
+		{
+			AfxThrowInvalidArgException();
+		}
+		return ((*(int*)pElement1 != *(int*)pElement2) ? 0 : 1);
+	}
+
+	internal static unsafe void RegisterEventExit()
+	{
+		_atexit_m(&bays);
+	}
+
+	internal static unsafe int IsAddrChangeReady(CEvG_Impl_AddrCh* self)
+	{
+		return 1;
+	}
+
+	internal static unsafe void ResetAddrChange(CEvG_Impl_AddrCh* self)
+	{
+	}
+
+	internal static unsafe void RegisterRuntimeExit()
+	{
+		_atexit_m(&bbba);
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal static bool IsDllMainReasonSet()
+	{
+		int result;
+		if (__native_dllmain_reason != uint.MaxValue)
+		{
+			result = 1;
+		}
+		else
+		{
+			result = 0;
+		}
+		return result != 0;
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal static bool IsDllProcessAttach()
+	{
+		int result;
+		if (__native_dllmain_reason == 1)
+		{
+			result = 1;
+		}
+		else
+		{
+			result = 0;
+		}
+		return result != 0;
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal static bool IsDllProcessDetach()
+	{
+		int result;
+		if (__native_dllmain_reason == 0)
+		{
+			result = 1;
+		}
+		else
+		{
+			result = 0;
+		}
+		return result != 0;
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal static bool IsVcclritReasonSet()
+	{
+		int result;
+		if (__native_vcclrit_reason != uint.MaxValue)
+		{
+			result = 1;
+		}
+		else
+		{
+			result = 0;
+		}
+		return result != 0;
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal static bool IsNativeModuleUnloading()
+	{
+		if (__native_dllmain_reason == uint.MaxValue)
+		{
+			return true;
+		}
+		if (__native_vcclrit_reason != uint.MaxValue)
+		{
+			return true;
+		}
+		int result;
+		if (__native_dllmain_reason == 1 || __native_dllmain_reason == 0)
+		{
+			result = 0;
+		}
+		else
+		{
+			result = 1;
+		}
+		return result != 0;
+	}
+
+	internal static void ThrowNestedLoadFailure(Exception innerException, Exception nestedException)
+	{
+		throw new d.ModuleLoadExceptionHandlerException("A nested exception occurred after the primary exception that caused the C++ module to fail to load.\n", innerException, nestedException);
+	}
+
+	internal static void ThrowModuleLoadFailure(string errorMessage)
+	{
+		throw new d.ModuleLoadException(errorMessage);
+	}
+
+	internal static void ThrowModuleLoadFailure(string errorMessage, Exception innerException)
+	{
+		throw new d.ModuleLoadException(errorMessage, innerException);
+	}
+
+	internal static void RegisterUninitializer(EventHandler handler)
+	{
+		d.ModuleUninitializer._ModuleUninitializer.AddHandler(handler);
+	}
+
+	[SecuritySafeCritical]
+	internal static unsafe int KeepAliveCookie(void* cookie)
+	{
+		GC.KeepAlive(int.MaxValue);
+		return 0;
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	[SecuritySafeCritical]
+	internal static bool IsStartupPending()
+	{
+		int result;
+		if ((bbbz() && !ajbf) || (bbca() && !ajbi && __native_startup_state == __enative_startup_state.__uninitialized))
+		{
+			result = 1;
+		}
+		else
+		{
+			result = 0;
+		}
+		return result != 0;
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal static bool IsNativeFlagSet()
+	{
+		return ajbh;
+	}
+
+	internal static void ResetPendingLoads()
+	{
+		ajbd = 0;
+	}
+
+	internal static void ResetUnloadLatch()
+	{
+		ajbb = 0;
+	}
+
+	internal static void ClearStartupFlag()
+	{
+		ajas = false;
+	}
+
+	internal static void ResetLoadProgress()
+	{
+		ajaq = d.Progress.State.NotStarted;
+	}
+
+	internal static void ResetUnloadProgress()
+	{
+		ajay = d.Progress.State.NotStarted;
+	}
+
+	internal static void ResetRegistrationProgress()
+	{
+		ajbg = d.Progress.State.NotStarted;
+	}
+
+	internal static void ResetShutdownProgress()
+	{
+		ajav = d.Progress.State.NotStarted;
+	}
+
+	[SecurityCritical]
+	internal static unsafe void ReportDefaultDomainFailure(d.LanguageSupport* self)
+	{
+		SetGcHandleTarget((GcHandleHolder*)self, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
+		bbcd();
+	}
+
+	[DebuggerStepThrough]
+	[SecurityCritical]
+	internal static unsafe void RegisterUnloadEvents(d.LanguageSupport* self)
+	{
+		SetGcHandleTarget((GcHandleHolder*)self, "The C++ module failed to load during registration for the unload events.\n");
+		RegisterUninitializer(OnDomainUnload);
+	}
+
+	[SecurityCritical]
+	internal static void InvokeAppExitCallback()
+	{
+		_app_exit_callback();
+	}
+
+	[SecurityCritical]
+	internal static unsafe int RunExitCallbacks(void* cookie)
+	{
+		_exit_callback();
+		ajbf = false;
+		if (ajbr)
+		{
+			_cexit();
+			__native_startup_state = __enative_startup_state.__uninitialized;
+			ajbr = false;
+		}
+		ajbi = false;
+		return 0;
+	}
+
+	[PrePrepareMethod]
+	[ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
+	[SecurityCritical]
+	internal static void OnDomainUnload(object source, EventArgs arguments)
+	{
+		if (ajbd != 0 && Interlocked.Exchange(ref ajbb, 1) == 0)
+		{
+			bool lastReference = Interlocked.Decrement(ref ajbj) == 0;
+			InvokeAppExitCallback();
+			if (lastReference)
+			{
+				bbcu();
+			}
+		}
+	}
+
+	[DebuggerStepThrough]
+	[SecurityCritical]
+	[ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
+	internal static unsafe void HandleUnloadFailure(d.LanguageSupport* self, Exception innerException)
+	{
+		try
+		{
+			bool lastReference = Interlocked.Decrement(ref ajbj) == 0;
+			InvokeAppExitCallback();
+			if (lastReference)
+			{
+				bbcu();
+			}
+		}
+		catch (Exception nestedException)
+		{
+			ThrowNestedLoadFailure(innerException, nestedException);
+		}
+	}
+
+	[SecurityCritical]
+	internal static unsafe d.LanguageSupport* AllocateLanguageHandle(d.LanguageSupport* self)
+	{
+		AllocateGcHandle((GcHandleHolder*)self);
+		return self;
+	}
+
+	[SecurityCritical]
+	internal static unsafe void FreeLanguageHandle(d.LanguageSupport* self)
+	{
+		FreeGcHandle((GcHandleHolder*)self);
+	}
+
+	[DebuggerStepThrough]
+	[ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
+	[SecurityCritical]
+	internal static unsafe void LoadNativeModule(d.LanguageSupport* self)
+	{
+		bool incremented = false;
+		RuntimeHelpers.PrepareConstrainedRegions();
+		try
+		{
+			SetGcHandleTarget((GcHandleHolder*)self, "The C++ module failed to load.\n");
+			RuntimeHelpers.PrepareConstrainedRegions();
+			try
+			{
+			}
+			finally
+			{
+				Interlocked.Increment(ref ajbj);
+				incremented = true;
+			}
+			bbcr(self);
+		}
+		catch (Exception innerException)
+		{
+			if (incremented)
+			{
+				HandleUnloadFailure(self, innerException);
+			}
+			ThrowModuleLoadFailure(GetGcHandleTarget((GcHandleHolder*)self), innerException);
+		}
+	}
+
+	[SecuritySafeCritical]
+	[DebuggerStepThrough]
+	internal static unsafe GcHandleHolder* AllocateGcHandle(GcHandleHolder* self)
+	{
+		IntPtr handlePointer = (IntPtr)GCHandle.Alloc(null);
+		*(long*)self = (long)handlePointer.ToPointer();
+		return self;
+	}
+
+	[SecurityCritical]
+	[DebuggerStepThrough]
+	internal static unsafe void FreeGcHandle(GcHandleHolder* self)
+	{
+		((GCHandle)new IntPtr(*(long*)self)).Free();
+		*(long*)self = 0L;
+	}
+
+	[SecurityCritical]
+	[DebuggerStepThrough]
+	internal static unsafe GcHandleHolder* SetGcHandleTarget(GcHandleHolder* self, string t)
+	{
+		GCHandle handle = (GCHandle)new IntPtr(*(long*)self);
+		handle.Target = t;
+		return self;
+	}
+
+	[SecuritySafeCritical]
+	internal static unsafe string GetGcHandleTarget(GcHandleHolder* self)
+	{
+		return (string)((GCHandle)new IntPtr(*(long*)self)).Target;
+	}
+
+	[DebuggerStepThrough]
+	[SecurityCritical]
+	internal static unsafe ValueType GetStoredValue()
+	{
+		if (ajdu != null)
+		{
+			IntPtr value = new IntPtr(ajdu);
+			return (ValueType)GCHandle.FromIntPtr(value);
+		}
+		return null;
+	}
+
+	[SecurityCritical]
+	[DebuggerStepThrough]
+	internal static unsafe void SetStoredValue(object value)
+	{
+		ajdu = null;
+		bbdh(value);
+	}
+
+	[SecuritySafeCritical]
+	[DebuggerStepThrough]
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal static bool HasLockObject()
+	{
+		int result;
+		if (bbdi() != null)
+		{
+			result = 1;
+		}
+		else
+		{
+			result = 0;
+		}
+		return result != 0;
+	}
+
+	[SecurityCritical]
+	[DebuggerStepThrough]
+	internal static void AcquireLockScope()
+	{
+		if (!HasLockObject())
+		{
+			SetStoredValue(new object());
+			ajdt = 0;
+		}
+		int count = ajdt + 1;
+		ajdt = count;
+	}
+
+	[DebuggerStepThrough]
+	[SecurityCritical]
+	internal static void ReleaseLockScope()
+	{
+		ajdt += -1;
+		if (ajdt == 0)
+		{
+			bbdj();
+		}
+	}
+
+	[SecurityCritical]
+	[DebuggerStepThrough]
+	internal static void EnterLock()
+	{
+		Monitor.Enter(bbdi());
+	}
+
+	[SecurityCritical]
+	[DebuggerStepThrough]
+	internal static void ExitLock()
+	{
+		Monitor.Exit(bbdi());
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	[DebuggerStepThrough]
+	[SecurityCritical]
+	internal static bool TryEnterLock()
+	{
+		bool result = false;
+		if (HasLockObject())
+		{
+			EnterLock();
+			result = true;
+		}
+		return result;
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	[DebuggerStepThrough]
+	[SecurityCritical]
+	internal static bool TryExitLock()
+	{
+		bool result = false;
+		if (HasLockObject())
+		{
+			ExitLock();
+			result = true;
+		}
+		return result;
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	[DebuggerStepThrough]
+	[SecurityCritical]
+	internal static bool AcquireAndCheckLock()
+	{
+		AcquireLockScope();
+		return HasLockObject();
+	}
+
+	[SecurityCritical]
+	[DebuggerStepThrough]
+	internal static void ReleaseLockCount()
+	{
+		ReleaseLockScope();
+	}
+
+	[DebuggerStepThrough]
+	[SecurityCritical]
+	internal static unsafe int _initatexit_m()
+	{
+		bool expected = true;
+		int result = 0;
+		if (AcquireAndCheckLock() == expected)
+		{
+			IntPtr block = Marshal.AllocHGlobal(256);
+			ajdr = (delegate*<void>*)EncodePointer(block.ToPointer());
+			ajds = ajdr;
+			ajdq = 32uL;
+			result = 1;
+		}
+		return result;
+	}
+
+	[DebuggerStepThrough]
+	[SecurityCritical]
+	internal static unsafe int _initatexit_app_domain()
+	{
+		bool expected = true;
+		int result;
+		if (AcquireAndCheckLock() != expected)
+		{
+			result = 1;
+		}
+		else
+		{
+			IntPtr block = Marshal.AllocHGlobal(256);
+			__onexitbegin_app_domain = (delegate*<void>*)EncodePointer(block.ToPointer());
+			__onexitend_app_domain = __onexitbegin_app_domain;
+			__exit_list_size_app_domain = 32uL;
+			result = 1;
+		}
+		return result;
+	}
+
+	[DebuggerStepThrough]
+	internal static ModuleHandle GetThisModuleHandle()
+	{
+		return typeof(d.ThisModule).Module.ModuleHandle;
+	}
+
+	[DebuggerStepThrough]
+	[SecurityCritical]
+	internal static unsafe delegate*<void*> ResolveMethodPointer(delegate*<void*> methodToken)
+	{
+		IntPtr functionPointer = GetThisModuleHandle().ResolveMethodHandle((int)(nint)methodToken).GetFunctionPointer();
+		return (delegate*<void*>)functionPointer.ToPointer();
+	}
+
+	internal static unsafe void RegisterFinalExit()
+	{
+		_atexit_m(&bbfc);
+	}
+}

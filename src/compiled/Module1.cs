@@ -1,0 +1,1362 @@
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+
+internal partial class Module1
+{
+	internal static unsafe void FreeNode(std.hbx* self, std.hbs._Node* _Ptr, ulong __unnamed001)
+	{
+		delete((void*)_Ptr);
+	}
+
+	internal static unsafe void FreeItem(std.hbq* self, ProcessItem* _Ptr, ulong __unnamed001)
+	{
+		delete((void*)_Ptr);
+	}
+
+	internal static unsafe std.haq* SetNodePointer(std.haq* self, std.hbs._Node* _Pnode, std.hbt* _Plist)
+	{
+		*(long*)self = (long)_Pnode;
+		return self;
+	}
+
+	internal static unsafe std.hbp* GetValuePointer(std.haq* self)
+	{
+		return (std.hbp*)(*(long*)self + 24L);
+	}
+
+	internal static unsafe std.haq* ClearContainer(std.haq* self)
+	{
+		awjd((std.hbw*)self);
+		return self;
+	}
+
+	internal static unsafe std.hbo* SetItemIterator(std.hbo* self, ProcessItem* _Parg, std._Container_base0* _Pvector)
+	{
+		*(long*)self = (long)_Parg;
+		return self;
+	}
+
+	internal static unsafe std.hbw* SetListNodeIterator(std.hbw* self, std.hbs._Node* _Pnode, std.hbt* _Plist)
+	{
+		*(long*)self = (long)_Pnode;
+		return self;
+	}
+
+	internal static unsafe std.hbp* PassThroughPointer(std.hbp* _Val)
+	{
+		return _Val;
+	}
+
+	internal static unsafe void DestroyAt(std.hby* _Alval, std.hbp* _Pdest)
+	{
+		bbfg((ManagedString*)_Pdest);
+	}
+
+	internal static unsafe ManagedString* CastToAtlObject(std.hbp* _Val)
+	{
+		return (ManagedString*)_Val;
+	}
+
+	internal static unsafe void SwapBytes(sbyte* _Left, sbyte* _Right)
+	{
+		sbyte temp = *_Left;
+		*_Left = *_Right;
+		*_Right = temp;
+	}
+
+	internal static unsafe void DestroyPointer(std.hby* self, std.hbp* _Ptr)
+	{
+		bbfg((ManagedString*)_Ptr);
+	}
+
+	internal static unsafe std._Nonscalar_ptr_iterator_tag MakeIteratorTag(ProcessItem* first, ProcessItem* last)
+	{
+		std._Nonscalar_ptr_iterator_tag tag = default(std._Nonscalar_ptr_iterator_tag);
+		return tag;
+	}
+
+	internal static unsafe sbyte* PassThroughSbytePointer(sbyte* _Arg)
+	{
+		return _Arg;
+	}
+
+	internal static unsafe void DestroyElement(std.hbp* _Ptr)
+	{
+		bbfg((ManagedString*)_Ptr);
+	}
+
+	internal static unsafe void* DestroyAndFree(std.hbp* self, uint flags)
+	{
+		bbfg((ManagedString*)self);
+		if ((flags & 1) != 0)
+		{
+			delete((void*)self);
+		}
+		return (void*)self;
+	}
+
+	internal static unsafe void DestroyValue(std.hbp* self)
+	{
+		bbfg((ManagedString*)self);
+	}
+
+	internal static unsafe void DestroyBuffer(std.hcc* self)
+	{
+		bbfg((ManagedString*)self);
+	}
+
+	internal static unsafe void RegisterConfigurePageExitHandler()
+	{
+		_atexit_m((delegate*<void>)(&awlf));
+	}
+
+	internal static unsafe CRuntimeClass* GetConfigurePageRuntimeClass()
+	{
+		return bbic();
+	}
+
+	internal static unsafe void DoConfigurePageDataExchange(NBMConfigurePageDlg* self, CDataExchange* pDX)
+	{
+	}
+
+	internal static unsafe AFX_MSGMAP* GetConfigurePageMessageMap(NBMConfigurePageDlg* self)
+	{
+		return awlr();
+	}
+
+	internal static unsafe void OnConfigurePageTimer(NBMConfigurePageDlg* self, ulong nIDEvent)
+	{
+		bbgi((CWnd*)self);
+	}
+
+	internal static unsafe ProcessItem* GetElementAt(std.hbm* self, ulong _Pos)
+	{
+		return (ProcessItem*)((long)(_Pos * 24) + *(long*)self);
+	}
+
+	internal static unsafe void ConstructElementRange(std.hbm* self, ProcessItem* first, ProcessItem* last)
+	{
+	}
+
+	internal static unsafe std.hbn* AdvanceIterator(std.hbn* self, long _Off)
+	{
+		*(long*)self = *(long*)self + _Off * 24;
+		return self;
+	}
+
+	internal static unsafe ulong GetMaxElementCount(std.hbm* self)
+	{
+		return 768614336404564650;
+	}
+
+	internal static unsafe std.hbo* AdvanceItemIterator(std.hbo* self, long _Off)
+	{
+		*(long*)self = *(long*)self + _Off * 24;
+		return self;
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal static unsafe bool IsIteratorNotEqual(std.hbo* self, std.hbo* _Right)
+	{
+		return (byte)((((byte)((*(long*)self == *(long*)_Right) ? 1 : 0) == 0) ? 1 : 0)) != 0;
+	}
+
+	internal static unsafe ulong GetMaxAllocCount(std.hbq* self)
+	{
+		return 768614336404564650;
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal static unsafe bool IsIteratorEqual(std.hbo* self, std.hbo* _Right)
+	{
+		return (byte)((*(long*)self == *(long*)_Right) ? 1 : 0) != 0;
+	}
+
+	internal static unsafe ProcessItem* PassThroughItemPointer(ProcessItem* _Val)
+	{
+		return _Val;
+	}
+
+	internal static unsafe void ConstructItemAt(std.hbq* _Alval, ProcessItem* _Pdest, ProcessItem* _Src)
+	{
+		awng(_Alval, _Pdest, _Src);
+	}
+
+	internal static unsafe void CopyItemAt(std.hbq* _Alval, ProcessItem* _Pdest, ProcessItem* _Src)
+	{
+		awnj(_Pdest, _Src);
+	}
+
+	internal static unsafe ProcessItem* CopyRangeToDest(ProcessItem* _First, ProcessItem* _Last, ProcessItem* _Dest)
+	{
+		std._Nonscalar_ptr_iterator_tag tag = default(std._Nonscalar_ptr_iterator_tag);
+		std._Nonscalar_ptr_iterator_tag _Tag;
+		_Tag = ((std._Nonscalar_ptr_iterator_tag)tag);
+		return awnb(_First, _Last, _Dest, _Tag);
+	}
+
+	internal static unsafe void AssignItemAt(std.hbq* self, ProcessItem* _Ptr, ProcessItem* _Val)
+	{
+		awnj(_Ptr, _Val);
+	}
+
+	internal static unsafe ProcessItem* ForwardItemPointerA(ProcessItem* _Arg)
+	{
+		return _Arg;
+	}
+
+	internal static unsafe ProcessItem* ForwardItemPointerB(ProcessItem* _Arg)
+	{
+		return _Arg;
+	}
+
+	internal static unsafe ProcessItem* CopyRangeWithAllocator(ProcessItem* _First, ProcessItem* _Last, ProcessItem* _Dest, std.hbq* _Al)
+	{
+		std._Nonscalar_ptr_iterator_tag tag = default(std._Nonscalar_ptr_iterator_tag);
+		std._Nonscalar_ptr_iterator_tag _Tag;
+		_Tag = ((std._Nonscalar_ptr_iterator_tag)tag);
+		return awnn(_First, _Last, _Dest, _Al, 0L, _Tag);
+	}
+
+	internal static unsafe ProcessItem* ForwardItemPointerC(ProcessItem* _Arg)
+	{
+		return _Arg;
+	}
+
+	internal static unsafe ProcessItem* GetNullItem(ProcessItem* self)
+	{
+		return null;
+	}
+
+	internal static unsafe void MoveItemAt(std.hbq* _Alval, ProcessItem* _Pdest, ProcessItem* _Src)
+	{
+		bhfg(_Alval, _Pdest, _Src);
+	}
+
+	internal static unsafe ProcessItem* ForwardItemPointerD(ProcessItem* _Arg)
+	{
+		return _Arg;
+	}
+
+	internal static unsafe void RegisterHelpPageExitHandler()
+	{
+		_atexit_m((delegate*<void>)(&awox));
+	}
+
+	internal static unsafe CRuntimeClass* GetHelpPageRuntimeClass()
+	{
+		return bbic();
+	}
+
+	internal static unsafe void DoHelpPageDataExchange(NBMHelpPageDlg* self, CDataExchange* pDX)
+	{
+	}
+
+	internal static unsafe AFX_MSGMAP* GetHelpPageMessageMap(NBMHelpPageDlg* self)
+	{
+		return awpk();
+	}
+
+	internal static unsafe HBRUSH__* OnHelpPageCtlColor(NBMHelpPageDlg* self, CDC* pDC, CWnd* pWnd, uint nCtlColor)
+	{
+		return bbib((CWnd*)self, pDC, pWnd, nCtlColor);
+	}
+
+	internal static unsafe void RegisterMainDlgExitHandler()
+	{
+		_atexit_m((delegate*<void>)(&awqz));
+	}
+
+	internal static unsafe AFX_MSGMAP* GetMainDlgMessageMap(NBMMainDlg* self)
+	{
+		return awrh();
+	}
+
+	internal static unsafe void OnMainNotifyDefault(NBMMainDlg* self, tagNMHDR* pNMHDR, long* pResult)
+	{
+		*pResult = 0L;
+	}
+
+	internal static unsafe HBRUSH__* OnMainDlgCtlColor(NBMMainDlg* self, CDC* pDC, CWnd* pWnd, uint nCtlColor)
+	{
+		return bbib((CWnd*)self, pDC, pWnd, nCtlColor);
+	}
+
+	internal static unsafe void ApplyMainDlgState(NBMMainDlg* self)
+	{
+		bbfk((CWnd*)self, 6);
+	}
+
+	internal static unsafe void OnMainDlgDestroyHook(NBMMainDlg* self)
+	{
+	}
+
+	internal static unsafe void OnMainDlgIdleHook(NBMMainDlg* self)
+	{
+	}
+
+	internal static unsafe void RegisterProcessDlgExitHandler()
+	{
+		_atexit_m((delegate*<void>)(&awtx));
+	}
+
+	internal static unsafe CRuntimeClass* GetProcessDlgRuntimeClass()
+	{
+		return bbic();
+	}
+
+	internal static unsafe void DoProcessDlgDataExchange(NBMProcessDlg* self, CDataExchange* pDX)
+	{
+	}
+
+	internal static unsafe AFX_MSGMAP* GetProcessDlgMessageMap(NBMProcessDlg* self)
+	{
+		return awui();
+	}
+
+	internal static unsafe std.hbp* GetListValuePointer(std.hbw* self)
+	{
+		return (std.hbp*)(*(long*)self + 24L);
+	}
+
+	internal static unsafe std.hbp* GetListValuePointerAlt(std.hbw* self)
+	{
+		return (std.hbp*)(*(long*)self + 24L);
+	}
+
+	internal static unsafe void RegisterStaticCleanup1()
+	{
+		_atexit_m((delegate*<void>)(&awwh));
+	}
+
+	internal static ushort SwapUInt16Bytes(ushort val)
+	{
+		return (ushort)(((ushort)(val << 8) & 65280) | (val >> 8));
+	}
+
+	internal static unsafe void DestroyKeyObject(std.hla* self)
+	{
+		bbfg((ManagedString*)self);
+	}
+
+	internal static unsafe void DestroyStateObject(std.hlb* self)
+	{
+		bbfg((ManagedString*)self);
+	}
+
+	internal static unsafe std.hby* PassThroughAllocator(std.hby* self)
+	{
+		return self;
+	}
+
+	[SpecialName]
+	internal static unsafe std.hby* AssignAllocator(std.hby* self, std.hby* other)
+	{
+		return self;
+	}
+
+	internal static unsafe std.hbs* InitNodeFromValue(std.hbs* self, std.hbu* _Parg, std.hby* _Al)
+	{
+		std.hbu value = *_Parg;
+		return self;
+	}
+
+	internal static unsafe std.hcb* PassThroughHandleWrapper(std.hcb* self, std.hbu _Parg)
+	{
+		return self;
+	}
+
+	internal static unsafe std.hbx* PassThroughNodeAllocator(std.hbx* self, std.hby* allocator)
+	{
+		return self;
+	}
+
+	internal static unsafe ManagedString* PassThroughAtlObject(ManagedString* _Arg)
+	{
+		return _Arg;
+	}
+
+	internal static unsafe ProcessInfo** PassThroughProcessInfoPointer(ProcessInfo** _Arg)
+	{
+		return _Arg;
+	}
+
+	internal static unsafe std.hla* PassThroughKeyPointer(std.hla* _Arg)
+	{
+		return _Arg;
+	}
+
+	internal static unsafe std.hlc* InsertKeyAt(std.hbk* self, std.hlc* result, std.hla* _Val)
+	{
+		awxi(self, result, awxr((std.hbt*)self, _Val), false);
+		return result;
+	}
+
+	internal static unsafe std.hbl* ClearListBuffer(std.hbl* self)
+	{
+		awxq((std.hbw*)self);
+		return self;
+	}
+
+	internal static unsafe ulong GetMaxKeyCount(std.hbk* self)
+	{
+		return 1152921504606846975;
+	}
+
+	internal static unsafe std.haq* ClearIteratorList(std.haq* self)
+	{
+		awxq((std.hbw*)self);
+		return self;
+	}
+
+	internal static unsafe ulong GetMaxAllocatorSize(std.hby* self)
+	{
+		return 1152921504606846975;
+	}
+
+	internal static unsafe std.hbl* PassThroughListPointer(std.hbl* _Arg)
+	{
+		return _Arg;
+	}
+
+	internal static unsafe bool* PassThroughBoolPointer(bool* _Arg)
+	{
+		return _Arg;
+	}
+
+	internal static unsafe std.hbl* PassThroughListPointerAlt(std.hbl* _Arg)
+	{
+		return _Arg;
+	}
+
+	internal static unsafe bool* PassThroughBoolPointerAlt(bool* _Arg)
+	{
+		return _Arg;
+	}
+
+	internal static unsafe ProcessInfo** PassThroughProcessInfoPointerAlt(ProcessInfo** _Arg)
+	{
+		return _Arg;
+	}
+
+	internal static unsafe int UnlockResource(void* hResData)
+	{
+		return 0;
+	}
+
+	internal static unsafe void RegisterStaticCleanup2()
+	{
+		_atexit_m((delegate*<void>)(&awzl));
+	}
+
+	internal static unsafe void RegisterStaticCleanup3()
+	{
+		_atexit_m((delegate*<void>)(&axba));
+	}
+
+	internal static unsafe void RegisterStaticCleanup4()
+	{
+		_atexit_m((delegate*<void>)(&axcs));
+	}
+
+	internal static unsafe void InitializeDebugLog(char* lpszLogFile, int bEnhanced, char* lpszPrefix)
+	{
+	}
+
+	internal static unsafe void LogDbgC(char* inStr)
+	{
+		bbhc(inStr);
+	}
+
+	internal static unsafe __POSITION* AddTailElement(hpv* self, ManagedString* newElement)
+	{
+		return bbon((CPtrList*)self, (void*)newElement);
+	}
+
+	internal static unsafe ManagedString* RemoveHeadElement(ContextBlockB* self)
+	{
+		return (ManagedString*)bbun((CPtrList*)self);
+	}
+
+	internal static unsafe void ClearList(ContextBlockB* self)
+	{
+		bbop((CPtrList*)self);
+	}
+
+	internal static unsafe void ClearListAlt(hpv* self)
+	{
+		bbop((CPtrList*)self);
+	}
+
+	internal static unsafe long GetTime64(long* _Time)
+	{
+		return _time64(_Time);
+	}
+
+	internal static unsafe void RegisterStaticCleanup5()
+	{
+		_atexit_m((delegate*<void>)(&axey));
+	}
+
+	internal static unsafe uint FormatMessage(uint dwFlags, void* lpSource, uint dwMessageId, uint dwLanguageId, char* lpBuffer, uint nSize, sbyte** Arguments)
+	{
+		return FormatMessageW(dwFlags, lpSource, dwMessageId, dwLanguageId, lpBuffer, nSize, Arguments);
+	}
+
+	internal static unsafe void RegisterStaticCleanup6()
+	{
+		_atexit_m((delegate*<void>)(&axgh));
+	}
+
+	internal static uint GetLegacyAdapterFlag512()
+	{
+		int flag;
+		flag = (((IsVista() == 0 && Is2K() == 0) ? 1 : 0) != 0) ? 512 : 0;
+		return (uint)flag;
+	}
+
+	internal static uint GetLegacyAdapterFlag256()
+	{
+		int flag;
+		flag = (((IsVista() == 0 && Is2K() == 0) ? 1 : 0) != 0) ? 256 : 0;
+		return (uint)flag;
+	}
+
+	internal static unsafe int CompareIntegerElements(void* elem1, void* elem2)
+	{
+		uint left = (uint)(*(int*)elem1);
+		uint right = (uint)(*(int*)elem2);
+		if (left == right)
+		{
+			return 0;
+		}
+		int result = -1;
+		if (left >= right)
+		{
+			result = -result;
+		}
+		return result;
+	}
+
+	internal static unsafe void DeleteWideCharString(char* lpsz)
+	{
+		if (lpsz != null)
+		{
+			delete((void*)lpsz);
+		}
+	}
+
+	internal static unsafe sbyte* GetMultiByteString(char* lpsz)
+	{
+		sbyte* ptr;
+		int length = WideCharToMultiByte(0u, 0u, lpsz, -1, null, 0, null, null);
+		ptr = (sbyte*)bbgt((ulong)length);
+		WideCharToMultiByte(0u, 0u, lpsz, -1, ptr, length, null, null);
+		return ptr;
+	}
+
+	internal static unsafe void DeleteMultiByteString(sbyte* lpsz)
+	{
+		if (lpsz != null)
+		{
+			delete((void*)lpsz);
+		}
+	}
+
+	internal static unsafe void SetThreadName(sbyte* lpstrThreadName, uint dwThreadID)
+	{
+	}
+
+	internal static unsafe void RegisterStaticCleanup7()
+	{
+		_atexit_m((delegate*<void>)(&axhw));
+	}
+
+	internal static unsafe void RegisterStaticCleanup8()
+	{
+		_atexit_m((delegate*<void>)(&axjf));
+	}
+
+	internal static unsafe void SetRegistryStringValue(Registry* self, ManagedString* path, ManagedString* value)
+	{
+		int length = bbfe((StringRefHeader*)value);
+		char* lpsz = bbgb((StringRefHeader*)value, length);
+		axjw(self, path, (byte*)lpsz, (uint)((length + 1) * 2L));
+		bbgd((StringRefHeader*)value, length);
+	}
+
+	internal static unsafe void RegisterStaticCleanup9()
+	{
+		_atexit_m((delegate*<void>)(&axlo));
+	}
+
+	internal static unsafe void RegisterStaticCleanup10()
+	{
+		_atexit_m((delegate*<void>)(&axmy));
+	}
+
+	internal static int IsAdapterWireless(int iType)
+	{
+		int flag = 0;
+		int result = ((iType != 4) ? flag : 1);
+		flag = result;
+		return result;
+	}
+
+	internal static int IsAdapterEthernet(int iType)
+	{
+		int flag = 0;
+		int result = ((iType != 2) ? flag : 1);
+		flag = result;
+		return result;
+	}
+
+	internal static int IsAdapterWWan(int iType)
+	{
+		int flag = 0;
+		int result = ((iType != 5) ? flag : 1);
+		flag = result;
+		return result;
+	}
+
+	internal static int IsAdapterVirtualWireless(int iType)
+	{
+		int flag = 0;
+		int result = ((iType != 8) ? flag : 1);
+		flag = result;
+		return result;
+	}
+
+	internal static unsafe void RegisterStaticCleanup11()
+	{
+		_atexit_m((delegate*<void>)(&axoi));
+	}
+
+	internal static unsafe char* __insecure__wcsupr(char* _String)
+	{
+		return _wcsupr(_String);
+	}
+
+	internal static unsafe char* UpperCaseWideString(char** _String)
+	{
+		return _wcsupr(*_String);
+	}
+
+	internal static unsafe void RegisterStaticCleanup12()
+	{
+		_atexit_m((delegate*<void>)(&axpy));
+	}
+
+	internal static unsafe int PingHostStub(CBasePing* self, char* pstrHost)
+	{
+		return 0;
+	}
+
+	internal static unsafe void RegisterStaticCleanup13()
+	{
+		_atexit_m((delegate*<void>)(&axrs));
+	}
+
+	internal static unsafe void ReportExceptionStub(CException* self)
+	{
+	}
+
+	internal static unsafe void RegisterStaticCleanup14()
+	{
+		_atexit_m((delegate*<void>)(&axth));
+	}
+
+	internal static void EnsureAdapterInfoInitialized()
+	{
+		if (adlo == 0)
+		{
+			adlo = 1;
+			adma = axtk();
+		}
+	}
+
+	internal static unsafe int QueryRegistryValueSized(byte* __unnamed000, uint* __unnamed001, uint __unnamed002, char* pszKey)
+	{
+		return axtm(1, __unnamed000, __unnamed001, __unnamed002, pszKey);
+	}
+
+	internal static unsafe int QueryRegistryValue(byte* __unnamed000, uint* __unnamed001, char* pszKey)
+	{
+		return axtm(0, __unnamed000, __unnamed001, (uint)(*(int*)__unnamed001), pszKey);
+	}
+
+	internal static unsafe void RegisterStaticCleanup15()
+	{
+		_atexit_m((delegate*<void>)(&axvd));
+	}
+
+	internal static unsafe void RegisterStaticCleanup16()
+	{
+		_atexit_m((delegate*<void>)(&axwx));
+	}
+
+	internal static unsafe AdapterInfo* AssignAdapterInfo(AdapterInfo* self, AdapterInfo* info)
+	{
+		if (self == info)
+		{
+			return self;
+		}
+		axxb(self, info);
+		return self;
+	}
+
+	internal static unsafe int __insecure__vswprintf(char* _Dest, char* _Format, sbyte* _ArgList)
+	{
+		return _vswprintf(_Dest, _Format, _ArgList);
+	}
+
+	internal static unsafe void RegisterStaticCleanup17()
+	{
+		_atexit_m((delegate*<void>)(&axyq));
+	}
+
+	internal static unsafe HttpInfo* AssignHttpInfo(HttpInfo* self, HttpInfo* Info)
+	{
+		if (self == Info)
+		{
+			return self;
+		}
+		axyx(self, Info);
+		return self;
+	}
+
+	internal static unsafe int AreHttpInfosEqual(HttpInfo* self, HttpInfo* Info)
+	{
+		return (axyy(self, Info) == 0) ? 1 : 0;
+	}
+
+	internal static unsafe void RegisterStaticCleanup18()
+	{
+		_atexit_m((delegate*<void>)(&aybd));
+	}
+
+	internal static float ceil(float _X)
+	{
+		return ceilf(_X);
+	}
+
+	internal static unsafe void RegisterStaticCleanup19()
+	{
+		_atexit_m((delegate*<void>)(&aycl));
+	}
+
+	internal static int GetCachedAdapterCount()
+	{
+		return aegd;
+	}
+
+	internal static uint SwapUInt32Bytes(uint val)
+	{
+		return (((val & 0xFF00u) | (val << 16)) << 8) | (((val & 0xFF0000u) | (val >> 16)) >> 8);
+	}
+
+	internal static unsafe void ClearByteArray(IEEnumerator* self)
+	{
+		bbpo((CByteArray*)self);
+	}
+
+	internal static unsafe int GetNetAuthAndCrypt(CAvailNet* self, E_AUTH* auth, E_CRYPT* crypt)
+	{
+		int result = ayde(self, auth, crypt);
+		if (result == 0 && aycu(self) != 0)
+		{
+			*(int*)auth = 0;
+			*(int*)crypt = 1;
+		}
+		return result;
+	}
+
+	internal static unsafe void RegisterStaticCleanup20()
+	{
+		_atexit_m((delegate*<void>)(&ayfh));
+	}
+
+	internal static byte chspec_ctlchan(ushort chspec)
+	{
+		ushort bandwidth = (ushort)(chspec & 0x3800);
+		if (bandwidth == 4096)
+		{
+			return (byte)chspec;
+		}
+		byte lowestChannel = 0;
+		if (bandwidth == 6144)
+		{
+			lowestChannel = (byte)((uint)(byte)chspec - 2u);
+		}
+		else if (bandwidth == 8192)
+		{
+			lowestChannel = (byte)((uint)(byte)chspec - 6u);
+		}
+		return (byte)((uint)((chspec & 0x700) / 64) + (uint)lowestChannel);
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal static bool wf_chspec_malformed(ushort chanspec)
+	{
+		uint bandwidth = (uint)(chanspec & 0x3800);
+		uint channel = (byte)chanspec;
+		uint sideband = (uint)(chanspec & 0x700);
+		switch ((ushort)(chanspec & 0xC000))
+		{
+		case 0:
+			if (bandwidth == 4096)
+			{
+				if (channel < 1 || channel > 14)
+				{
+					return true;
+				}
+			}
+			else if (bandwidth == 6144)
+			{
+				if (channel - 3 > 8)
+				{
+					return true;
+				}
+			}
+			else
+			{
+				return true;
+			}
+			break;
+		case 49152:
+			if (bandwidth == 12288)
+			{
+				uint firstSegment = (uint)(chanspec & 0xF);
+				uint secondSegment = (uint)((chanspec & 0xF0) >> 4);
+				return firstSegment >= 6 || secondSegment >= 6 || secondSegment <= firstSegment;
+			}
+			switch (bandwidth)
+			{
+			case 4096:
+			case 6144:
+			case 8192:
+			case 10240:
+				if (channel > 224)
+				{
+					return true;
+				}
+				break;
+			default:
+				return true;
+			}
+			break;
+		default:
+			return true;
+		}
+		if (bandwidth == 4096)
+		{
+			return sideband != 0;
+		}
+		if (bandwidth == 6144)
+		{
+			return sideband > 256;
+		}
+		if (bandwidth == 8192)
+		{
+			return sideband > 768;
+		}
+		return false;
+	}
+
+	internal static ushort chspec_from_legacy(ushort legacy_chspec)
+	{
+		ushort chanspec = (byte)legacy_chspec;
+		if ((ushort)(legacy_chspec & 0xF000) != 8192)
+		{
+			chanspec = (ushort)(chanspec | 0xC000u);
+		}
+		if ((ushort)(legacy_chspec & 0xC00) == 2048)
+		{
+			chanspec = (ushort)(chanspec | 0x1000u);
+		}
+		else
+		{
+			chanspec = (ushort)(chanspec | 0x1800u);
+			if ((ushort)(legacy_chspec & 0x300) != 256)
+			{
+				chanspec = (ushort)(chanspec | 0x100u);
+			}
+		}
+		ushort result;
+		if (!wf_chspec_malformed(chanspec))
+		{
+			result = chanspec;
+		}
+		else
+		{
+			ushort invalid = 255;
+			result = invalid;
+		}
+		return result;
+	}
+
+	internal static ushort chspec_to_legacy(ushort chspec)
+	{
+		if (wf_chspec_malformed(chspec))
+		{
+			return 0;
+		}
+		ushort legacy = (byte)chspec;
+		legacy = (ushort)((((ushort)(chspec & 0xC000) == 0) ? 8192u : 4096u) | legacy);
+		if ((ushort)(chspec & 0x3800) == 4096)
+		{
+			legacy = (ushort)(legacy | 0xB00u);
+		}
+		else
+		{
+			legacy = (ushort)(legacy | 0xC00u);
+			if ((ushort)(chspec & 0x700) == 0)
+			{
+				legacy = (ushort)(legacy | 0x100u);
+			}
+			else
+			{
+				legacy = (ushort)(legacy | 0x200u);
+			}
+		}
+		return legacy;
+	}
+
+	internal static ushort chspec_to_current(ushort channelSpec, int ver)
+	{
+		if (ver == 1)
+		{
+			channelSpec = chspec_from_legacy(channelSpec);
+		}
+		return channelSpec;
+	}
+
+	internal static ushort chspec_to_driver(ushort channelSpec, int ver)
+	{
+		if (ver == 1)
+		{
+			channelSpec = chspec_to_legacy(channelSpec);
+		}
+		return channelSpec;
+	}
+
+	internal static unsafe void RegisterStaticCleanup21()
+	{
+		_atexit_m((delegate*<void>)(&aygq));
+	}
+
+	internal static unsafe CRuntimeClass* GetBaseRuntimeClass()
+	{
+		return bbxf();
+	}
+
+	internal static unsafe void RegisterStaticCleanup22()
+	{
+		_atexit_m((delegate*<void>)(&ayij));
+	}
+
+	internal static unsafe void RegisterStaticCleanup23()
+	{
+		_atexit_m((delegate*<void>)(&ayjr));
+	}
+
+	internal static unsafe void RemoveFile(char* lpszFile)
+	{
+		uint fileAttributesW = GetFileAttributesW(lpszFile);
+		if ((fileAttributesW & 1) != 0)
+		{
+			SetFileAttributesW(lpszFile, fileAttributesW & 0xFFFFFFFEu);
+		}
+		bbxj(lpszFile, 0L);
+	}
+
+	internal static unsafe void RegisterStaticCleanup24()
+	{
+		_atexit_m((delegate*<void>)(&ayla));
+	}
+
+	internal static unsafe tagADAPTER_PARAM_VAL* InitAdapterParamValue(tagADAPTER_PARAM_VAL* self)
+	{
+		bbff((ManagedString*)self);
+		return self;
+	}
+
+	internal static unsafe void GetNextAdapterParam(ivs* self, __POSITION** rPosition, ManagedString* rKey, tagADAPTER_PARAM_VAL** rValue)
+	{
+		bbxk((CMapStringToPtr*)self, rPosition, rKey, (void**)rValue);
+	}
+
+	internal static unsafe void RemoveAllWords(CWordArray* self)
+	{
+		bbxp(self, 0L, -1L);
+	}
+
+	internal static unsafe void RegisterStaticCleanup25()
+	{
+		_atexit_m((delegate*<void>)(&ayog));
+	}
+
+	internal static uint ChannelToFrequency(uint channel)
+	{
+		if (channel != 0 && channel <= 255)
+		{
+			uint result;
+			if (channel < 14)
+			{
+				result = channel * 5 + 2407;
+			}
+			else if (channel == 14)
+			{
+				result = 2484u;
+			}
+			else if (channel < 200)
+			{
+				result = (channel + 1000) * 5;
+			}
+			else
+			{
+				result = (1256 - channel) * 5;
+			}
+			return result;
+		}
+		return 0u;
+	}
+
+	internal static uint FrequencyToChannel(uint freq)
+	{
+		int channel;
+		if (freq <= 2484)
+		{
+			if (freq == 2484)
+			{
+				channel = 14;
+			}
+			else
+			{
+				channel = (int)((freq - 2407) / 5u);
+			}
+		}
+		else
+		{
+			channel = (int)((freq - 5000) / 5u);
+			if (channel < 0)
+			{
+				channel += 256;
+			}
+		}
+		return (uint)channel;
+	}
+
+	internal static int NoiseLevelToPercent(int noise)
+	{
+		int level;
+		if (noise <= -95)
+		{
+			level = -95;
+		}
+		else if (noise < -40)
+		{
+			level = noise;
+		}
+		else
+		{
+			level = -40;
+		}
+		return (int)((float)(level + 95) / 55.0 * 100.0);
+	}
+
+	internal static int SignalLevelToPercent(int signal)
+	{
+		int level;
+		if (signal <= -95)
+		{
+			level = -95;
+		}
+		else if (signal < -40)
+		{
+			level = signal;
+		}
+		else
+		{
+			level = -40;
+		}
+		return (int)((float)(level + 95) / 55.0 * 100.0);
+	}
+
+	internal static unsafe uint GetWlAdapterCapabilities(WlAdapterBase* self)
+	{
+		return 0u;
+	}
+
+	internal static unsafe void ClearIxiBuffer(ixi* self)
+	{
+		aytn(self, 0L, -1L);
+	}
+
+	internal static unsafe void RegisterStaticCleanup26()
+	{
+		_atexit_m((delegate*<void>)(&ayuw));
+	}
+
+	internal static unsafe int AreWlNetsEqual(CWlNet* self, CWlNet* rhs)
+	{
+		int notEqual = 0;
+		int result;
+		if (ayvc(self, rhs) != 0 && ayvd(self, rhs) != 0)
+		{
+			result = 1;
+		}
+		else
+		{
+			int fallback = notEqual;
+			result = fallback;
+		}
+		return result;
+	}
+
+	internal static unsafe void RegisterStaticCleanup27()
+	{
+		_atexit_m((delegate*<void>)(&aywn));
+	}
+
+	internal static uint SwapUInt32BytesAlt(uint val)
+	{
+		return (((val & 0xFF00u) | (val << 16)) << 8) | (((val & 0xFF0000u) | (val >> 16)) >> 8);
+	}
+
+	internal static unsafe uint ReadIeUint32(IEEnumerator* self, byte* ie, int len)
+	{
+		int value = 0;
+		if ((uint)len >= 4u)
+		{
+			value = *(int*)ie;
+		}
+		return (uint)value;
+	}
+
+	internal static unsafe int CopySsidFromIe(IEEnumerator* self, ManagedString* ssid)
+	{
+		sbyte* ptr = ayxh(self);
+		if (ptr == null)
+		{
+			bbhz((StringRefHeader*)ssid);
+			return 0;
+		}
+		bbge((ManagedString*)ssid, ptr);
+		bbfw((void*)ptr);
+		return 1;
+	}
+
+	internal static unsafe void CopyByteArrayFromIe(IEEnumerator* self, CByteArray* cb)
+	{
+		bbxo(cb, (CByteArray*)self);
+	}
+
+	internal static unsafe void RegisterStaticCleanup28()
+	{
+		_atexit_m((delegate*<void>)(&ayyt));
+	}
+
+	internal static unsafe void RegisterStaticCleanup29()
+	{
+		_atexit_m((delegate*<void>)(&azaf));
+	}
+
+	internal static unsafe int CompareDptNodes(DPTNode* self, DPTNode* rhs)
+	{
+		return azal(self, rhs);
+	}
+
+	internal static unsafe void ConvertNameToTString(DPTNode* self, int nBytes, byte* pName, ManagedString* strName)
+	{
+		bbhz((StringRefHeader*)strName);
+		if (nBytes > 0)
+		{
+			if (IsTextUnicode((void*)pName, nBytes, null) != 0)
+			{
+				ConvertWideToTString((char*)pName, (int)((uint)nBytes >> 1), strName);
+			}
+			else
+			{
+				ConvertByteToTString(pName, nBytes, strName);
+			}
+		}
+	}
+
+	internal static unsafe void RegisterStaticCleanup30()
+	{
+		_atexit_m((delegate*<void>)(&azbx));
+	}
+
+	internal static unsafe void ClearJfpList(jfp* self)
+	{
+		bbop((CPtrList*)self);
+	}
+
+	internal static unsafe void ClearJfqList(jfq* self)
+	{
+		bbop((CPtrList*)self);
+	}
+
+	internal static unsafe void InitializeActionData(ActionData* self)
+	{
+		bbxt(self, 3, 0, 2, 1);
+		bbxt(self, 4, 3, 11, 4, 5);
+		bbxt(self, 1, 6);
+		bbxt(self, 1, 7);
+		bbxt(self, 1, 8);
+		bbxt(self, 1, 10);
+	}
+
+	internal static unsafe void* DestroyActionAttribute(tagACTION_ATTRIBUTE_ST* self, uint flags)
+	{
+		bbxu(self);
+		if ((flags & 1) != 0)
+		{
+			delete((void*)self);
+		}
+		return (void*)self;
+	}
+
+	internal static unsafe void* DestroyParentAttribute(tagPARENT_ATTRIBUTE_ST* self, uint flags)
+	{
+		bbxu((tagACTION_ATTRIBUTE_ST*)self);
+		if ((flags & 1) != 0)
+		{
+			delete((void*)self);
+		}
+		return (void*)self;
+	}
+
+	internal static unsafe void ResetParentAttribute(tagPARENT_ATTRIBUTE_ST* self)
+	{
+		bbxu((tagACTION_ATTRIBUTE_ST*)self);
+	}
+
+	internal static unsafe int AreActDBInfosEqual(ActDBInfo* self, ActDBInfo* Info)
+	{
+		return (azcw(self, Info) == 0) ? 1 : 0;
+	}
+
+	internal static unsafe ContDBInfo* AssignContDBInfo(ContDBInfo* self, ContDBInfo* Info)
+	{
+		if (self == Info)
+		{
+			return self;
+		}
+		azda(self, Info);
+		return self;
+	}
+
+	internal static unsafe int AreContDBInfosEqual(ContDBInfo* self, ContDBInfo* Info)
+	{
+		return (azdb(self, Info) == 0) ? 1 : 0;
+	}
+
+	internal static unsafe __POSITION* AddTailParentAttribute(jfp* self, tagPARENT_ATTRIBUTE_ST* newElement)
+	{
+		return bbon((CPtrList*)self, (void*)newElement);
+	}
+
+	internal static unsafe __POSITION* AddTailActionAttribute(jfr* self, tagACTION_ATTRIBUTE_ST* newElement)
+	{
+		return bbon((CPtrList*)self, (void*)newElement);
+	}
+
+	internal static unsafe void ClearJfsList(jfs* self)
+	{
+		bbop((CPtrList*)self);
+	}
+
+	internal static unsafe void ClearJfrList(jfr* self)
+	{
+		bbop((CPtrList*)self);
+	}
+
+	internal static unsafe void RegisterStaticCleanup31()
+	{
+		_atexit_m((delegate*<void>)(&azfi));
+	}
+
+	internal static unsafe int TryLockSyncObject(CSyncObject* self, int timeout, int* result)
+	{
+		return 1;
+	}
+
+	internal static unsafe void CloseActDBRecordSet(ActDBRsImpl* self)
+	{
+		azhb((cjh*)self);
+	}
+
+	internal static unsafe void CloseContDBRecordSet(ContDBRsImpl* self)
+	{
+		azhg((jhk*)self);
+	}
+
+	internal static unsafe void RegisterStaticCleanup32()
+	{
+		_atexit_m((delegate*<void>)(&aziz));
+	}
+
+	internal static unsafe void AddStrEncEntry(CStrEncList* self, ManagedString* strEnc)
+	{
+		azje(self, strEnc);
+	}
+
+	internal static unsafe void RegisterStaticCleanup33()
+	{
+		_atexit_m((delegate*<void>)(&azks));
+	}
+
+	internal static unsafe void ClearCisList(cis* self)
+	{
+		bbop((CPtrList*)self);
+	}
+
+	internal static unsafe void ClearCimList(cim* self)
+	{
+		bbop((CPtrList*)self);
+	}
+
+	internal static unsafe ConnRuleInfo* AssignConnRuleInfo(ConnRuleInfo* self, ConnRuleInfo* info)
+	{
+		if (self == info)
+		{
+			return self;
+		}
+		azld(self, info);
+		return self;
+	}
+
+	internal static unsafe int AreConnRuleInfosEqual(ConnRuleInfo* self, ConnRuleInfo* info)
+	{
+		return (azle(self, info) == 0) ? 1 : 0;
+	}
+
+	internal static unsafe __POSITION* AddTailConnRule(cis* self, ConnRuleInfo* newElement)
+	{
+		return bbon((CPtrList*)self, (void*)newElement);
+	}
+
+	internal static unsafe __POSITION* InsertConnRuleAt(cim* self, __POSITION* position, ConnRuleInfo* newElement)
+	{
+		return bbye((CPtrList*)self, position, (void*)newElement);
+	}
+
+	internal static unsafe ATL.CTimeSpan* ResetTimeSpan(ATL.CTimeSpan* self)
+	{
+		*(long*)self = 0L;
+		return self;
+	}
+
+	internal static unsafe ATL.CTimeSpan* SetTimeSpan(ATL.CTimeSpan* self, long time)
+	{
+		*(long*)self = time;
+		return self;
+	}
+
+	internal static unsafe long GetTimeSpanTicks(ATL.CTimeSpan* self)
+	{
+		return *(long*)self;
+	}
+}

@@ -405,7 +405,7 @@ internal partial class Module1
 
 	internal static unsafe void* DestroyShareThreadInfo(ShareMgr.tagLAUNCH_SHARE_THREAD_INFO* self, uint flags)
 	{
-		banj((ShareMgr.tagLAUNCH_SHARE_THREAD_INFO*)self);
+		CleanupShareThread((ShareMgr.tagLAUNCH_SHARE_THREAD_INFO*)self);
 		if ((flags & 1) != 0)
 		{
 			delete(self);

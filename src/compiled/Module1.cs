@@ -1,3 +1,4 @@
+using ATL;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 

@@ -1,0 +1,110 @@
+using System;
+using System.Collections.Generic;
+using ATL;
+
+internal partial class Module1
+{
+	private static readonly List<IntPtr> actionRecords = new List<IntPtr>();
+
+	private static unsafe CRuntimeClass* actionRecordClass;
+
+	private static unsafe CRuntimeClass* connMgrThreadClass;
+
+	private static unsafe AFX_MSGMAP* policyMessageMap;
+
+	internal static unsafe int azpc(CRuleCounter* self, uint mask)
+	{
+		return IsCounterFlagSet(self, (CRuleCounter.counterData_t*)self, mask);
+	}
+
+	internal static unsafe int azpd(CRuleCounter* self)
+	{
+		return ((int*)self)[1];
+	}
+
+	// Stand-in for the drive-mapping worker, which is not in this code: the manager's map holds each started
+	// drive under its first field, and a stopped drive's slot is null.
+	internal static unsafe void bapl(MapDriveMgr* self, MapDriveInfo* info, int bStart, uint step)
+	{
+		*bbov((CMapStringToPtr*)self, bbfd((StringRefHeader*)info)) = (bStart != 0) ? info : null;
+	}
+
+	// Stand-in for the policy engine, which is not in this code: an adapter is allowed unless its first field has
+	// a timeout entry, and fully allowed when no policy event is pending; the policy message takes the events.
+	internal static unsafe int baso(PolicyMgr* self, AdapterInfo* info)
+	{
+		void* timeout;
+		return (bbou((CMapStringToPtr*)self, bbfd((StringRefHeader*)info), &timeout) == 0) ? 1 : 0;
+	}
+
+	internal static unsafe int basr(PolicyMgr* self, AdapterInfo* info)
+	{
+		return (((long*)self)[4] == 0L) ? 1 : 0;
+	}
+
+	internal static unsafe void basx(PolicyMgr* self)
+	{
+		bbop((CPtrList*)((byte*)self + 16));
+	}
+
+	internal static unsafe ActionRecord* baay(ActionRecord* self)
+	{
+		if (actionRecordClass == null)
+		{
+			actionRecordClass = NewRuntimeClass("ActionRecord", sizeof(ActionRecord), bbyl());
+		}
+		ClearMemory(self, sizeof(ActionRecord));
+		*(CRuntimeClass**)self = actionRecordClass;
+		bbff((ManagedString*)((byte*)self + 8));
+		actionRecords.Add((IntPtr)self);
+		return self;
+	}
+
+	internal static unsafe ActionRecord* babs(ushort* hash)
+	{
+		foreach (IntPtr record in actionRecords)
+		{
+			if (bbjb((ManagedString*)((byte*)record + 8), (char*)hash) == 0)
+			{
+				return (ActionRecord*)record;
+			}
+		}
+		return null;
+	}
+
+	internal static unsafe ConnMgrThread* baft(ConnMgrThread* self)
+	{
+		if (connMgrThreadClass == null)
+		{
+			connMgrThreadClass = NewRuntimeClass("ConnMgrThread", sizeof(ConnMgrThread), bbyt());
+		}
+		ClearMemory(self, sizeof(ConnMgrThread));
+		*(CRuntimeClass**)self = connMgrThreadClass;
+		return self;
+	}
+
+	// a message map with no base map: an entry for each message and its handler, then a zero entry
+	internal static unsafe AFX_MSGMAP* BuildMessageMap(uint[] messages, void*[] handlers)
+	{
+		void** map = (void**)@new(16uL);
+		byte* entries = (byte*)@new((ulong)((messages.Length + 1) * 32));
+		ClearMemory(entries, (messages.Length + 1) * 32);
+		for (int i = 0; i < messages.Length; i++)
+		{
+			*(uint*)(entries + i * 32) = messages[i];
+			*(void**)(entries + i * 32 + 24) = handlers[i];
+		}
+		map[0] = null;
+		map[1] = entries;
+		return (AFX_MSGMAP*)map;
+	}
+
+	internal static unsafe AFX_MSGMAP* baro()
+	{
+		if (policyMessageMap == null)
+		{
+			policyMessageMap = BuildMessageMap(new uint[] { 0x400 }, new void*[] { (delegate*<PolicyMgr*, ulong, long, long>)&OnPolicyMessage });
+		}
+		return policyMessageMap;
+	}
+}

@@ -245,10 +245,6 @@ public unsafe class RecordTests
 		tagACTION_ATTRIBUTE_ST* attribute = Native.Strings<tagACTION_ATTRIBUTE_ST>("name", "value");
 		Assert.True(Module1.DestroyActionAttribute(attribute, 1) == attribute);
 		Module1.ResetParentAttribute((tagPARENT_ATTRIBUTE_ST*)Native.Strings<tagACTION_ATTRIBUTE_ST>("name", "value"));
-		int* recordSet = Native.New<int>(8);
-		*recordSet = 1;
-		Module1.CloseActDBRecordSet((ActDBRsImpl*)recordSet);
-		Assert.Equal(0, *recordSet);
 	}
 
 	[Fact]

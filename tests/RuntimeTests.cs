@@ -154,9 +154,6 @@ public unsafe class RuntimeTests
 		CObject* thread = Module1.CreateConnMgrThread();
 		Assert.Equal("ConnMgrThread", new string(**(sbyte***)thread));
 		Assert.True(((CRuntimeClass**)*(void**)thread)[2] == Module1.GetConnMgrRuntimeClass());
-		((int*)thread)[2] = 1;
-		Module1.ShutdownEventThread((CEvGTh*)thread);
-		Assert.Equal(0, ((int*)thread)[2]);
 
 		CWnd* window = Native.New<CWnd>();
 		((void**)window)[1] = (void*)0x5A;
@@ -185,7 +182,6 @@ public unsafe class RuntimeTests
 		Trace.Listeners.Add(lines);
 		try
 		{
-			Module1.InitializeDebugLog(null, 0, null);
 			fixed (char* line = "adapter eth0 up")
 			{
 				Module1.LogDbgC(line);

@@ -22,31 +22,6 @@ internal partial class Module1
 		return ((int*)self)[1];
 	}
 
-	// Stand-in for the drive-mapping worker, which is not in this code: the manager's map holds each started
-	// drive under its first field, and a stopped drive's slot is null.
-	internal static unsafe void bapl(MapDriveMgr* self, MapDriveInfo* info, int bStart, uint step)
-	{
-		*bbov((CMapStringToPtr*)self, bbfd((StringRefHeader*)info)) = (bStart != 0) ? info : null;
-	}
-
-	// Stand-in for the policy engine, which is not in this code: an adapter is allowed unless its first field has
-	// a timeout entry, and fully allowed when no policy event is pending; the policy message takes the events.
-	internal static unsafe int baso(PolicyMgr* self, AdapterInfo* info)
-	{
-		void* timeout;
-		return (bbou((CMapStringToPtr*)self, bbfd((StringRefHeader*)info), &timeout) == 0) ? 1 : 0;
-	}
-
-	internal static unsafe int basr(PolicyMgr* self, AdapterInfo* info)
-	{
-		return (((long*)self)[4] == 0L) ? 1 : 0;
-	}
-
-	internal static unsafe void basx(PolicyMgr* self)
-	{
-		bbop((CPtrList*)((byte*)self + 16));
-	}
-
 	internal static unsafe ActionRecord* baay(ActionRecord* self)
 	{
 		if (actionRecordClass == null)

@@ -1,0 +1,22 @@
+// Stand-in for the policy engine, which is not in this code: an adapter is allowed unless its first field has
+// a timeout entry, and fully allowed when no policy event is pending; the policy message takes the events.
+using ATL;
+
+internal partial class Module1
+{
+	internal static unsafe int baso(PolicyMgr* self, AdapterInfo* info)
+	{
+		void* timeout;
+		return (bbou((CMapStringToPtr*)self, bbfd((StringRefHeader*)info), &timeout) == 0) ? 1 : 0;
+	}
+
+	internal static unsafe int basr(PolicyMgr* self, AdapterInfo* info)
+	{
+		return (((long*)self)[4] == 0L) ? 1 : 0;
+	}
+
+	internal static unsafe void basx(PolicyMgr* self)
+	{
+		bbop((CPtrList*)((byte*)self + 16));
+	}
+}

@@ -218,7 +218,7 @@ internal partial class Module1
 		{
 			if (!constructed)
 			{
-				___CxxCallUnwindDelDtor(&akcf, data);
+				___CxxCallUnwindDelDtor(&OperatorDelete, data);
 			}
 		}
 	}
@@ -330,7 +330,7 @@ internal partial class Module1
 		{
 			if (!constructed)
 			{
-				___CxxCallUnwindDelDtor(&akcf, data);
+				___CxxCallUnwindDelDtor(&OperatorDelete, data);
 			}
 		}
 	}
@@ -669,22 +669,22 @@ internal partial class Module1
 
 	internal static void ThrowNestedLoadFailure(Exception innerException, Exception nestedException)
 	{
-		throw new d.ModuleLoadExceptionHandlerException("A nested exception occurred after the primary exception that caused the C++ module to fail to load.\n", innerException, nestedException);
+		throw new CrtImplementationDetails.ModuleLoadExceptionHandlerException("A nested exception occurred after the primary exception that caused the C++ module to fail to load.\n", innerException, nestedException);
 	}
 
 	internal static void ThrowModuleLoadFailure(string errorMessage)
 	{
-		throw new d.ModuleLoadException(errorMessage);
+		throw new CrtImplementationDetails.ModuleLoadException(errorMessage);
 	}
 
 	internal static void ThrowModuleLoadFailure(string errorMessage, Exception innerException)
 	{
-		throw new d.ModuleLoadException(errorMessage, innerException);
+		throw new CrtImplementationDetails.ModuleLoadException(errorMessage, innerException);
 	}
 
 	internal static void RegisterUninitializer(EventHandler handler)
 	{
-		d.ModuleUninitializer._ModuleUninitializer.AddHandler(handler);
+		CrtImplementationDetails.ModuleUninitializer._ModuleUninitializer.AddHandler(handler);
 	}
 
 	[SecuritySafeCritical]
@@ -699,7 +699,7 @@ internal partial class Module1
 	internal static bool IsStartupPending()
 	{
 		int result;
-		if ((bbbz() && !ajbf) || (bbca() && !ajbi && __native_startup_state == __enative_startup_state.__uninitialized))
+		if ((HasPerProcessInitializers() && !perProcessInitialized) || (HasNativeInitializers() && !nativeInitialized && __native_startup_state == __enative_startup_state.__uninitialized))
 		{
 			result = 1;
 		}
@@ -713,54 +713,54 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static bool IsNativeFlagSet()
 	{
-		return ajbh;
+		return nativeFlag;
 	}
 
 	internal static void ResetPendingLoads()
 	{
-		ajbd = 0;
+		moduleEntered = 0;
 	}
 
 	internal static void ResetUnloadLatch()
 	{
-		ajbb = 0;
+		moduleUninitialized = 0;
 	}
 
 	internal static void ClearStartupFlag()
 	{
-		ajas = false;
+		startupFlag = false;
 	}
 
 	internal static void ResetLoadProgress()
 	{
-		ajaq = d.Progress.State.NotStarted;
+		loadProgress = CrtImplementationDetails.Progress.State.NotStarted;
 	}
 
 	internal static void ResetUnloadProgress()
 	{
-		ajay = d.Progress.State.NotStarted;
+		unloadProgress = CrtImplementationDetails.Progress.State.NotStarted;
 	}
 
 	internal static void ResetRegistrationProgress()
 	{
-		ajbg = d.Progress.State.NotStarted;
+		registrationProgress = CrtImplementationDetails.Progress.State.NotStarted;
 	}
 
 	internal static void ResetShutdownProgress()
 	{
-		ajav = d.Progress.State.NotStarted;
+		shutdownProgress = CrtImplementationDetails.Progress.State.NotStarted;
 	}
 
 	[SecurityCritical]
-	internal static unsafe void ReportDefaultDomainFailure(d.LanguageSupport* self)
+	internal static unsafe void ReportDefaultDomainFailure(CrtImplementationDetails.LanguageSupport* self)
 	{
 		SetGcHandleTarget((GcHandleHolder*)self, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
-		bbcd();
+		InitializeDefaultDomain();
 	}
 
 	[DebuggerStepThrough]
 	[SecurityCritical]
-	internal static unsafe void RegisterUnloadEvents(d.LanguageSupport* self)
+	internal static unsafe void RegisterUnloadEvents(CrtImplementationDetails.LanguageSupport* self)
 	{
 		SetGcHandleTarget((GcHandleHolder*)self, "The C++ module failed to load during registration for the unload events.\n");
 		RegisterUninitializer(OnDomainUnload);
@@ -776,14 +776,14 @@ internal partial class Module1
 	internal static unsafe int RunExitCallbacks(void* cookie)
 	{
 		_exit_callback();
-		ajbf = false;
-		if (ajbr)
+		perProcessInitialized = false;
+		if (nativeInitializedByConstructor)
 		{
 			_cexit();
 			__native_startup_state = __enative_startup_state.__uninitialized;
-			ajbr = false;
+			nativeInitializedByConstructor = false;
 		}
-		ajbi = false;
+		nativeInitialized = false;
 		return 0;
 	}
 
@@ -792,13 +792,13 @@ internal partial class Module1
 	[SecurityCritical]
 	internal static void OnDomainUnload(object source, EventArgs arguments)
 	{
-		if (ajbd != 0 && Interlocked.Exchange(ref ajbb, 1) == 0)
+		if (moduleEntered != 0 && Interlocked.Exchange(ref moduleUninitialized, 1) == 0)
 		{
-			bool lastReference = Interlocked.Decrement(ref ajbj) == 0;
+			bool lastReference = Interlocked.Decrement(ref domainCount) == 0;
 			InvokeAppExitCallback();
 			if (lastReference)
 			{
-				bbcu();
+				UninitializeDefaultDomain();
 			}
 		}
 	}
@@ -806,15 +806,15 @@ internal partial class Module1
 	[DebuggerStepThrough]
 	[SecurityCritical]
 	[ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
-	internal static unsafe void HandleUnloadFailure(d.LanguageSupport* self, Exception innerException)
+	internal static unsafe void HandleUnloadFailure(CrtImplementationDetails.LanguageSupport* self, Exception innerException)
 	{
 		try
 		{
-			bool lastReference = Interlocked.Decrement(ref ajbj) == 0;
+			bool lastReference = Interlocked.Decrement(ref domainCount) == 0;
 			InvokeAppExitCallback();
 			if (lastReference)
 			{
-				bbcu();
+				UninitializeDefaultDomain();
 			}
 		}
 		catch (Exception nestedException)
@@ -824,14 +824,14 @@ internal partial class Module1
 	}
 
 	[SecurityCritical]
-	internal static unsafe d.LanguageSupport* AllocateLanguageHandle(d.LanguageSupport* self)
+	internal static unsafe CrtImplementationDetails.LanguageSupport* AllocateLanguageHandle(CrtImplementationDetails.LanguageSupport* self)
 	{
 		AllocateGcHandle((GcHandleHolder*)self);
 		return self;
 	}
 
 	[SecurityCritical]
-	internal static unsafe void FreeLanguageHandle(d.LanguageSupport* self)
+	internal static unsafe void FreeLanguageHandle(CrtImplementationDetails.LanguageSupport* self)
 	{
 		FreeGcHandle((GcHandleHolder*)self);
 	}
@@ -839,7 +839,7 @@ internal partial class Module1
 	[DebuggerStepThrough]
 	[ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
 	[SecurityCritical]
-	internal static unsafe void LoadNativeModule(d.LanguageSupport* self)
+	internal static unsafe void LoadNativeModule(CrtImplementationDetails.LanguageSupport* self)
 	{
 		bool incremented = false;
 		RuntimeHelpers.PrepareConstrainedRegions();
@@ -852,10 +852,10 @@ internal partial class Module1
 			}
 			finally
 			{
-				Interlocked.Increment(ref ajbj);
+				Interlocked.Increment(ref domainCount);
 				incremented = true;
 			}
-			bbcr(self);
+			InitializeModule(self);
 		}
 		catch (Exception innerException)
 		{
@@ -903,9 +903,9 @@ internal partial class Module1
 	[SecurityCritical]
 	internal static unsafe ValueType GetStoredValue()
 	{
-		if (ajdu != null)
+		if (lockObjectHandle != null)
 		{
-			IntPtr value = new IntPtr(ajdu);
+			IntPtr value = new IntPtr(lockObjectHandle);
 			return (ValueType)GCHandle.FromIntPtr(value);
 		}
 		return null;
@@ -915,8 +915,8 @@ internal partial class Module1
 	[DebuggerStepThrough]
 	internal static unsafe void SetStoredValue(object value)
 	{
-		ajdu = null;
-		bbdh(value);
+		lockObjectHandle = null;
+		SetLockObject(value);
 	}
 
 	[SecuritySafeCritical]
@@ -925,7 +925,7 @@ internal partial class Module1
 	internal static bool HasLockObject()
 	{
 		int result;
-		if (bbdi() != null)
+		if (GetLockObject() != null)
 		{
 			result = 1;
 		}
@@ -943,20 +943,20 @@ internal partial class Module1
 		if (!HasLockObject())
 		{
 			SetStoredValue(new object());
-			ajdt = 0;
+			lockScopeCount = 0;
 		}
-		int count = ajdt + 1;
-		ajdt = count;
+		int count = lockScopeCount + 1;
+		lockScopeCount = count;
 	}
 
 	[DebuggerStepThrough]
 	[SecurityCritical]
 	internal static void ReleaseLockScope()
 	{
-		ajdt += -1;
-		if (ajdt == 0)
+		lockScopeCount += -1;
+		if (lockScopeCount == 0)
 		{
-			bbdj();
+			FreeLockObject();
 		}
 	}
 
@@ -964,14 +964,14 @@ internal partial class Module1
 	[DebuggerStepThrough]
 	internal static void EnterLock()
 	{
-		Monitor.Enter(bbdi());
+		Monitor.Enter(GetLockObject());
 	}
 
 	[SecurityCritical]
 	[DebuggerStepThrough]
 	internal static void ExitLock()
 	{
-		Monitor.Exit(bbdi());
+		Monitor.Exit(GetLockObject());
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
@@ -1027,9 +1027,9 @@ internal partial class Module1
 		if (AcquireAndCheckLock() == expected)
 		{
 			IntPtr block = Marshal.AllocHGlobal(256);
-			ajdr = (delegate*<void>*)EncodePointer(block.ToPointer());
-			ajds = ajdr;
-			ajdq = 32uL;
+			__onexitbegin_m = (delegate*<void>*)EncodePointer(block.ToPointer());
+			__onexitend_m = __onexitbegin_m;
+			__exit_list_size = 32uL;
 			result = 1;
 		}
 		return result;
@@ -1059,7 +1059,7 @@ internal partial class Module1
 	[DebuggerStepThrough]
 	internal static ModuleHandle GetThisModuleHandle()
 	{
-		return typeof(d.ThisModule).Module.ModuleHandle;
+		return typeof(CrtImplementationDetails.ThisModule).Module.ModuleHandle;
 	}
 
 	[DebuggerStepThrough]

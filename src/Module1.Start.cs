@@ -3,7 +3,7 @@ internal partial class Module1
 	// the module's start: loading it runs its initialiser table once and registers its unload events
 	static unsafe Module1()
 	{
-		d.LanguageSupport languageSupport;
+		CrtImplementationDetails.LanguageSupport languageSupport;
 		AllocateLanguageHandle(&languageSupport);
 		try
 		{

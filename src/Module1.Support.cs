@@ -101,7 +101,7 @@ internal partial class Module1
 		{
 			return null;
 		}
-		sbyte* ssid = (sbyte*)bbgt((ulong)(element[1] + 1));
+		sbyte* ssid = (sbyte*)NewArray((ulong)(element[1] + 1));
 		Buffer.MemoryCopy(element + 2, ssid, element[1], element[1]);
 		ssid[element[1]] = 0;
 		return ssid;

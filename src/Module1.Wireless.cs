@@ -551,7 +551,7 @@ internal partial class Module1
 	{
 		sbyte* ptr;
 		int length = WideCharToMultiByte(0u, 0u, lpsz, -1, null, 0, null, null);
-		ptr = (sbyte*)bbgt((ulong)length);
+		ptr = (sbyte*)NewArray((ulong)length);
 		WideCharToMultiByte(0u, 0u, lpsz, -1, ptr, length, null, null);
 		return ptr;
 	}
@@ -1144,7 +1144,7 @@ internal partial class Module1
 			return 0;
 		}
 		bbge((ManagedString*)ssid, ptr);
-		bbfw((void*)ptr);
+		DeleteArray((void*)ptr);
 		return 1;
 	}
 

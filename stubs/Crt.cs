@@ -1,5 +1,5 @@
 // Stand-in for the C runtime and the C++/CLI runtime (msvcrt, msvcmrt): native memory, time, wide strings,
-// formatting, the module's exit lists and start-up state, and the runtime classes of namespace d.
+// formatting, the module's exit lists and start-up state, and the runtime classes of namespace CrtImplementationDetails.
 // A small working replacement written from its callers in src/; not Microsoft's code.
 using System;
 using System.Collections.Generic;
@@ -33,17 +33,17 @@ internal partial class Module1
 	internal static __enative_startup_state __native_startup_state;
 
 	// the exit lists: arrays of delegate*<void>, typed void* because Mono cannot compile a pointer to a function pointer
-	internal static unsafe void* ajdr, ajds, __onexitbegin_app_domain, __onexitend_app_domain;
+	internal static unsafe void* __onexitbegin_m, __onexitend_m, __onexitbegin_app_domain, __onexitend_app_domain;
 
-	internal static ulong ajdq, __exit_list_size_app_domain;
+	internal static ulong __exit_list_size, __exit_list_size_app_domain;
 
-	internal static unsafe void* ajdu;
+	internal static unsafe void* lockObjectHandle;
 
-	internal static int ajdt, ajbb, ajbd, ajbj;
+	internal static int lockScopeCount, moduleUninitialized, moduleEntered, domainCount;
 
-	internal static bool ajas, ajbf, ajbh, ajbi, ajbr;
+	internal static bool startupFlag, perProcessInitialized, nativeFlag, nativeInitialized, nativeInitializedByConstructor;
 
-	internal static d.Progress.State ajaq, ajay, ajbg, ajav;
+	internal static CrtImplementationDetails.Progress.State loadProgress, unloadProgress, registrationProgress, shutdownProgress;
 
 	internal static unsafe void* @new(ulong size)
 	{
@@ -55,7 +55,7 @@ internal partial class Module1
 		return @new(size);
 	}
 
-	internal static unsafe void* bbgt(ulong size)
+	internal static unsafe void* NewArray(ulong size)
 	{
 		return @new(size);
 	}
@@ -70,12 +70,12 @@ internal partial class Module1
 		delete(p);
 	}
 
-	internal static unsafe void bbfw(void* p)
+	internal static unsafe void DeleteArray(void* p)
 	{
 		delete(p);
 	}
 
-	internal static unsafe void akcf(void* p)
+	internal static unsafe void OperatorDelete(void* p)
 	{
 		delete(p);
 	}
@@ -179,15 +179,15 @@ internal partial class Module1
 		bool locked = TryEnterLock();
 		try
 		{
-			ulong count = (ulong)((void**)ajds - (void**)ajdr);
-			if (count == ajdq)
+			ulong count = (ulong)((void**)__onexitend_m - (void**)__onexitbegin_m);
+			if (count == __exit_list_size)
 			{
-				ajdq *= 2;
-				ajdr = Marshal.ReAllocHGlobal((IntPtr)ajdr, (IntPtr)(long)(ajdq * 8)).ToPointer();
-				ajds = (void**)ajdr + count;
+				__exit_list_size *= 2;
+				__onexitbegin_m = Marshal.ReAllocHGlobal((IntPtr)__onexitbegin_m, (IntPtr)(long)(__exit_list_size * 8)).ToPointer();
+				__onexitend_m = (void**)__onexitbegin_m + count;
 			}
-			*(void**)ajds = f;
-			ajds = (void**)ajds + 1;
+			*(void**)__onexitend_m = f;
+			__onexitend_m = (void**)__onexitend_m + 1;
 			return 0;
 		}
 		finally
@@ -201,7 +201,7 @@ internal partial class Module1
 
 	internal static unsafe void _exit_callback()
 	{
-		RunExitList(ref ajdr, ref ajds);
+		RunExitList(ref __onexitbegin_m, ref __onexitend_m);
 	}
 
 	internal static unsafe void _app_exit_callback()
@@ -226,61 +226,61 @@ internal partial class Module1
 		end = null;
 	}
 
-	internal static bool bbbz()
+	internal static bool HasPerProcessInitializers()
 	{
 		return true;
 	}
 
-	internal static bool bbca()
+	internal static bool HasNativeInitializers()
 	{
 		return false;
 	}
 
-	internal static void bbcd()
+	internal static void InitializeDefaultDomain()
 	{
 		_initatexit_m();
 		_initatexit_app_domain();
 		RunInitializerTable();
-		ajbf = true;
+		perProcessInitialized = true;
 	}
 
-	internal static unsafe void bbcr(d.LanguageSupport* self)
+	internal static unsafe void InitializeModule(CrtImplementationDetails.LanguageSupport* self)
 	{
 		if (IsStartupPending())
 		{
 			ReportDefaultDomainFailure(self);
 		}
 		RegisterUnloadEvents(self);
-		ajbd = 1;
+		moduleEntered = 1;
 	}
 
-	internal static unsafe void bbcu()
+	internal static unsafe void UninitializeDefaultDomain()
 	{
 		RunExitCallbacks(null);
 	}
 
-	internal static unsafe void bbdh(object value)
+	internal static unsafe void SetLockObject(object value)
 	{
-		ajdu = GCHandle.ToIntPtr(GCHandle.Alloc(value)).ToPointer();
+		lockObjectHandle = GCHandle.ToIntPtr(GCHandle.Alloc(value)).ToPointer();
 	}
 
-	internal static object bbdi()
+	internal static object GetLockObject()
 	{
 		ValueType handle = GetStoredValue();
 		return (handle == null) ? null : ((GCHandle)handle).Target;
 	}
 
-	internal static unsafe void bbdj()
+	internal static unsafe void FreeLockObject()
 	{
-		if (ajdu != null)
+		if (lockObjectHandle != null)
 		{
-			GCHandle.FromIntPtr((IntPtr)ajdu).Free();
-			ajdu = null;
+			GCHandle.FromIntPtr((IntPtr)lockObjectHandle).Free();
+			lockObjectHandle = null;
 		}
 	}
 }
 
-namespace d
+namespace CrtImplementationDetails
 {
 	[NativeCppClass]
 	[DebugInfoInPDB]

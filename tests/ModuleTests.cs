@@ -7,8 +7,8 @@ public unsafe class ModuleTests
 	public void ModuleStartAndExit()
 	{
 		Assert.False(Module1.IsStartupPending());
-		Assert.Equal(1, Module1.ajbd);
-		Assert.Equal(51L, (void**)Module1.ajds - (void**)Module1.ajdr);
+		Assert.Equal(1, Module1.moduleEntered);
+		Assert.Equal(51L, (void**)Module1.__onexitend_m - (void**)Module1.__onexitbegin_m);
 
 		AppDomain domain = AppDomain.CreateDomain("exit", null, AppDomain.CurrentDomain.SetupInformation);
 		Environment.SetEnvironmentVariable("PROGRAM_EXIT_RAN", null);
@@ -34,7 +34,7 @@ public unsafe class ModuleTests
 		AppDomain domain = AppDomain.CreateDomain("load", null, AppDomain.CurrentDomain.SetupInformation);
 		try
 		{
-			domain.SetData("lock", (IntPtr)Module1.ajdu);
+			domain.SetData("lock", (IntPtr)Module1.lockObjectHandle);
 			domain.DoCallBack(LoadWithForeignLock);
 			Assert.Equal("The C++ module failed to load while attempting to initialize the default appdomain.\n", domain.GetData("message"));
 		}
@@ -47,10 +47,10 @@ public unsafe class ModuleTests
 	// the module's start is pending again while its exit-list lock handle belongs to another domain
 	private static void LoadWithForeignLock()
 	{
-		Module1.ajdu = ((IntPtr)AppDomain.CurrentDomain.GetData("lock")).ToPointer();
-		Module1.ajbf = false;
-		d.LanguageSupport* languageSupport = Module1.AllocateLanguageHandle(Native.New<d.LanguageSupport>());
-		d.ModuleLoadException exception = Assert.ThrowsAny<d.ModuleLoadException>(() => Module1.LoadNativeModule(languageSupport));
+		Module1.lockObjectHandle = ((IntPtr)AppDomain.CurrentDomain.GetData("lock")).ToPointer();
+		Module1.perProcessInitialized = false;
+		CrtImplementationDetails.LanguageSupport* languageSupport = Module1.AllocateLanguageHandle(Native.New<CrtImplementationDetails.LanguageSupport>());
+		CrtImplementationDetails.ModuleLoadException exception = Assert.ThrowsAny<CrtImplementationDetails.ModuleLoadException>(() => Module1.LoadNativeModule(languageSupport));
 		AppDomain.CurrentDomain.SetData("message", exception.Message);
 	}
 }

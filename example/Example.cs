@@ -14,12 +14,12 @@ internal static class Example
 		string[] fields = { "Z:", "\\\\server\\share", "user", "", "" };
 		for (int i = 0; i < fields.Length; i++)
 		{
-			Module1.bbff((ManagedString*)&first + i);
-			Module1.SetStringText((ManagedString*)&first + i, fields[i]);
+			Module1.ConstructString((CStringT*)&first + i);
+			Module1.SetStringText((CStringT*)&first + i, fields[i]);
 		}
 		MapDriveData.CopyFrom(&second, &first);
 		Console.WriteLine("a drive record and its copy are equal: {0}", Module1.MapDriveDataEquals(&first, &second) == 1);
-		Module1.SetStringText((ManagedString*)&second, "Y:");
+		Module1.SetStringText((CStringT*)&second, "Y:");
 		Console.WriteLine("after the copy maps Y: they are equal: {0}", Module1.MapDriveDataEquals(&first, &second) == 1);
 
 		byte[] elements = { 0, 4, (byte)'h', (byte)'o', (byte)'m', (byte)'e', 48, 2, 1, 0 };
@@ -30,10 +30,10 @@ internal static class Example
 			array[0] = (long)data;
 			array[1] = elements.Length;
 			array[2] = elements.Length;
-			ManagedString ssid;
-			Module1.bbff(&ssid);
+			CStringT ssid;
+			Module1.ConstructString(&ssid);
 			int found = Module1.CopySsidFromIe(&enumerator, &ssid);
-			Console.WriteLine("SSID read from the IE buffer: {0} (found: {1})", new string(Module1.bbfd((StringRefHeader*)&ssid)), found);
+			Console.WriteLine("SSID read from the IE buffer: {0} (found: {1})", new string(Module1.GetString((CSimpleStringT*)&ssid)), found);
 		}
 	}
 }

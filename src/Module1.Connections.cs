@@ -15,13 +15,13 @@ internal partial class Module1
 
 	internal static unsafe int IsRuleMarkUnset(CRuleCounterMark* self)
 	{
-		return !bbgc((ATL.StringRefHeader*)self) ? 1 : 0;
+		return !IsStringEmpty((ATL.CSimpleStringT*)self) ? 1 : 0;
 	}
 
-	internal static unsafe int IsRuleMarkMatching(CRuleCounterMark* self, ATL.ManagedString* strRuleUid)
+	internal static unsafe int IsRuleMarkMatching(CRuleCounterMark* self, ATL.CStringT* strRuleUid)
 	{
 		int result;
-		if (bbgc((ATL.StringRefHeader*)self) || bbjb((ATL.ManagedString*)self, bbfd((ATL.StringRefHeader*)strRuleUid)) != 0)
+		if (IsStringEmpty((ATL.CSimpleStringT*)self) || CompareString((ATL.CStringT*)self, GetString((ATL.CSimpleStringT*)strRuleUid)) != 0)
 		{
 			result = 0;
 		}
@@ -34,12 +34,12 @@ internal partial class Module1
 
 	internal static unsafe void ResetRuleMark(CRuleCounterMark* self)
 	{
-		bbhz((ATL.StringRefHeader*)self);
+		EmptyString((ATL.CSimpleStringT*)self);
 	}
 
-	internal static unsafe ATL.ManagedString* ToRuleUidPointer(CRuleCounterMark* self)
+	internal static unsafe ATL.CStringT* ToRuleUidPointer(CRuleCounterMark* self)
 	{
-		return (ATL.ManagedString*)self;
+		return (ATL.CStringT*)self;
 	}
 
 	internal static unsafe int IsCounterFlagSet(CRuleCounter* self, CRuleCounter.counterData_t* cd, uint nMask)
@@ -73,7 +73,7 @@ internal partial class Module1
 
 	internal static unsafe void ReleaseRuleMark(CRuleCounterMark* self)
 	{
-		bbfg((ATL.ManagedString*)self);
+		DestroyString((ATL.CStringT*)self);
 	}
 
 	internal static unsafe int IsCounterEnabled(CRuleCounter* self)
@@ -233,10 +233,10 @@ internal partial class Module1
 		return babs(hash);
 	}
 
-	internal static unsafe CArchive* WriteUnicodeString(CArchive* self, ATL.ManagedString* str)
+	internal static unsafe CArchive* WriteUnicodeString(CArchive* self, ATL.CStringT* str)
 	{
-		AfxWriteStringLength(self, (ulong)bbfe((ATL.StringRefHeader*)str), 1u);
-		bbjd(self, bbfd((ATL.StringRefHeader*)str), (uint)(bbfe((ATL.StringRefHeader*)str) * 2L));
+		AfxWriteStringLength(self, (ulong)GetStringLength((ATL.CSimpleStringT*)str), 1u);
+		bbjd(self, GetString((ATL.CSimpleStringT*)str), (uint)(GetStringLength((ATL.CSimpleStringT*)str) * 2L));
 		return self;
 	}
 
@@ -265,7 +265,7 @@ internal partial class Module1
 		void* ptr = malloc(nBytes);
 		if (ptr == null)
 		{
-			ajqd(-2147024882);
+			AtlThrow(-2147024882);
 		}
 		*(sbyte**)self = (sbyte*)ptr;
 	}
@@ -275,7 +275,7 @@ internal partial class Module1
 		void* ptr = malloc(nBytes);
 		if (ptr == null)
 		{
-			ajqd(-2147024882);
+			AtlThrow(-2147024882);
 		}
 		*(char**)self = (char*)ptr;
 	}
@@ -413,7 +413,7 @@ internal partial class Module1
 		return self;
 	}
 
-	internal static unsafe void GetShareInfoEntry(ShareInfoMap* self, __POSITION** rPosition, ATL.ManagedString* rKey, ShareInfo** rValue)
+	internal static unsafe void GetShareInfoEntry(ShareInfoMap* self, __POSITION** rPosition, ATL.CStringT* rKey, ShareInfo** rValue)
 	{
 		bbxk((CMapStringToPtr*)self, rPosition, rKey, (void**)rValue);
 	}
@@ -430,13 +430,13 @@ internal partial class Module1
 
 	internal static unsafe ScriptMgr.tagLAUNCH_SCRIPTS_THREAD_INFO* InitScriptThreadInfo(ScriptMgr.tagLAUNCH_SCRIPTS_THREAD_INFO* self)
 	{
-		bbff((ATL.ManagedString*)self);
+		ConstructString((ATL.CStringT*)self);
 		return self;
 	}
 
 	internal static unsafe void* DestroyScriptThreadInfo(ScriptMgr.tagLAUNCH_SCRIPTS_THREAD_INFO* self, uint flags)
 	{
-		bbfg((ATL.ManagedString*)self);
+		DestroyString((ATL.CStringT*)self);
 		if ((flags & 1) != 0)
 		{
 			delete(self);
@@ -446,7 +446,7 @@ internal partial class Module1
 
 	internal static unsafe void ReleaseScriptThreadInfo(ScriptMgr.tagLAUNCH_SCRIPTS_THREAD_INFO* self)
 	{
-		bbfg((ATL.ManagedString*)self);
+		DestroyString((ATL.CStringT*)self);
 	}
 
 	internal static unsafe void ClearMapDriveInfoMap(MapDriveInfoMap* self)
@@ -471,7 +471,7 @@ internal partial class Module1
 		bapl(self, pInfo, bStart, 3u);
 	}
 
-	internal static unsafe void GetMapDriveEntry(MapDriveInfoMap* self, __POSITION** rPosition, ATL.ManagedString* rKey, MapDriveInfo** rValue)
+	internal static unsafe void GetMapDriveEntry(MapDriveInfoMap* self, __POSITION** rPosition, ATL.CStringT* rKey, MapDriveInfo** rValue)
 	{
 		bbxk((CMapStringToPtr*)self, rPosition, rKey, (void**)rValue);
 	}
@@ -551,7 +551,7 @@ internal partial class Module1
 		return (PolicyMgr.ADAPTER_IP_TIMEOUT_TAG**)bbov((CMapStringToPtr*)self, key);
 	}
 
-	internal static unsafe void GetAdapterTimeoutEntry(AdapterTimeoutMap* self, __POSITION** rPosition, ATL.ManagedString* rKey, PolicyMgr.ADAPTER_IP_TIMEOUT_TAG** rValue)
+	internal static unsafe void GetAdapterTimeoutEntry(AdapterTimeoutMap* self, __POSITION** rPosition, ATL.CStringT* rKey, PolicyMgr.ADAPTER_IP_TIMEOUT_TAG** rValue)
 	{
 		bbxk((CMapStringToPtr*)self, rPosition, rKey, (void**)rValue);
 	}

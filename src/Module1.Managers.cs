@@ -30,7 +30,7 @@ internal partial class Module1
 		}
 		ClearMemory(self, sizeof(ActionRecord));
 		*(CRuntimeClass**)self = actionRecordClass;
-		bbff((ManagedString*)((byte*)self + 8));
+		ConstructString((CStringT*)((byte*)self + 8));
 		actionRecords.Add((IntPtr)self);
 		return self;
 	}
@@ -39,7 +39,7 @@ internal partial class Module1
 	{
 		foreach (IntPtr record in actionRecords)
 		{
-			if (bbjb((ManagedString*)((byte*)record + 8), (char*)hash) == 0)
+			if (CompareString((CStringT*)((byte*)record + 8), (char*)hash) == 0)
 			{
 				return (ActionRecord*)record;
 			}

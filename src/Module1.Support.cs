@@ -55,21 +55,21 @@ internal partial class Module1
 		return 1;
 	}
 
-	internal static unsafe void axjw(Registry* self, ManagedString* path, byte* data, uint size)
+	internal static unsafe void axjw(Registry* self, CStringT* path, byte* data, uint size)
 	{
 		string valueName;
-		string keyName = RegistryKeyName(new string(bbfd((StringRefHeader*)path)), out valueName);
+		string keyName = RegistryKeyName(new string(GetString((CSimpleStringT*)path)), out valueName);
 		byte[] value = new byte[size];
 		Marshal.Copy((IntPtr)data, value, 0, (int)size);
 		Microsoft.Win32.Registry.SetValue(keyName, valueName, value, Microsoft.Win32.RegistryValueKind.Binary);
 	}
 
-	internal static unsafe void ConvertWideToTString(char* p, int nChars, ManagedString* str)
+	internal static unsafe void ConvertWideToTString(char* p, int nChars, CStringT* str)
 	{
 		SetStringText(str, p, nChars);
 	}
 
-	internal static unsafe void ConvertByteToTString(byte* p, int nBytes, ManagedString* str)
+	internal static unsafe void ConvertByteToTString(byte* p, int nBytes, CStringT* str)
 	{
 		SetStringText(str, Encoding.Default.GetString(p, nBytes));
 	}
@@ -125,23 +125,23 @@ internal partial class Module1
 
 	internal static unsafe int ayvc(CWlNet* self, CWlNet* rhs)
 	{
-		return (CompareRecordFields((ManagedString*)self, (ManagedString*)rhs, 1) == 0) ? 1 : 0;
+		return (CompareRecordFields((CStringT*)self, (CStringT*)rhs, 1) == 0) ? 1 : 0;
 	}
 
 	internal static unsafe int ayvd(CWlNet* self, CWlNet* rhs)
 	{
-		return (CompareRecordFields((ManagedString*)self + 1, (ManagedString*)rhs + 1, 1) == 0) ? 1 : 0;
+		return (CompareRecordFields((CStringT*)self + 1, (CStringT*)rhs + 1, 1) == 0) ? 1 : 0;
 	}
 
 	internal static unsafe int azal(DPTNode* self, DPTNode* rhs)
 	{
-		return CompareRecordFields((ManagedString*)self, (ManagedString*)rhs, 1);
+		return CompareRecordFields((CStringT*)self, (CStringT*)rhs, 1);
 	}
 
-	internal static unsafe void azje(CStrEncList* self, ManagedString* str)
+	internal static unsafe void azje(CStrEncList* self, CStringT* str)
 	{
-		ManagedString* copy = (ManagedString*)@new((ulong)sizeof(ManagedString));
-		bbff(copy, str);
+		CStringT* copy = (CStringT*)@new((ulong)sizeof(CStringT));
+		ConstructString(copy, str);
 		bbon((CPtrList*)self, copy);
 	}
 
@@ -160,7 +160,7 @@ internal partial class Module1
 
 	internal static unsafe void bbxu(tagACTION_ATTRIBUTE_ST* self)
 	{
-		DestroyRecordFields((ManagedString*)self, 2);
+		DestroyRecordFields((CStringT*)self, 2);
 	}
 
 	internal static unsafe void azhb(cjh* self)

@@ -50,12 +50,12 @@ internal partial class Module1
 
 	internal static unsafe void DestroyAt(std.hby* _Alval, std.hbp* _Pdest)
 	{
-		bbfg((ManagedString*)_Pdest);
+		DestroyString((CStringT*)_Pdest);
 	}
 
-	internal static unsafe ManagedString* CastToAtlObject(std.hbp* _Val)
+	internal static unsafe CStringT* CastToAtlObject(std.hbp* _Val)
 	{
-		return (ManagedString*)_Val;
+		return (CStringT*)_Val;
 	}
 
 	internal static unsafe void SwapBytes(sbyte* _Left, sbyte* _Right)
@@ -67,7 +67,7 @@ internal partial class Module1
 
 	internal static unsafe void DestroyPointer(std.hby* self, std.hbp* _Ptr)
 	{
-		bbfg((ManagedString*)_Ptr);
+		DestroyString((CStringT*)_Ptr);
 	}
 
 	internal static unsafe std._Nonscalar_ptr_iterator_tag MakeIteratorTag(ProcessItem* first, ProcessItem* last)
@@ -83,12 +83,12 @@ internal partial class Module1
 
 	internal static unsafe void DestroyElement(std.hbp* _Ptr)
 	{
-		bbfg((ManagedString*)_Ptr);
+		DestroyString((CStringT*)_Ptr);
 	}
 
 	internal static unsafe void* DestroyAndFree(std.hbp* self, uint flags)
 	{
-		bbfg((ManagedString*)self);
+		DestroyString((CStringT*)self);
 		if ((flags & 1) != 0)
 		{
 			delete((void*)self);
@@ -98,12 +98,12 @@ internal partial class Module1
 
 	internal static unsafe void DestroyValue(std.hbp* self)
 	{
-		bbfg((ManagedString*)self);
+		DestroyString((CStringT*)self);
 	}
 
 	internal static unsafe void DestroyBuffer(std.hcc* self)
 	{
-		bbfg((ManagedString*)self);
+		DestroyString((CStringT*)self);
 	}
 
 	internal static unsafe void RegisterConfigurePageExitHandler()
@@ -337,12 +337,12 @@ internal partial class Module1
 
 	internal static unsafe void DestroyKeyObject(std.hla* self)
 	{
-		bbfg((ManagedString*)self);
+		DestroyString((CStringT*)self);
 	}
 
 	internal static unsafe void DestroyStateObject(std.hlb* self)
 	{
-		bbfg((ManagedString*)self);
+		DestroyString((CStringT*)self);
 	}
 
 	internal static unsafe std.hby* PassThroughAllocator(std.hby* self)
@@ -372,7 +372,7 @@ internal partial class Module1
 		return self;
 	}
 
-	internal static unsafe ManagedString* PassThroughAtlObject(ManagedString* _Arg)
+	internal static unsafe CStringT* PassThroughAtlObject(CStringT* _Arg)
 	{
 		return _Arg;
 	}
@@ -469,14 +469,14 @@ internal partial class Module1
 		bbhc(inStr);
 	}
 
-	internal static unsafe __POSITION* AddTailElement(hpv* self, ManagedString* newElement)
+	internal static unsafe __POSITION* AddTailElement(hpv* self, CStringT* newElement)
 	{
 		return bbon((CPtrList*)self, (void*)newElement);
 	}
 
-	internal static unsafe ManagedString* RemoveHeadElement(ContextBlockB* self)
+	internal static unsafe CStringT* RemoveHeadElement(ContextBlockB* self)
 	{
-		return (ManagedString*)bbun((CPtrList*)self);
+		return (CStringT*)bbun((CPtrList*)self);
 	}
 
 	internal static unsafe void ClearList(ContextBlockB* self)
@@ -578,12 +578,12 @@ internal partial class Module1
 		_atexit_m((delegate*<void>)(&axjf));
 	}
 
-	internal static unsafe void SetRegistryStringValue(Registry* self, ManagedString* path, ManagedString* value)
+	internal static unsafe void SetRegistryStringValue(Registry* self, CStringT* path, CStringT* value)
 	{
-		int length = bbfe((StringRefHeader*)value);
-		char* lpsz = bbgb((StringRefHeader*)value, length);
+		int length = GetStringLength((CSimpleStringT*)value);
+		char* lpsz = GetStringBuffer((CSimpleStringT*)value, length);
 		axjw(self, path, (byte*)lpsz, (uint)((length + 1) * 2L));
-		bbgd((StringRefHeader*)value, length);
+		ReleaseStringBuffer((CSimpleStringT*)value, length);
 	}
 
 	internal static unsafe void RegisterStaticCleanup9()
@@ -978,11 +978,11 @@ internal partial class Module1
 
 	internal static unsafe tagADAPTER_PARAM_VAL* InitAdapterParamValue(tagADAPTER_PARAM_VAL* self)
 	{
-		bbff((ManagedString*)self);
+		ConstructString((CStringT*)self);
 		return self;
 	}
 
-	internal static unsafe void GetNextAdapterParam(ivs* self, __POSITION** rPosition, ManagedString* rKey, tagADAPTER_PARAM_VAL** rValue)
+	internal static unsafe void GetNextAdapterParam(ivs* self, __POSITION** rPosition, CStringT* rKey, tagADAPTER_PARAM_VAL** rValue)
 	{
 		bbxk((CMapStringToPtr*)self, rPosition, rKey, (void**)rValue);
 	}
@@ -1135,15 +1135,15 @@ internal partial class Module1
 		return (uint)value;
 	}
 
-	internal static unsafe int CopySsidFromIe(IEEnumerator* self, ManagedString* ssid)
+	internal static unsafe int CopySsidFromIe(IEEnumerator* self, CStringT* ssid)
 	{
 		sbyte* ptr = ayxh(self);
 		if (ptr == null)
 		{
-			bbhz((StringRefHeader*)ssid);
+			EmptyString((CSimpleStringT*)ssid);
 			return 0;
 		}
-		bbge((ManagedString*)ssid, ptr);
+		AssignAnsiString((CStringT*)ssid, ptr);
 		DeleteArray((void*)ptr);
 		return 1;
 	}
@@ -1168,9 +1168,9 @@ internal partial class Module1
 		return azal(self, rhs);
 	}
 
-	internal static unsafe void ConvertNameToTString(DPTNode* self, int nBytes, byte* pName, ManagedString* strName)
+	internal static unsafe void ConvertNameToTString(DPTNode* self, int nBytes, byte* pName, CStringT* strName)
 	{
-		bbhz((StringRefHeader*)strName);
+		EmptyString((CSimpleStringT*)strName);
 		if (nBytes > 0)
 		{
 			if (IsTextUnicode((void*)pName, nBytes, null) != 0)
@@ -1299,7 +1299,7 @@ internal partial class Module1
 		_atexit_m((delegate*<void>)(&aziz));
 	}
 
-	internal static unsafe void AddStrEncEntry(CStrEncList* self, ManagedString* strEnc)
+	internal static unsafe void AddStrEncEntry(CStrEncList* self, CStringT* strEnc)
 	{
 		azje(self, strEnc);
 	}

@@ -1,4 +1,4 @@
-// Stand-in for ATL (atlsimpstr.h, atltime.h): the CString (ATL.ManagedString over ATL.StringRefHeader), the
+// Stand-in for ATL (atlsimpstr.h, atltime.h): the CString (ATL.CStringT over ATL.CSimpleStringT), the
 // buffer handles, CTime, CTimeSpan and AtlThrow.
 // A CString points at the characters of a native block that holds the length and the capacity in front of
 // them and a terminating 0; an empty one points at one shared empty block.
@@ -15,7 +15,7 @@ namespace ATL
 	[DebugInfoInPDB]
 	[MiscellaneousBits(64)]
 	[StructLayout(LayoutKind.Sequential, Size = 8)]
-	internal struct StringRefHeader
+	internal struct CSimpleStringT
 	{
 		private long data;
 	}
@@ -79,14 +79,14 @@ internal partial class Module1
 		}
 	}
 
-	internal static unsafe void SetStringText(ManagedString* self, char* text, int length)
+	internal static unsafe void SetStringText(CStringT* self, char* text, int length)
 	{
-		char* buffer = bbgb((StringRefHeader*)self, length);
+		char* buffer = GetStringBuffer((CSimpleStringT*)self, length);
 		Buffer.MemoryCopy(text, buffer, length * 2L, length * 2L);
-		bbgd((StringRefHeader*)self, length);
+		ReleaseStringBuffer((CSimpleStringT*)self, length);
 	}
 
-	internal static unsafe void SetStringText(ManagedString* self, string text)
+	internal static unsafe void SetStringText(CStringT* self, string text)
 	{
 		fixed (char* chars = text)
 		{
@@ -94,49 +94,49 @@ internal partial class Module1
 		}
 	}
 
-	internal static unsafe void bbff(ManagedString* self)
+	internal static unsafe void ConstructString(CStringT* self)
 	{
 		*(char**)self = atlEmptyString;
 	}
 
-	internal static unsafe void bbff(ManagedString* target, ManagedString* source)
+	internal static unsafe void ConstructString(CStringT* target, CStringT* source)
 	{
-		bbff(target);
-		SetStringText(target, bbfd((StringRefHeader*)source), bbfe((StringRefHeader*)source));
+		ConstructString(target);
+		SetStringText(target, GetString((CSimpleStringT*)source), GetStringLength((CSimpleStringT*)source));
 	}
 
-	internal static unsafe void bbfg(ManagedString* self)
+	internal static unsafe void DestroyString(CStringT* self)
 	{
 		FreeStringData(*(char**)self);
 	}
 
-	internal static unsafe bool bbgc(StringRefHeader* self)
+	internal static unsafe bool IsStringEmpty(CSimpleStringT* self)
 	{
-		return bbfe(self) == 0;
+		return GetStringLength(self) == 0;
 	}
 
-	internal static unsafe int bbfe(StringRefHeader* self)
+	internal static unsafe int GetStringLength(CSimpleStringT* self)
 	{
 		return ((int*)*(char**)self)[-2];
 	}
 
-	internal static unsafe char* bbfd(StringRefHeader* self)
+	internal static unsafe char* GetString(CSimpleStringT* self)
 	{
 		return *(char**)self;
 	}
 
-	internal static unsafe void bbhz(StringRefHeader* self)
+	internal static unsafe void EmptyString(CSimpleStringT* self)
 	{
 		FreeStringData(*(char**)self);
-		bbff((ManagedString*)self);
+		ConstructString((CStringT*)self);
 	}
 
-	internal static unsafe int bbjb(ManagedString* self, char* psz)
+	internal static unsafe int CompareString(CStringT* self, char* psz)
 	{
-		return string.CompareOrdinal(new string(bbfd((StringRefHeader*)self)), new string(psz));
+		return string.CompareOrdinal(new string(GetString((CSimpleStringT*)self)), new string(psz));
 	}
 
-	internal static unsafe char* bbgb(StringRefHeader* self, int n)
+	internal static unsafe char* GetStringBuffer(CSimpleStringT* self, int n)
 	{
 		char* chars = *(char**)self;
 		int* header = (int*)chars - 2;
@@ -152,7 +152,7 @@ internal partial class Module1
 		return chars;
 	}
 
-	internal static unsafe void bbgd(StringRefHeader* self, int n)
+	internal static unsafe void ReleaseStringBuffer(CSimpleStringT* self, int n)
 	{
 		char* chars = *(char**)self;
 		if (n == -1)
@@ -163,13 +163,13 @@ internal partial class Module1
 		chars[n] = '\0';
 	}
 
-	internal static unsafe ManagedString* bbge(ManagedString* self, sbyte* psz)
+	internal static unsafe CStringT* AssignAnsiString(CStringT* self, sbyte* psz)
 	{
 		SetStringText(self, new string(psz));
 		return self;
 	}
 
-	internal static void ajqd(int hr)
+	internal static void AtlThrow(int hr)
 	{
 		if (hr == -2147024882)
 		{

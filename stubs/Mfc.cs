@@ -279,7 +279,7 @@ internal partial class Module1
 		void*** link = (void***)self;
 		for (; *link != null; link = (void***)*link)
 		{
-			if (bbjb((ManagedString*)(*link + 1), key) == 0)
+			if (CompareString((CStringT*)(*link + 1), key) == 0)
 			{
 				return *link + 2;
 			}
@@ -290,8 +290,8 @@ internal partial class Module1
 		}
 		void** entry = (void**)@new(24uL);
 		entry[0] = null;
-		bbff((ManagedString*)(entry + 1));
-		SetStringText((ManagedString*)(entry + 1), new string(key));
+		ConstructString((CStringT*)(entry + 1));
+		SetStringText((CStringT*)(entry + 1), new string(key));
 		entry[2] = null;
 		*link = entry;
 		((long*)self)[1]++;
@@ -320,7 +320,7 @@ internal partial class Module1
 		while (entry != null)
 		{
 			void** next = (void**)entry[0];
-			bbfg((ManagedString*)(entry + 1));
+			DestroyString((CStringT*)(entry + 1));
 			delete(entry);
 			entry = next;
 		}
@@ -328,11 +328,11 @@ internal partial class Module1
 		((long*)self)[1] = 0L;
 	}
 
-	internal static unsafe void bbxk(CMapStringToPtr* self, __POSITION** pos, ManagedString* key, void** value)
+	internal static unsafe void bbxk(CMapStringToPtr* self, __POSITION** pos, CStringT* key, void** value)
 	{
 		void** entry = (*pos == (__POSITION*)(-1)) ? *(void***)self : (void**)*pos;
-		ManagedString* entryKey = (ManagedString*)(entry + 1);
-		SetStringText(key, bbfd((StringRefHeader*)entryKey), bbfe((StringRefHeader*)entryKey));
+		CStringT* entryKey = (CStringT*)(entry + 1);
+		SetStringText(key, GetString((CSimpleStringT*)entryKey), GetStringLength((CSimpleStringT*)entryKey));
 		*value = entry[2];
 		*pos = (__POSITION*)entry[0];
 	}

@@ -246,7 +246,7 @@ internal partial class Module1
 		node[0] = null;
 		node[1] = null;
 		node[2] = null;
-		bbff((ManagedString*)(node + 3), (ManagedString*)val);
+		ConstructString((CStringT*)(node + 3), (CStringT*)val);
 		return (std.hbs._Node*)node;
 	}
 
@@ -254,14 +254,14 @@ internal partial class Module1
 	{
 		void** parent = null;
 		void*** link = (void***)self;
-		char* key = bbfd((StringRefHeader*)((void**)node + 3));
+		char* key = GetString((CSimpleStringT*)((void**)node + 3));
 		while (*link != null)
 		{
 			parent = *link;
-			int order = bbjb((ManagedString*)(parent + 3), key);
+			int order = CompareString((CStringT*)(parent + 3), key);
 			if (order == 0)
 			{
-				bbfg((ManagedString*)((void**)node + 3));
+				DestroyString((CStringT*)((void**)node + 3));
 				delete(node);
 				*(void**)result = parent;
 				((byte*)result)[8] = 0;

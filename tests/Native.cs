@@ -18,10 +18,10 @@ internal static unsafe class Native
 	// an object whose fields are CStrings holding the texts
 	public static T* Strings<T>(params string[] texts) where T : unmanaged
 	{
-		ManagedString* fields = (ManagedString*)New<T>(System.Math.Max(sizeof(T), texts.Length * 8));
+		CStringT* fields = (CStringT*)New<T>(System.Math.Max(sizeof(T), texts.Length * 8));
 		for (int i = 0; i < texts.Length; i++)
 		{
-			Module1.bbff(fields + i);
+			Module1.ConstructString(fields + i);
 			Module1.SetStringText(fields + i, texts[i]);
 		}
 		return (T*)fields;
@@ -29,6 +29,6 @@ internal static unsafe class Native
 
 	public static string Text(void* str)
 	{
-		return new string(Module1.bbfd((StringRefHeader*)str));
+		return new string(Module1.GetString((CSimpleStringT*)str));
 	}
 }

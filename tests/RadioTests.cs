@@ -66,7 +66,7 @@ public unsafe class RadioTests
 		AdapterInfo* a = Native.Strings<AdapterInfo>("eth0", "wired", "", "", "1");
 		AdapterInfo* b = Native.Strings<AdapterInfo>("", "", "", "", "");
 		Assert.True(Module1.AssignAdapterInfo(b, a) == b);
-		Assert.Equal(0, Module1.CompareRecordFields((ManagedString*)a, (ManagedString*)b, 5));
+		Assert.Equal(0, Module1.CompareRecordFields((CStringT*)a, (CStringT*)b, 5));
 	}
 
 	// information elements (id, length, data) in the CByteArray at the start of the object
@@ -87,7 +87,7 @@ public unsafe class RadioTests
 	public void WirelessNetworks()
 	{
 		IEEnumerator* ies = WithElements<IEEnumerator>(1, 1, 0x82, 0, 4, (byte)'h', (byte)'o', (byte)'m', (byte)'e');
-		ManagedString* ssid = Native.Strings<ManagedString>("old");
+		CStringT* ssid = Native.Strings<CStringT>("old");
 		Assert.Equal(1, Module1.CopySsidFromIe(ies, ssid));
 		Assert.Equal("home", Native.Text(ssid));
 
@@ -107,7 +107,7 @@ public unsafe class RadioTests
 	public void MissingSsidEmptiesTheString()
 	{
 		IEEnumerator* ies = WithElements<IEEnumerator>(1, 1, 0x82);
-		ManagedString* ssid = Native.Strings<ManagedString>("old");
+		CStringT* ssid = Native.Strings<CStringT>("old");
 		Assert.Equal(0, Module1.CopySsidFromIe(ies, ssid));
 		Assert.Equal("", Native.Text(ssid));
 		Module1.ClearByteArray(ies);

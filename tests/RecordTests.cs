@@ -25,11 +25,11 @@ public unsafe class RecordTests
 		// IsRuleMarkUnset answers 1 while the mark holds a uid, as its first-commit body does
 		CRuleCounterMark* mark = Native.Strings<CRuleCounterMark>("uid-1");
 		Assert.Equal(1, Module1.IsRuleMarkUnset(mark));
-		Assert.Equal(1, Module1.IsRuleMarkMatching(mark, Native.Strings<ManagedString>("uid-1")));
-		Assert.Equal(0, Module1.IsRuleMarkMatching(mark, Native.Strings<ManagedString>("uid-2")));
+		Assert.Equal(1, Module1.IsRuleMarkMatching(mark, Native.Strings<CStringT>("uid-1")));
+		Assert.Equal(0, Module1.IsRuleMarkMatching(mark, Native.Strings<CStringT>("uid-2")));
 
 		StringPtrMap* marks = Native.New<StringPtrMap>();
-		*Module1.bbov((CMapStringToPtr*)marks, Module1.bbfd((StringRefHeader*)Module1.ToRuleUidPointer(mark))) = mark;
+		*Module1.bbov((CMapStringToPtr*)marks, Module1.GetString((CSimpleStringT*)Module1.ToRuleUidPointer(mark))) = mark;
 		CRuleCounterMark* found = null;
 		fixed (char* uid = "uid-1")
 		{
@@ -46,7 +46,7 @@ public unsafe class RecordTests
 		CRuleCounterMark* mark = Native.Strings<CRuleCounterMark>("uid-1");
 		Module1.ResetRuleMark(mark);
 		Assert.Equal(0, Module1.IsRuleMarkUnset(mark));
-		Assert.Equal(0, Module1.IsRuleMarkMatching(mark, Native.Strings<ManagedString>("")));
+		Assert.Equal(0, Module1.IsRuleMarkMatching(mark, Native.Strings<CStringT>("")));
 		Module1.ReleaseRuleMark(mark);
 	}
 
@@ -64,7 +64,7 @@ public unsafe class RecordTests
 		Assert.True(Module1.AssignShareInfo(share, Record<ShareInfo>()) == share);
 		Assert.Equal(1, Module1.ShareInfoEquals(Record<ShareInfo>(), share));
 		Assert.True(Module1.AssignShareInfo(share, share) == share);
-		Assert.Equal("note", Native.Text((ManagedString*)share + 4));
+		Assert.Equal("note", Native.Text((CStringT*)share + 4));
 
 		VPNInfo* vpn = Record<VPNInfo>("other");
 		Assert.Equal(0, Module1.VpnInfoEquals(Record<VPNInfo>(), vpn));
@@ -88,12 +88,12 @@ public unsafe class RecordTests
 		MapDriveData.Release(data);
 		PeerInfoDisplayList.ColumnSpec* column = Native.New<PeerInfoDisplayList.ColumnSpec>();
 		PeerInfoDisplayList.ColumnSpec.CopyFrom(column, Native.Strings<PeerInfoDisplayList.ColumnSpec>("Name", "120"));
-		Assert.Equal("120", Native.Text((ManagedString*)column + 1));
+		Assert.Equal("120", Native.Text((CStringT*)column + 1));
 		PeerInfoDisplayList.ColumnSpec.Release(column);
-		ManagedString* text = Native.New<ManagedString>();
-		ManagedString.CopyFrom(text, Native.Strings<ManagedString>("copied"));
+		CStringT* text = Native.New<CStringT>();
+		CStringT.CopyFrom(text, Native.Strings<CStringT>("copied"));
 		Assert.Equal("copied", Native.Text(text));
-		ManagedString.Release(text);
+		CStringT.Release(text);
 	}
 
 	[Fact]
@@ -108,13 +108,13 @@ public unsafe class RecordTests
 			}
 		}
 		__POSITION* position = (__POSITION*)(-1);
-		ManagedString* key2 = Native.Strings<ManagedString>("");
+		CStringT* key2 = Native.Strings<CStringT>("");
 		string walked = "";
 		while (position != null)
 		{
 			ShareInfo* share;
 			Module1.GetShareInfoEntry(shares, &position, key2, &share);
-			walked += Native.Text(key2) + "=" + Native.Text((ManagedString*)share + 4) + ";";
+			walked += Native.Text(key2) + "=" + Native.Text((CStringT*)share + 4) + ";";
 		}
 		Assert.Equal("docs=docs;music=music;photos=photos;", walked);
 		Module1.ClearShareInfoMap(shares);
@@ -176,7 +176,7 @@ public unsafe class RecordTests
 	public void PointerLists()
 	{
 		hpv* list = Native.New<hpv>();
-		ManagedString* first = Native.Strings<ManagedString>("first"), second = Native.Strings<ManagedString>("second");
+		CStringT* first = Native.Strings<CStringT>("first"), second = Native.Strings<CStringT>("second");
 		Module1.AddTailElement(list, first);
 		Module1.AddTailElement(list, second);
 		Assert.True(Module1.RemoveHeadElement((ContextBlockB*)list) == first);
@@ -191,13 +191,13 @@ public unsafe class RecordTests
 		string order = "";
 		while (((long*)rules)[2] != 0)
 		{
-			order += Native.Text((ManagedString*)Module1.RemoveHeadElement((ContextBlockB*)rules) + 4);
+			order += Native.Text((CStringT*)Module1.RemoveHeadElement((ContextBlockB*)rules) + 4);
 		}
 		Assert.Equal("cabc", order);
 
 		CStrEncList* encoded = Native.New<CStrEncList>();
 		Module1.AddStrEncEntry(encoded, first);
-		ManagedString* entry = Module1.RemoveHeadElement((ContextBlockB*)encoded);
+		CStringT* entry = Module1.RemoveHeadElement((ContextBlockB*)encoded);
 		Assert.True(entry != first);
 		Assert.Equal("first", Native.Text(entry));
 
@@ -212,7 +212,7 @@ public unsafe class RecordTests
 	public void ActionRecords()
 	{
 		CObject* record = Module1.CreateActionRecord();
-		Module1.SetStringText((ManagedString*)((byte*)record + 8), "a1b2");
+		Module1.SetStringText((CStringT*)((byte*)record + 8), "a1b2");
 		fixed (char* hash = "a1b2")
 		{
 			Assert.True(Module1.FindActionRecord((ushort*)hash) == record);
@@ -225,7 +225,7 @@ public unsafe class RecordTests
 		CArchive* archive = Native.New<CArchive>();
 		Assert.True(Module1.SerializeObject(archive, record) == archive);
 		Module1.SerializeObject(archive, null);
-		Module1.WriteUnicodeString(archive, Native.Strings<ManagedString>("ab"));
+		Module1.WriteUnicodeString(archive, Native.Strings<CStringT>("ab"));
 		byte[] written = new byte[((long*)archive)[1]];
 		System.Runtime.InteropServices.Marshal.Copy((System.IntPtr)(*(byte**)archive), written, 0, written.Length);
 		Assert.Equal(new byte[] { 12, 0, (byte)'A', (byte)'c', (byte)'t', (byte)'i', (byte)'o', (byte)'n', (byte)'R', (byte)'e', (byte)'c', (byte)'o', (byte)'r', (byte)'d', 0, 0, 0xFF, 0xFE, 0xFF, 2, (byte)'a', 0, (byte)'b', 0 }, written);
@@ -274,9 +274,9 @@ public unsafe class RecordTests
 
 		std.hbk* keys = Native.New<std.hbk>();
 		std.hlc first, again, other;
-		Module1.InsertKeyAt(keys, &first, (std.hla*)Native.Strings<ManagedString>("svchost.exe"));
-		Module1.InsertKeyAt(keys, &other, (std.hla*)Native.Strings<ManagedString>("explorer.exe"));
-		Module1.InsertKeyAt(keys, &again, (std.hla*)Native.Strings<ManagedString>("svchost.exe"));
+		Module1.InsertKeyAt(keys, &first, (std.hla*)Native.Strings<CStringT>("svchost.exe"));
+		Module1.InsertKeyAt(keys, &other, (std.hla*)Native.Strings<CStringT>("explorer.exe"));
+		Module1.InsertKeyAt(keys, &again, (std.hla*)Native.Strings<CStringT>("svchost.exe"));
 		Assert.Equal(new byte[] { 1, 1, 0 }, new[] { ((byte*)&first)[8], ((byte*)&other)[8], ((byte*)&again)[8] });
 		Assert.Equal(2L, ((long*)keys)[1]);
 		Assert.True(*(void**)&again == *(void**)&first);

@@ -69,7 +69,7 @@ public unsafe class RuntimeTests
 	[Fact]
 	public void NamesConvertFromUtf16AndAnsi()
 	{
-		ManagedString* name = Native.Strings<ManagedString>("old");
+		CStringT* name = Native.Strings<CStringT>("old");
 		fixed (byte* wide = Encoding.Unicode.GetBytes("Büro-PC"), ansi = Encoding.Default.GetBytes("Büro-PC"))
 		{
 			Module1.ConvertNameToTString(null, 14, wide, name);
@@ -102,7 +102,7 @@ public unsafe class RuntimeTests
 	public void RegistryAndFiles()
 	{
 		string key = "Software\\ProgramTests\\Profile" + Guid.NewGuid().ToString("N");
-		Module1.SetRegistryStringValue(null, Native.Strings<ManagedString>(key), Native.Strings<ManagedString>("home"));
+		Module1.SetRegistryStringValue(null, Native.Strings<CStringT>(key), Native.Strings<CStringT>("home"));
 		char* value = stackalloc char[8];
 		uint size = 16;
 		fixed (char* path = key)

@@ -8,20 +8,20 @@ namespace ATL
 	[StructLayout(LayoutKind.Sequential, Size = 8)]
 	[MiscellaneousBits(64)]
 	[DebugInfoInPDB]
-	internal struct ManagedString
+	internal struct CStringT
 	{
 		private long data;
 
 		[SpecialName]
-		public static unsafe void CopyFrom(ManagedString* target, ManagedString* source)
+		public static unsafe void CopyFrom(CStringT* target, CStringT* source)
 		{
-			Module1.bbff(target, source);
+			Module1.ConstructString(target, source);
 		}
 
 		[SpecialName]
-		public static unsafe void Release(ManagedString* value)
+		public static unsafe void Release(CStringT* value)
 		{
-			Module1.bbfg(value);
+			Module1.DestroyString(value);
 		}
 	}
 }

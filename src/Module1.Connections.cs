@@ -68,7 +68,7 @@ internal partial class Module1
 
 	internal static unsafe void ClearPointerMap(StringPtrMap* self)
 	{
-		bbow((CMapStringToPtr*)self);
+		StringMapRemoveAll((CMapStringToPtr*)self);
 	}
 
 	internal static unsafe void ReleaseRuleMark(CRuleCounterMark* self)
@@ -88,7 +88,7 @@ internal partial class Module1
 
 	internal static unsafe int TryLookupRuleMark(StringPtrMap* self, char* key, CRuleCounterMark** rValue)
 	{
-		return bbou((CMapStringToPtr*)self, key, (void**)rValue);
+		return StringMapLookup((CMapStringToPtr*)self, key, (void**)rValue);
 	}
 
 	internal static unsafe void RegisterRuleCounterShutdown()
@@ -188,7 +188,7 @@ internal partial class Module1
 
 	internal static unsafe CArchive* SerializeObject(CArchive* ar, CObject* pOb)
 	{
-		bbyj(ar, pOb);
+		ArchiveWriteObject(ar, pOb);
 		return ar;
 	}
 
@@ -225,7 +225,7 @@ internal partial class Module1
 
 	internal static unsafe CRuntimeClass* GetActionRuntimeClass()
 	{
-		return bbyl();
+		return GetObjectRuntimeClass();
 	}
 
 	internal static unsafe ActionRecord* FindActionRecord(ushort* hash)
@@ -236,7 +236,7 @@ internal partial class Module1
 	internal static unsafe CArchive* WriteUnicodeString(CArchive* self, ATL.CStringT* str)
 	{
 		AfxWriteStringLength(self, (ulong)GetStringLength((ATL.CSimpleStringT*)str), 1u);
-		bbjd(self, GetString((ATL.CSimpleStringT*)str), (uint)(GetStringLength((ATL.CSimpleStringT*)str) * 2L));
+		ArchiveWrite(self, GetString((ATL.CSimpleStringT*)str), (uint)(GetStringLength((ATL.CSimpleStringT*)str) * 2L));
 		return self;
 	}
 
@@ -301,7 +301,7 @@ internal partial class Module1
 
 	internal static unsafe void ShutdownEventThread(CEvGTh* self)
 	{
-		bbyq((CWinThread*)self);
+		ExitThreadInstance((CWinThread*)self);
 	}
 
 	internal static unsafe void OnEventThreadQuit(CEvGTh* self, ulong wParam, long lParam)
@@ -337,7 +337,7 @@ internal partial class Module1
 
 	internal static unsafe CRuntimeClass* GetConnMgrRuntimeClass()
 	{
-		return bbyt();
+		return GetWinThreadRuntimeClass();
 	}
 
 	internal static unsafe void OnConnMgrThreadQuit(ConnMgrThread* self, ulong wParam, long lParam)
@@ -389,7 +389,7 @@ internal partial class Module1
 
 	internal static unsafe void ClearShareInfoMap(ShareInfoMap* self)
 	{
-		bbow((CMapStringToPtr*)self);
+		StringMapRemoveAll((CMapStringToPtr*)self);
 	}
 
 	internal static unsafe int IsShareManagerReady(ShareMgr* self)
@@ -415,7 +415,7 @@ internal partial class Module1
 
 	internal static unsafe void GetShareInfoEntry(ShareInfoMap* self, __POSITION** rPosition, ATL.CStringT* rKey, ShareInfo** rValue)
 	{
-		bbxk((CMapStringToPtr*)self, rPosition, rKey, (void**)rValue);
+		StringMapGetNextAssoc((CMapStringToPtr*)self, rPosition, rKey, (void**)rValue);
 	}
 
 	internal static unsafe int IsPrintManagerReady(PrintMgr* self)
@@ -451,7 +451,7 @@ internal partial class Module1
 
 	internal static unsafe void ClearMapDriveInfoMap(MapDriveInfoMap* self)
 	{
-		bbow((CMapStringToPtr*)self);
+		StringMapRemoveAll((CMapStringToPtr*)self);
 	}
 
 	internal static unsafe int IsMapDriveManagerReady(MapDriveMgr* self)
@@ -473,7 +473,7 @@ internal partial class Module1
 
 	internal static unsafe void GetMapDriveEntry(MapDriveInfoMap* self, __POSITION** rPosition, ATL.CStringT* rKey, MapDriveInfo** rValue)
 	{
-		bbxk((CMapStringToPtr*)self, rPosition, rKey, (void**)rValue);
+		StringMapGetNextAssoc((CMapStringToPtr*)self, rPosition, rKey, (void**)rValue);
 	}
 
 	internal static unsafe void RegisterPolicyExit()
@@ -488,17 +488,17 @@ internal partial class Module1
 
 	internal static unsafe void ClearPolicyEventList(PolicyEventList* self)
 	{
-		bbop((CPtrList*)self);
+		PtrListRemoveAll((CPtrList*)self);
 	}
 
 	internal static unsafe void ClearAdapterTimeoutMap(AdapterTimeoutMap* self)
 	{
-		bbow((CMapStringToPtr*)self);
+		StringMapRemoveAll((CMapStringToPtr*)self);
 	}
 
 	internal static unsafe void ClearPolicyPtrList(ContextBlockD* self)
 	{
-		bbop((CPtrList*)self);
+		PtrListRemoveAll((CPtrList*)self);
 	}
 
 	internal static unsafe int IsAdapterAllowed(PolicyMgr* self, AdapterInfo* info)
@@ -538,22 +538,22 @@ internal partial class Module1
 
 	internal static unsafe __POSITION* AddEventToList(PolicyEventList* self, CEvG* newElement)
 	{
-		return bbon((CPtrList*)self, (void*)newElement);
+		return PtrListAddTail((CPtrList*)self, (void*)newElement);
 	}
 
 	internal static unsafe int TryGetAdapterTimeout(AdapterTimeoutMap* self, char* key, PolicyMgr.ADAPTER_IP_TIMEOUT_TAG** rValue)
 	{
-		return bbou((CMapStringToPtr*)self, key, (void**)rValue);
+		return StringMapLookup((CMapStringToPtr*)self, key, (void**)rValue);
 	}
 
 	internal static unsafe PolicyMgr.ADAPTER_IP_TIMEOUT_TAG** GetAdapterTimeoutSlot(AdapterTimeoutMap* self, char* key)
 	{
-		return (PolicyMgr.ADAPTER_IP_TIMEOUT_TAG**)bbov((CMapStringToPtr*)self, key);
+		return (PolicyMgr.ADAPTER_IP_TIMEOUT_TAG**)StringMapGetSlot((CMapStringToPtr*)self, key);
 	}
 
 	internal static unsafe void GetAdapterTimeoutEntry(AdapterTimeoutMap* self, __POSITION** rPosition, ATL.CStringT* rKey, PolicyMgr.ADAPTER_IP_TIMEOUT_TAG** rValue)
 	{
-		bbxk((CMapStringToPtr*)self, rPosition, rKey, (void**)rValue);
+		StringMapGetNextAssoc((CMapStringToPtr*)self, rPosition, rKey, (void**)rValue);
 	}
 
 	internal static unsafe int UIntPointersEqual(uint* pElement1, uint* pElement2)

@@ -6,6 +6,6 @@ internal partial class Module1
 {
 	internal static unsafe void bapl(MapDriveMgr* self, MapDriveInfo* info, int bStart, uint step)
 	{
-		*bbov((CMapStringToPtr*)self, GetString((CSimpleStringT*)info)) = (bStart != 0) ? info : null;
+		*StringMapGetSlot((CMapStringToPtr*)self, GetString((CSimpleStringT*)info)) = (bStart != 0) ? info : null;
 	}
 }

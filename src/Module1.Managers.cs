@@ -26,7 +26,7 @@ internal partial class Module1
 	{
 		if (actionRecordClass == null)
 		{
-			actionRecordClass = NewRuntimeClass("ActionRecord", sizeof(ActionRecord), bbyl());
+			actionRecordClass = NewRuntimeClass("ActionRecord", sizeof(ActionRecord), GetObjectRuntimeClass());
 		}
 		ClearMemory(self, sizeof(ActionRecord));
 		*(CRuntimeClass**)self = actionRecordClass;
@@ -51,7 +51,7 @@ internal partial class Module1
 	{
 		if (connMgrThreadClass == null)
 		{
-			connMgrThreadClass = NewRuntimeClass("ConnMgrThread", sizeof(ConnMgrThread), bbyt());
+			connMgrThreadClass = NewRuntimeClass("ConnMgrThread", sizeof(ConnMgrThread), GetWinThreadRuntimeClass());
 		}
 		ClearMemory(self, sizeof(ConnMgrThread));
 		*(CRuntimeClass**)self = connMgrThreadClass;

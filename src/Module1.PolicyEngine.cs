@@ -7,7 +7,7 @@ internal partial class Module1
 	internal static unsafe int baso(PolicyMgr* self, AdapterInfo* info)
 	{
 		void* timeout;
-		return (bbou((CMapStringToPtr*)self, GetString((CSimpleStringT*)info), &timeout) == 0) ? 1 : 0;
+		return (StringMapLookup((CMapStringToPtr*)self, GetString((CSimpleStringT*)info), &timeout) == 0) ? 1 : 0;
 	}
 
 	internal static unsafe int basr(PolicyMgr* self, AdapterInfo* info)
@@ -17,6 +17,6 @@ internal partial class Module1
 
 	internal static unsafe void basx(PolicyMgr* self)
 	{
-		bbop((CPtrList*)((byte*)self + 16));
+		PtrListRemoveAll((CPtrList*)((byte*)self + 16));
 	}
 }

@@ -142,14 +142,14 @@ internal partial class Module1
 	{
 		CStringT* copy = (CStringT*)@new((ulong)sizeof(CStringT));
 		ConstructString(copy, str);
-		bbon((CPtrList*)self, copy);
+		PtrListAddTail((CPtrList*)self, copy);
 	}
 
 	// appends a group to the action data's word array: its count, then its ids
 	internal static unsafe void bbxt(ActionData* self, int count, params int[] ids)
 	{
 		long size = ((long*)self)[1];
-		bbxp((CWordArray*)self, size + 1 + ids.Length, -1L);
+		WordArraySetSize((CWordArray*)self, size + 1 + ids.Length, -1L);
 		ushort* words = *(ushort**)self + size;
 		words[0] = (ushort)count;
 		for (int i = 0; i < ids.Length; i++)

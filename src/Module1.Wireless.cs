@@ -113,7 +113,7 @@ internal partial class Module1
 
 	internal static unsafe CRuntimeClass* GetConfigurePageRuntimeClass()
 	{
-		return bbic();
+		return GetDialogRuntimeClass();
 	}
 
 	internal static unsafe void DoConfigurePageDataExchange(NBMConfigurePageDlg* self, CDataExchange* pDX)
@@ -127,7 +127,7 @@ internal partial class Module1
 
 	internal static unsafe void OnConfigurePageTimer(NBMConfigurePageDlg* self, ulong nIDEvent)
 	{
-		bbgi((CWnd*)self);
+		DefaultWindowProc((CWnd*)self);
 	}
 
 	internal static unsafe ProcessItem* GetElementAt(std.hbm* self, ulong _Pos)
@@ -246,7 +246,7 @@ internal partial class Module1
 
 	internal static unsafe CRuntimeClass* GetHelpPageRuntimeClass()
 	{
-		return bbic();
+		return GetDialogRuntimeClass();
 	}
 
 	internal static unsafe void DoHelpPageDataExchange(NBMHelpPageDlg* self, CDataExchange* pDX)
@@ -260,7 +260,7 @@ internal partial class Module1
 
 	internal static unsafe HBRUSH__* OnHelpPageCtlColor(NBMHelpPageDlg* self, CDC* pDC, CWnd* pWnd, uint nCtlColor)
 	{
-		return bbib((CWnd*)self, pDC, pWnd, nCtlColor);
+		return DefaultOnCtlColor((CWnd*)self, pDC, pWnd, nCtlColor);
 	}
 
 	internal static unsafe void RegisterMainDlgExitHandler()
@@ -280,12 +280,12 @@ internal partial class Module1
 
 	internal static unsafe HBRUSH__* OnMainDlgCtlColor(NBMMainDlg* self, CDC* pDC, CWnd* pWnd, uint nCtlColor)
 	{
-		return bbib((CWnd*)self, pDC, pWnd, nCtlColor);
+		return DefaultOnCtlColor((CWnd*)self, pDC, pWnd, nCtlColor);
 	}
 
 	internal static unsafe void ApplyMainDlgState(NBMMainDlg* self)
 	{
-		bbfk((CWnd*)self, 6);
+		ShowWindow((CWnd*)self, 6);
 	}
 
 	internal static unsafe void OnMainDlgDestroyHook(NBMMainDlg* self)
@@ -303,7 +303,7 @@ internal partial class Module1
 
 	internal static unsafe CRuntimeClass* GetProcessDlgRuntimeClass()
 	{
-		return bbic();
+		return GetDialogRuntimeClass();
 	}
 
 	internal static unsafe void DoProcessDlgDataExchange(NBMProcessDlg* self, CDataExchange* pDX)
@@ -471,22 +471,22 @@ internal partial class Module1
 
 	internal static unsafe __POSITION* AddTailElement(hpv* self, CStringT* newElement)
 	{
-		return bbon((CPtrList*)self, (void*)newElement);
+		return PtrListAddTail((CPtrList*)self, (void*)newElement);
 	}
 
 	internal static unsafe CStringT* RemoveHeadElement(ContextBlockB* self)
 	{
-		return (CStringT*)bbun((CPtrList*)self);
+		return (CStringT*)PtrListRemoveHead((CPtrList*)self);
 	}
 
 	internal static unsafe void ClearList(ContextBlockB* self)
 	{
-		bbop((CPtrList*)self);
+		PtrListRemoveAll((CPtrList*)self);
 	}
 
 	internal static unsafe void ClearListAlt(hpv* self)
 	{
-		bbop((CPtrList*)self);
+		PtrListRemoveAll((CPtrList*)self);
 	}
 
 	internal static unsafe long GetTime64(long* _Time)
@@ -758,7 +758,7 @@ internal partial class Module1
 
 	internal static unsafe void ClearByteArray(IEEnumerator* self)
 	{
-		bbpo((CByteArray*)self);
+		ByteArrayRemoveAll((CByteArray*)self);
 	}
 
 	internal static unsafe int GetNetAuthAndCrypt(CAvailNet* self, E_AUTH* auth, E_CRYPT* crypt)
@@ -948,7 +948,7 @@ internal partial class Module1
 
 	internal static unsafe CRuntimeClass* GetBaseRuntimeClass()
 	{
-		return bbxf();
+		return GetCmdTargetRuntimeClass();
 	}
 
 	internal static unsafe void RegisterStaticCleanup22()
@@ -968,7 +968,7 @@ internal partial class Module1
 		{
 			SetFileAttributesW(lpszFile, fileAttributesW & 0xFFFFFFFEu);
 		}
-		bbxj(lpszFile, 0L);
+		FileRemove(lpszFile, 0L);
 	}
 
 	internal static unsafe void RegisterStaticCleanup24()
@@ -984,12 +984,12 @@ internal partial class Module1
 
 	internal static unsafe void GetNextAdapterParam(ivs* self, __POSITION** rPosition, CStringT* rKey, tagADAPTER_PARAM_VAL** rValue)
 	{
-		bbxk((CMapStringToPtr*)self, rPosition, rKey, (void**)rValue);
+		StringMapGetNextAssoc((CMapStringToPtr*)self, rPosition, rKey, (void**)rValue);
 	}
 
 	internal static unsafe void RemoveAllWords(CWordArray* self)
 	{
-		bbxp(self, 0L, -1L);
+		WordArraySetSize(self, 0L, -1L);
 	}
 
 	internal static unsafe void RegisterStaticCleanup25()
@@ -1089,9 +1089,9 @@ internal partial class Module1
 		return 0u;
 	}
 
-	internal static unsafe void ClearIxiBuffer(ixi* self)
+	internal static unsafe void ClearIxiBuffer(CDWordArray* self)
 	{
-		aytn(self, 0L, -1L);
+		DWordArraySetSize(self, 0L, -1L);
 	}
 
 	internal static unsafe void RegisterStaticCleanup26()
@@ -1150,7 +1150,7 @@ internal partial class Module1
 
 	internal static unsafe void CopyByteArrayFromIe(IEEnumerator* self, CByteArray* cb)
 	{
-		bbxo(cb, (CByteArray*)self);
+		ByteArrayCopy(cb, (CByteArray*)self);
 	}
 
 	internal static unsafe void RegisterStaticCleanup28()
@@ -1191,12 +1191,12 @@ internal partial class Module1
 
 	internal static unsafe void ClearJfpList(jfp* self)
 	{
-		bbop((CPtrList*)self);
+		PtrListRemoveAll((CPtrList*)self);
 	}
 
 	internal static unsafe void ClearJfqList(jfq* self)
 	{
-		bbop((CPtrList*)self);
+		PtrListRemoveAll((CPtrList*)self);
 	}
 
 	internal static unsafe void InitializeActionData(ActionData* self)
@@ -1256,22 +1256,22 @@ internal partial class Module1
 
 	internal static unsafe __POSITION* AddTailParentAttribute(jfp* self, tagPARENT_ATTRIBUTE_ST* newElement)
 	{
-		return bbon((CPtrList*)self, (void*)newElement);
+		return PtrListAddTail((CPtrList*)self, (void*)newElement);
 	}
 
 	internal static unsafe __POSITION* AddTailActionAttribute(jfr* self, tagACTION_ATTRIBUTE_ST* newElement)
 	{
-		return bbon((CPtrList*)self, (void*)newElement);
+		return PtrListAddTail((CPtrList*)self, (void*)newElement);
 	}
 
 	internal static unsafe void ClearJfsList(jfs* self)
 	{
-		bbop((CPtrList*)self);
+		PtrListRemoveAll((CPtrList*)self);
 	}
 
 	internal static unsafe void ClearJfrList(jfr* self)
 	{
-		bbop((CPtrList*)self);
+		PtrListRemoveAll((CPtrList*)self);
 	}
 
 	internal static unsafe void RegisterStaticCleanup31()
@@ -1311,12 +1311,12 @@ internal partial class Module1
 
 	internal static unsafe void ClearCisList(cis* self)
 	{
-		bbop((CPtrList*)self);
+		PtrListRemoveAll((CPtrList*)self);
 	}
 
 	internal static unsafe void ClearCimList(cim* self)
 	{
-		bbop((CPtrList*)self);
+		PtrListRemoveAll((CPtrList*)self);
 	}
 
 	internal static unsafe ConnRuleInfo* AssignConnRuleInfo(ConnRuleInfo* self, ConnRuleInfo* info)
@@ -1336,12 +1336,12 @@ internal partial class Module1
 
 	internal static unsafe __POSITION* AddTailConnRule(cis* self, ConnRuleInfo* newElement)
 	{
-		return bbon((CPtrList*)self, (void*)newElement);
+		return PtrListAddTail((CPtrList*)self, (void*)newElement);
 	}
 
 	internal static unsafe __POSITION* InsertConnRuleAt(cim* self, __POSITION* position, ConnRuleInfo* newElement)
 	{
-		return bbye((CPtrList*)self, position, (void*)newElement);
+		return PtrListInsertBefore((CPtrList*)self, position, (void*)newElement);
 	}
 
 	internal static unsafe ATL.CTimeSpan* ResetTimeSpan(ATL.CTimeSpan* self)

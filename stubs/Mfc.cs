@@ -134,7 +134,7 @@ internal struct CWordArray
 [DebugInfoInPDB]
 [MiscellaneousBits(64)]
 [StructLayout(LayoutKind.Sequential, Size = 24)]
-internal struct ixi
+internal struct CDWordArray
 {
 	private long data;
 }
@@ -188,22 +188,22 @@ internal partial class Module1
 		return (CRuntimeClass*)runtimeClass;
 	}
 
-	internal static unsafe CRuntimeClass* bbyl()
+	internal static unsafe CRuntimeClass* GetObjectRuntimeClass()
 	{
 		return objectClass;
 	}
 
-	internal static unsafe CRuntimeClass* bbxf()
+	internal static unsafe CRuntimeClass* GetCmdTargetRuntimeClass()
 	{
 		return cmdTargetClass;
 	}
 
-	internal static unsafe CRuntimeClass* bbyt()
+	internal static unsafe CRuntimeClass* GetWinThreadRuntimeClass()
 	{
 		return winThreadClass;
 	}
 
-	internal static unsafe CRuntimeClass* bbic()
+	internal static unsafe CRuntimeClass* GetDialogRuntimeClass()
 	{
 		return dialogClass;
 	}
@@ -236,17 +236,17 @@ internal partial class Module1
 		return (__POSITION*)node;
 	}
 
-	internal static unsafe __POSITION* bbon(CPtrList* self, void* data)
+	internal static unsafe __POSITION* PtrListAddTail(CPtrList* self, void* data)
 	{
 		return InsertListNode(self, null, data);
 	}
 
-	internal static unsafe __POSITION* bbye(CPtrList* self, __POSITION* position, void* data)
+	internal static unsafe __POSITION* PtrListInsertBefore(CPtrList* self, __POSITION* position, void* data)
 	{
 		return InsertListNode(self, (position != null) ? (void**)position : *(void***)self, data);
 	}
 
-	internal static unsafe void* bbun(CPtrList* self)
+	internal static unsafe void* PtrListRemoveHead(CPtrList* self)
 	{
 		void** list = (void**)self;
 		void** node = (void**)list[0];
@@ -265,11 +265,11 @@ internal partial class Module1
 		return data;
 	}
 
-	internal static unsafe void bbop(CPtrList* self)
+	internal static unsafe void PtrListRemoveAll(CPtrList* self)
 	{
 		while (((long*)self)[2] != 0)
 		{
-			bbun(self);
+			PtrListRemoveHead(self);
 		}
 	}
 
@@ -298,7 +298,7 @@ internal partial class Module1
 		return entry + 2;
 	}
 
-	internal static unsafe int bbou(CMapStringToPtr* self, char* key, void** value)
+	internal static unsafe int StringMapLookup(CMapStringToPtr* self, char* key, void** value)
 	{
 		void** slot = FindMapSlot(self, key, false);
 		if (slot == null)
@@ -309,12 +309,12 @@ internal partial class Module1
 		return 1;
 	}
 
-	internal static unsafe void** bbov(CMapStringToPtr* self, char* key)
+	internal static unsafe void** StringMapGetSlot(CMapStringToPtr* self, char* key)
 	{
 		return FindMapSlot(self, key, true);
 	}
 
-	internal static unsafe void bbow(CMapStringToPtr* self)
+	internal static unsafe void StringMapRemoveAll(CMapStringToPtr* self)
 	{
 		void** entry = *(void***)self;
 		while (entry != null)
@@ -328,7 +328,7 @@ internal partial class Module1
 		((long*)self)[1] = 0L;
 	}
 
-	internal static unsafe void bbxk(CMapStringToPtr* self, __POSITION** pos, CStringT* key, void** value)
+	internal static unsafe void StringMapGetNextAssoc(CMapStringToPtr* self, __POSITION** pos, CStringT* key, void** value)
 	{
 		void** entry = (*pos == (__POSITION*)(-1)) ? *(void***)self : (void**)*pos;
 		CStringT* entryKey = (CStringT*)(entry + 1);
@@ -361,29 +361,29 @@ internal partial class Module1
 		array[1] = size;
 	}
 
-	internal static unsafe void bbpo(CByteArray* self)
+	internal static unsafe void ByteArrayRemoveAll(CByteArray* self)
 	{
 		SetArraySize((long*)self, 0L, 1);
 	}
 
-	internal static unsafe void bbxo(CByteArray* self, CByteArray* source)
+	internal static unsafe void ByteArrayCopy(CByteArray* self, CByteArray* source)
 	{
 		long size = ((long*)source)[1];
 		SetArraySize((long*)self, size, 1);
 		Buffer.MemoryCopy(*(void**)source, *(void**)self, size, size);
 	}
 
-	internal static unsafe void bbxp(CWordArray* self, long size, long grow)
+	internal static unsafe void WordArraySetSize(CWordArray* self, long size, long grow)
 	{
 		SetArraySize((long*)self, size, 2);
 	}
 
-	internal static unsafe void aytn(ixi* self, long size, long grow)
+	internal static unsafe void DWordArraySetSize(CDWordArray* self, long size, long grow)
 	{
 		SetArraySize((long*)self, size, 4);
 	}
 
-	internal static unsafe void bbjd(CArchive* self, void* p, uint n)
+	internal static unsafe void ArchiveWrite(CArchive* self, void* p, uint n)
 	{
 		long* archive = (long*)self;
 		if (archive[1] + n > archive[2])
@@ -405,24 +405,24 @@ internal partial class Module1
 		byte* mark = stackalloc byte[3] { 0xFF, 0xFE, 0xFF };
 		if (bUnicode != 0)
 		{
-			bbjd(self, mark, 3u);
+			ArchiveWrite(self, mark, 3u);
 		}
 		if (n < 0xFF)
 		{
-			bbjd(self, &n, 1u);
+			ArchiveWrite(self, &n, 1u);
 			return;
 		}
-		bbjd(self, mark, 1u);
-		bbjd(self, &n, 8u);
+		ArchiveWrite(self, mark, 1u);
+		ArchiveWrite(self, &n, 8u);
 	}
 
 	// a 16-bit 0 for null, else the 16-bit length and the ANSI name of the object's class
-	internal static unsafe CArchive* bbyj(CArchive* self, CObject* obj)
+	internal static unsafe CArchive* ArchiveWriteObject(CArchive* self, CObject* obj)
 	{
 		ushort length = 0;
 		if (obj == null)
 		{
-			bbjd(self, &length, 2u);
+			ArchiveWrite(self, &length, 2u);
 			return self;
 		}
 		sbyte* name = **(sbyte***)obj;
@@ -430,29 +430,29 @@ internal partial class Module1
 		{
 			length++;
 		}
-		bbjd(self, &length, 2u);
-		bbjd(self, name, length);
+		ArchiveWrite(self, &length, 2u);
+		ArchiveWrite(self, name, length);
 		return self;
 	}
 
-	internal static unsafe int bbfk(CWnd* self, int cmd)
+	internal static unsafe int ShowWindow(CWnd* self, int cmd)
 	{
 		int wasVisible = (*(int*)self != 0) ? 1 : 0;
 		*(int*)self = cmd;
 		return wasVisible;
 	}
 
-	internal static unsafe HBRUSH__* bbib(CWnd* self, CDC* pDC, CWnd* pWnd, uint type)
+	internal static unsafe HBRUSH__* DefaultOnCtlColor(CWnd* self, CDC* pDC, CWnd* pWnd, uint type)
 	{
 		return ((HBRUSH__**)self)[1];
 	}
 
-	internal static unsafe void bbgi(CWnd* self)
+	internal static unsafe void DefaultWindowProc(CWnd* self)
 	{
 		((int*)self)[1]++;
 	}
 
-	internal static unsafe void bbyq(CWinThread* self)
+	internal static unsafe void ExitThreadInstance(CWinThread* self)
 	{
 		((int*)self)[2] = 0;
 	}
@@ -462,7 +462,7 @@ internal partial class Module1
 		throw new ArgumentException();
 	}
 
-	internal static unsafe void bbxj(char* file, long pTM)
+	internal static unsafe void FileRemove(char* file, long pTM)
 	{
 		string path = new string(file);
 		if (!File.Exists(path))

@@ -78,7 +78,7 @@ public unsafe class RadioTests
 		fixed (byte* data = elements)
 		{
 			*(byte**)&source = data;
-			Module1.bbxo((CByteArray*)self, &source);
+			Module1.ByteArrayCopy((CByteArray*)self, &source);
 		}
 		return self;
 	}

@@ -29,7 +29,7 @@ public unsafe class RecordTests
 		Assert.Equal(0, Module1.IsRuleMarkMatching(mark, Native.Strings<CStringT>("uid-2")));
 
 		StringPtrMap* marks = Native.New<StringPtrMap>();
-		*Module1.bbov((CMapStringToPtr*)marks, Module1.GetString((CSimpleStringT*)Module1.ToRuleUidPointer(mark))) = mark;
+		*Module1.StringMapGetSlot((CMapStringToPtr*)marks, Module1.GetString((CSimpleStringT*)Module1.ToRuleUidPointer(mark))) = mark;
 		CRuleCounterMark* found = null;
 		fixed (char* uid = "uid-1")
 		{
@@ -104,7 +104,7 @@ public unsafe class RecordTests
 		{
 			fixed (char* key = name)
 			{
-				*Module1.bbov((CMapStringToPtr*)shares, key) = Record<ShareInfo>(name);
+				*Module1.StringMapGetSlot((CMapStringToPtr*)shares, key) = Record<ShareInfo>(name);
 			}
 		}
 		__POSITION* position = (__POSITION*)(-1);
@@ -229,7 +229,7 @@ public unsafe class RecordTests
 		byte[] written = new byte[((long*)archive)[1]];
 		System.Runtime.InteropServices.Marshal.Copy((System.IntPtr)(*(byte**)archive), written, 0, written.Length);
 		Assert.Equal(new byte[] { 12, 0, (byte)'A', (byte)'c', (byte)'t', (byte)'i', (byte)'o', (byte)'n', (byte)'R', (byte)'e', (byte)'c', (byte)'o', (byte)'r', (byte)'d', 0, 0, 0xFF, 0xFE, 0xFF, 2, (byte)'a', 0, (byte)'b', 0 }, written);
-		Assert.True(Module1.GetActionRuntimeClass() == Module1.bbyl());
+		Assert.True(Module1.GetActionRuntimeClass() == Module1.GetObjectRuntimeClass());
 
 		ActionData* data = Native.New<ActionData>();
 		Module1.InitializeActionData(data);

@@ -4,56 +4,56 @@ using System.Runtime.InteropServices;
 
 internal partial class Module1
 {
-	internal static unsafe void FreeNode(std.hbx* self, std.hbs._Node* _Ptr, ulong __unnamed001)
+	internal static unsafe void FreeNode(std.StringTreeNodeAllocator* self, std.StringTreeNode._Node* _Ptr, ulong __unnamed001)
 	{
 		delete((void*)_Ptr);
 	}
 
-	internal static unsafe void FreeItem(std.hbq* self, ProcessItem* _Ptr, ulong __unnamed001)
+	internal static unsafe void FreeItem(std.ProcessItemAllocator* self, ProcessItem* _Ptr, ulong __unnamed001)
 	{
 		delete((void*)_Ptr);
 	}
 
-	internal static unsafe std.haq* SetNodePointer(std.haq* self, std.hbs._Node* _Pnode, std.hbt* _Plist)
+	internal static unsafe std.StringSetConstIterator* SetNodePointer(std.StringSetConstIterator* self, std.StringTreeNode._Node* _Pnode, std.StringTreeBase* _Plist)
 	{
 		*(long*)self = (long)_Pnode;
 		return self;
 	}
 
-	internal static unsafe std.hbp* GetValuePointer(std.haq* self)
+	internal static unsafe std.StringSetValue* GetValuePointer(std.StringSetConstIterator* self)
 	{
-		return (std.hbp*)(*(long*)self + 24L);
+		return (std.StringSetValue*)(*(long*)self + 24L);
 	}
 
-	internal static unsafe std.haq* ClearContainer(std.haq* self)
+	internal static unsafe std.StringSetConstIterator* ClearContainer(std.StringSetConstIterator* self)
 	{
-		awjd((std.hbw*)self);
+		ResetIterator((std.StringSetIterator*)self);
 		return self;
 	}
 
-	internal static unsafe std.hbo* SetItemIterator(std.hbo* self, ProcessItem* _Parg, std._Container_base0* _Pvector)
+	internal static unsafe std.ProcessItemIterator* SetItemIterator(std.ProcessItemIterator* self, ProcessItem* _Parg, std._Container_base0* _Pvector)
 	{
 		*(long*)self = (long)_Parg;
 		return self;
 	}
 
-	internal static unsafe std.hbw* SetListNodeIterator(std.hbw* self, std.hbs._Node* _Pnode, std.hbt* _Plist)
+	internal static unsafe std.StringSetIterator* SetListNodeIterator(std.StringSetIterator* self, std.StringTreeNode._Node* _Pnode, std.StringTreeBase* _Plist)
 	{
 		*(long*)self = (long)_Pnode;
 		return self;
 	}
 
-	internal static unsafe std.hbp* PassThroughPointer(std.hbp* _Val)
+	internal static unsafe std.StringSetValue* PassThroughPointer(std.StringSetValue* _Val)
 	{
 		return _Val;
 	}
 
-	internal static unsafe void DestroyAt(std.hby* _Alval, std.hbp* _Pdest)
+	internal static unsafe void DestroyAt(std.StringAllocator* _Alval, std.StringSetValue* _Pdest)
 	{
 		DestroyString((CStringT*)_Pdest);
 	}
 
-	internal static unsafe CStringT* CastToAtlObject(std.hbp* _Val)
+	internal static unsafe CStringT* CastToAtlObject(std.StringSetValue* _Val)
 	{
 		return (CStringT*)_Val;
 	}
@@ -65,7 +65,7 @@ internal partial class Module1
 		*_Right = temp;
 	}
 
-	internal static unsafe void DestroyPointer(std.hby* self, std.hbp* _Ptr)
+	internal static unsafe void DestroyPointer(std.StringAllocator* self, std.StringSetValue* _Ptr)
 	{
 		DestroyString((CStringT*)_Ptr);
 	}
@@ -81,12 +81,12 @@ internal partial class Module1
 		return _Arg;
 	}
 
-	internal static unsafe void DestroyElement(std.hbp* _Ptr)
+	internal static unsafe void DestroyElement(std.StringSetValue* _Ptr)
 	{
 		DestroyString((CStringT*)_Ptr);
 	}
 
-	internal static unsafe void* DestroyAndFree(std.hbp* self, uint flags)
+	internal static unsafe void* DestroyAndFree(std.StringSetValue* self, uint flags)
 	{
 		DestroyString((CStringT*)self);
 		if ((flags & 1) != 0)
@@ -96,12 +96,12 @@ internal partial class Module1
 		return (void*)self;
 	}
 
-	internal static unsafe void DestroyValue(std.hbp* self)
+	internal static unsafe void DestroyValue(std.StringSetValue* self)
 	{
 		DestroyString((CStringT*)self);
 	}
 
-	internal static unsafe void DestroyBuffer(std.hcc* self)
+	internal static unsafe void DestroyBuffer(std.StringBuffer* self)
 	{
 		DestroyString((CStringT*)self);
 	}
@@ -130,45 +130,45 @@ internal partial class Module1
 		DefaultWindowProc((CWnd*)self);
 	}
 
-	internal static unsafe ProcessItem* GetElementAt(std.hbm* self, ulong _Pos)
+	internal static unsafe ProcessItem* GetElementAt(std.ProcessItemVector* self, ulong _Pos)
 	{
 		return (ProcessItem*)((long)(_Pos * 24) + *(long*)self);
 	}
 
-	internal static unsafe void ConstructElementRange(std.hbm* self, ProcessItem* first, ProcessItem* last)
+	internal static unsafe void ConstructElementRange(std.ProcessItemVector* self, ProcessItem* first, ProcessItem* last)
 	{
 	}
 
-	internal static unsafe std.hbn* AdvanceIterator(std.hbn* self, long _Off)
+	internal static unsafe std.ProcessItemConstIterator* AdvanceIterator(std.ProcessItemConstIterator* self, long _Off)
 	{
 		*(long*)self = *(long*)self + _Off * 24;
 		return self;
 	}
 
-	internal static unsafe ulong GetMaxElementCount(std.hbm* self)
+	internal static unsafe ulong GetMaxElementCount(std.ProcessItemVector* self)
 	{
 		return 768614336404564650;
 	}
 
-	internal static unsafe std.hbo* AdvanceItemIterator(std.hbo* self, long _Off)
+	internal static unsafe std.ProcessItemIterator* AdvanceItemIterator(std.ProcessItemIterator* self, long _Off)
 	{
 		*(long*)self = *(long*)self + _Off * 24;
 		return self;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool IsIteratorNotEqual(std.hbo* self, std.hbo* _Right)
+	internal static unsafe bool IsIteratorNotEqual(std.ProcessItemIterator* self, std.ProcessItemIterator* _Right)
 	{
 		return (byte)((((byte)((*(long*)self == *(long*)_Right) ? 1 : 0) == 0) ? 1 : 0)) != 0;
 	}
 
-	internal static unsafe ulong GetMaxAllocCount(std.hbq* self)
+	internal static unsafe ulong GetMaxAllocCount(std.ProcessItemAllocator* self)
 	{
 		return 768614336404564650;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool IsIteratorEqual(std.hbo* self, std.hbo* _Right)
+	internal static unsafe bool IsIteratorEqual(std.ProcessItemIterator* self, std.ProcessItemIterator* _Right)
 	{
 		return (byte)((*(long*)self == *(long*)_Right) ? 1 : 0) != 0;
 	}
@@ -178,14 +178,14 @@ internal partial class Module1
 		return _Val;
 	}
 
-	internal static unsafe void ConstructItemAt(std.hbq* _Alval, ProcessItem* _Pdest, ProcessItem* _Src)
+	internal static unsafe void ConstructItemAt(std.ProcessItemAllocator* _Alval, ProcessItem* _Pdest, ProcessItem* _Src)
 	{
-		awng(_Alval, _Pdest, _Src);
+		ConstructItem(_Alval, _Pdest, _Src);
 	}
 
-	internal static unsafe void CopyItemAt(std.hbq* _Alval, ProcessItem* _Pdest, ProcessItem* _Src)
+	internal static unsafe void CopyItemAt(std.ProcessItemAllocator* _Alval, ProcessItem* _Pdest, ProcessItem* _Src)
 	{
-		awnj(_Pdest, _Src);
+		AssignItem(_Pdest, _Src);
 	}
 
 	internal static unsafe ProcessItem* CopyRangeToDest(ProcessItem* _First, ProcessItem* _Last, ProcessItem* _Dest)
@@ -193,12 +193,12 @@ internal partial class Module1
 		std._Nonscalar_ptr_iterator_tag tag = default(std._Nonscalar_ptr_iterator_tag);
 		std._Nonscalar_ptr_iterator_tag _Tag;
 		_Tag = ((std._Nonscalar_ptr_iterator_tag)tag);
-		return awnb(_First, _Last, _Dest, _Tag);
+		return AssignItemRange(_First, _Last, _Dest, _Tag);
 	}
 
-	internal static unsafe void AssignItemAt(std.hbq* self, ProcessItem* _Ptr, ProcessItem* _Val)
+	internal static unsafe void AssignItemAt(std.ProcessItemAllocator* self, ProcessItem* _Ptr, ProcessItem* _Val)
 	{
-		awnj(_Ptr, _Val);
+		AssignItem(_Ptr, _Val);
 	}
 
 	internal static unsafe ProcessItem* ForwardItemPointerA(ProcessItem* _Arg)
@@ -211,12 +211,12 @@ internal partial class Module1
 		return _Arg;
 	}
 
-	internal static unsafe ProcessItem* CopyRangeWithAllocator(ProcessItem* _First, ProcessItem* _Last, ProcessItem* _Dest, std.hbq* _Al)
+	internal static unsafe ProcessItem* CopyRangeWithAllocator(ProcessItem* _First, ProcessItem* _Last, ProcessItem* _Dest, std.ProcessItemAllocator* _Al)
 	{
 		std._Nonscalar_ptr_iterator_tag tag = default(std._Nonscalar_ptr_iterator_tag);
 		std._Nonscalar_ptr_iterator_tag _Tag;
 		_Tag = ((std._Nonscalar_ptr_iterator_tag)tag);
-		return awnn(_First, _Last, _Dest, _Al, 0L, _Tag);
+		return ConstructItemRange(_First, _Last, _Dest, _Al, 0L, _Tag);
 	}
 
 	internal static unsafe ProcessItem* ForwardItemPointerC(ProcessItem* _Arg)
@@ -229,9 +229,9 @@ internal partial class Module1
 		return null;
 	}
 
-	internal static unsafe void MoveItemAt(std.hbq* _Alval, ProcessItem* _Pdest, ProcessItem* _Src)
+	internal static unsafe void MoveItemAt(std.ProcessItemAllocator* _Alval, ProcessItem* _Pdest, ProcessItem* _Src)
 	{
-		bhfg(_Alval, _Pdest, _Src);
+		MoveConstructItem(_Alval, _Pdest, _Src);
 	}
 
 	internal static unsafe ProcessItem* ForwardItemPointerD(ProcessItem* _Arg)
@@ -315,14 +315,14 @@ internal partial class Module1
 		return awui();
 	}
 
-	internal static unsafe std.hbp* GetListValuePointer(std.hbw* self)
+	internal static unsafe std.StringSetValue* GetListValuePointer(std.StringSetIterator* self)
 	{
-		return (std.hbp*)(*(long*)self + 24L);
+		return (std.StringSetValue*)(*(long*)self + 24L);
 	}
 
-	internal static unsafe std.hbp* GetListValuePointerAlt(std.hbw* self)
+	internal static unsafe std.StringSetValue* GetListValuePointerAlt(std.StringSetIterator* self)
 	{
-		return (std.hbp*)(*(long*)self + 24L);
+		return (std.StringSetValue*)(*(long*)self + 24L);
 	}
 
 	internal static unsafe void RegisterStaticCleanup1()
@@ -335,39 +335,39 @@ internal partial class Module1
 		return (ushort)(((ushort)(val << 8) & 65280) | (val >> 8));
 	}
 
-	internal static unsafe void DestroyKeyObject(std.hla* self)
+	internal static unsafe void DestroyKeyObject(std.StringSetKey* self)
 	{
 		DestroyString((CStringT*)self);
 	}
 
-	internal static unsafe void DestroyStateObject(std.hlb* self)
+	internal static unsafe void DestroyStateObject(std.StringSetState* self)
 	{
 		DestroyString((CStringT*)self);
 	}
 
-	internal static unsafe std.hby* PassThroughAllocator(std.hby* self)
+	internal static unsafe std.StringAllocator* PassThroughAllocator(std.StringAllocator* self)
 	{
 		return self;
 	}
 
 	[SpecialName]
-	internal static unsafe std.hby* AssignAllocator(std.hby* self, std.hby* other)
+	internal static unsafe std.StringAllocator* AssignAllocator(std.StringAllocator* self, std.StringAllocator* other)
 	{
 		return self;
 	}
 
-	internal static unsafe std.hbs* InitNodeFromValue(std.hbs* self, std.hbu* _Parg, std.hby* _Al)
+	internal static unsafe std.StringTreeNode* InitNodeFromValue(std.StringTreeNode* self, std.StringTreeNodeArg* _Parg, std.StringAllocator* _Al)
 	{
-		std.hbu value = *_Parg;
+		std.StringTreeNodeArg value = *_Parg;
 		return self;
 	}
 
-	internal static unsafe std.hcb* PassThroughHandleWrapper(std.hcb* self, std.hbu _Parg)
+	internal static unsafe std.StringTreeNodeHandle* PassThroughHandleWrapper(std.StringTreeNodeHandle* self, std.StringTreeNodeArg _Parg)
 	{
 		return self;
 	}
 
-	internal static unsafe std.hbx* PassThroughNodeAllocator(std.hbx* self, std.hby* allocator)
+	internal static unsafe std.StringTreeNodeAllocator* PassThroughNodeAllocator(std.StringTreeNodeAllocator* self, std.StringAllocator* allocator)
 	{
 		return self;
 	}
@@ -382,40 +382,40 @@ internal partial class Module1
 		return _Arg;
 	}
 
-	internal static unsafe std.hla* PassThroughKeyPointer(std.hla* _Arg)
+	internal static unsafe std.StringSetKey* PassThroughKeyPointer(std.StringSetKey* _Arg)
 	{
 		return _Arg;
 	}
 
-	internal static unsafe std.hlc* InsertKeyAt(std.hbk* self, std.hlc* result, std.hla* _Val)
+	internal static unsafe std.StringSetInsertResult* InsertKeyAt(std.StringSet* self, std.StringSetInsertResult* result, std.StringSetKey* _Val)
 	{
-		awxi(self, result, awxr((std.hbt*)self, _Val), false);
+		InsertStringTreeNode(self, result, NewStringTreeNode((std.StringTreeBase*)self, _Val), false);
 		return result;
 	}
 
-	internal static unsafe std.hbl* ClearListBuffer(std.hbl* self)
+	internal static unsafe std.StringSetUncheckedIterator* ClearListBuffer(std.StringSetUncheckedIterator* self)
 	{
-		awxq((std.hbw*)self);
+		ResetTreeIterator((std.StringSetIterator*)self);
 		return self;
 	}
 
-	internal static unsafe ulong GetMaxKeyCount(std.hbk* self)
+	internal static unsafe ulong GetMaxKeyCount(std.StringSet* self)
 	{
 		return 1152921504606846975;
 	}
 
-	internal static unsafe std.haq* ClearIteratorList(std.haq* self)
+	internal static unsafe std.StringSetConstIterator* ClearIteratorList(std.StringSetConstIterator* self)
 	{
-		awxq((std.hbw*)self);
+		ResetTreeIterator((std.StringSetIterator*)self);
 		return self;
 	}
 
-	internal static unsafe ulong GetMaxAllocatorSize(std.hby* self)
+	internal static unsafe ulong GetMaxAllocatorSize(std.StringAllocator* self)
 	{
 		return 1152921504606846975;
 	}
 
-	internal static unsafe std.hbl* PassThroughListPointer(std.hbl* _Arg)
+	internal static unsafe std.StringSetUncheckedIterator* PassThroughListPointer(std.StringSetUncheckedIterator* _Arg)
 	{
 		return _Arg;
 	}
@@ -425,7 +425,7 @@ internal partial class Module1
 		return _Arg;
 	}
 
-	internal static unsafe std.hbl* PassThroughListPointerAlt(std.hbl* _Arg)
+	internal static unsafe std.StringSetUncheckedIterator* PassThroughListPointerAlt(std.StringSetUncheckedIterator* _Arg)
 	{
 		return _Arg;
 	}

@@ -27,7 +27,7 @@ namespace std
 	[DebugInfoInPDB]
 	[MiscellaneousBits(64)]
 	[StructLayout(LayoutKind.Sequential, Size = 8)]
-	internal struct haq
+	internal struct StringSetConstIterator
 	{
 		private long data;
 	}
@@ -37,7 +37,7 @@ namespace std
 	[DebugInfoInPDB]
 	[MiscellaneousBits(64)]
 	[StructLayout(LayoutKind.Sequential, Size = 16)]
-	internal struct hbk
+	internal struct StringSet
 	{
 		private long data;
 	}
@@ -45,7 +45,7 @@ namespace std
 	[NativeCppClass]
 	[DebugInfoInPDB]
 	[MiscellaneousBits(64)]
-	internal struct hbl
+	internal struct StringSetUncheckedIterator
 	{
 	}
 
@@ -54,7 +54,7 @@ namespace std
 	[DebugInfoInPDB]
 	[MiscellaneousBits(64)]
 	[StructLayout(LayoutKind.Sequential, Size = 24)]
-	internal struct hbm
+	internal struct ProcessItemVector
 	{
 		private long data;
 	}
@@ -64,7 +64,7 @@ namespace std
 	[DebugInfoInPDB]
 	[MiscellaneousBits(64)]
 	[StructLayout(LayoutKind.Sequential, Size = 8)]
-	internal struct hbn
+	internal struct ProcessItemConstIterator
 	{
 		private long data;
 	}
@@ -74,7 +74,7 @@ namespace std
 	[DebugInfoInPDB]
 	[MiscellaneousBits(64)]
 	[StructLayout(LayoutKind.Sequential, Size = 8)]
-	internal struct hbo
+	internal struct ProcessItemIterator
 	{
 		private long data;
 	}
@@ -83,7 +83,7 @@ namespace std
 	[DebugInfoInPDB]
 	[MiscellaneousBits(64)]
 	[StructLayout(LayoutKind.Sequential, Size = 8)]
-	internal struct hbp
+	internal struct StringSetValue
 	{
 		private long data;
 	}
@@ -91,14 +91,14 @@ namespace std
 	[NativeCppClass]
 	[DebugInfoInPDB]
 	[MiscellaneousBits(64)]
-	internal struct hbq
+	internal struct ProcessItemAllocator
 	{
 	}
 
 	[NativeCppClass]
 	[DebugInfoInPDB]
 	[MiscellaneousBits(64)]
-	internal struct hbs
+	internal struct StringTreeNode
 	{
 		// left, parent, right, then the CString value at 24
 		[NativeCppClass]
@@ -114,14 +114,14 @@ namespace std
 	[NativeCppClass]
 	[DebugInfoInPDB]
 	[MiscellaneousBits(64)]
-	internal struct hbt
+	internal struct StringTreeBase
 	{
 	}
 
 	[NativeCppClass]
 	[DebugInfoInPDB]
 	[MiscellaneousBits(64)]
-	internal struct hbu
+	internal struct StringTreeNodeArg
 	{
 	}
 
@@ -130,7 +130,7 @@ namespace std
 	[DebugInfoInPDB]
 	[MiscellaneousBits(64)]
 	[StructLayout(LayoutKind.Sequential, Size = 8)]
-	internal struct hbw
+	internal struct StringSetIterator
 	{
 		private long data;
 	}
@@ -138,21 +138,21 @@ namespace std
 	[NativeCppClass]
 	[DebugInfoInPDB]
 	[MiscellaneousBits(64)]
-	internal struct hbx
+	internal struct StringTreeNodeAllocator
 	{
 	}
 
 	[NativeCppClass]
 	[DebugInfoInPDB]
 	[MiscellaneousBits(64)]
-	internal struct hby
+	internal struct StringAllocator
 	{
 	}
 
 	[NativeCppClass]
 	[DebugInfoInPDB]
 	[MiscellaneousBits(64)]
-	internal struct hcb
+	internal struct StringTreeNodeHandle
 	{
 	}
 
@@ -160,16 +160,7 @@ namespace std
 	[DebugInfoInPDB]
 	[MiscellaneousBits(64)]
 	[StructLayout(LayoutKind.Sequential, Size = 8)]
-	internal struct hcc
-	{
-		private long data;
-	}
-
-	[NativeCppClass]
-	[DebugInfoInPDB]
-	[MiscellaneousBits(64)]
-	[StructLayout(LayoutKind.Sequential, Size = 8)]
-	internal struct hla
+	internal struct StringBuffer
 	{
 		private long data;
 	}
@@ -178,7 +169,16 @@ namespace std
 	[DebugInfoInPDB]
 	[MiscellaneousBits(64)]
 	[StructLayout(LayoutKind.Sequential, Size = 8)]
-	internal struct hlb
+	internal struct StringSetKey
+	{
+		private long data;
+	}
+
+	[NativeCppClass]
+	[DebugInfoInPDB]
+	[MiscellaneousBits(64)]
+	[StructLayout(LayoutKind.Sequential, Size = 8)]
+	internal struct StringSetState
 	{
 		private long data;
 	}
@@ -188,7 +188,7 @@ namespace std
 	[DebugInfoInPDB]
 	[MiscellaneousBits(64)]
 	[StructLayout(LayoutKind.Sequential, Size = 16)]
-	internal struct hlc
+	internal struct StringSetInsertResult
 	{
 		private long data;
 	}
@@ -196,61 +196,61 @@ namespace std
 
 internal partial class Module1
 {
-	internal static unsafe void awng(std.hbq* al, ProcessItem* dest, ProcessItem* src)
+	internal static unsafe void ConstructItem(std.ProcessItemAllocator* al, ProcessItem* dest, ProcessItem* src)
 	{
 		*dest = *src;
 	}
 
-	internal static unsafe void bhfg(std.hbq* al, ProcessItem* dest, ProcessItem* src)
+	internal static unsafe void MoveConstructItem(std.ProcessItemAllocator* al, ProcessItem* dest, ProcessItem* src)
 	{
-		awng(al, dest, src);
+		ConstructItem(al, dest, src);
 	}
 
-	internal static unsafe ProcessItem* awnj(ProcessItem* dest, ProcessItem* src)
+	internal static unsafe ProcessItem* AssignItem(ProcessItem* dest, ProcessItem* src)
 	{
 		*dest = *src;
 		return dest;
 	}
 
-	internal static unsafe ProcessItem* awnb(ProcessItem* first, ProcessItem* last, ProcessItem* dest, std._Nonscalar_ptr_iterator_tag tag)
+	internal static unsafe ProcessItem* AssignItemRange(ProcessItem* first, ProcessItem* last, ProcessItem* dest, std._Nonscalar_ptr_iterator_tag tag)
 	{
 		for (; first != last; first++, dest++)
 		{
-			awnj(dest, first);
+			AssignItem(dest, first);
 		}
 		return dest;
 	}
 
-	internal static unsafe ProcessItem* awnn(ProcessItem* first, ProcessItem* last, ProcessItem* dest, std.hbq* al, long unused, std._Nonscalar_ptr_iterator_tag tag)
+	internal static unsafe ProcessItem* ConstructItemRange(ProcessItem* first, ProcessItem* last, ProcessItem* dest, std.ProcessItemAllocator* al, long unused, std._Nonscalar_ptr_iterator_tag tag)
 	{
 		for (; first != last; first++, dest++)
 		{
-			awng(al, dest, first);
+			ConstructItem(al, dest, first);
 		}
 		return dest;
 	}
 
-	internal static unsafe void awjd(std.hbw* self)
+	internal static unsafe void ResetIterator(std.StringSetIterator* self)
 	{
 		*(long*)self = 0L;
 	}
 
-	internal static unsafe void awxq(std.hbw* self)
+	internal static unsafe void ResetTreeIterator(std.StringSetIterator* self)
 	{
-		awjd(self);
+		ResetIterator(self);
 	}
 
-	internal static unsafe std.hbs._Node* awxr(std.hbt* self, std.hla* val)
+	internal static unsafe std.StringTreeNode._Node* NewStringTreeNode(std.StringTreeBase* self, std.StringSetKey* val)
 	{
 		void** node = (void**)@new(32uL);
 		node[0] = null;
 		node[1] = null;
 		node[2] = null;
 		ConstructString((CStringT*)(node + 3), (CStringT*)val);
-		return (std.hbs._Node*)node;
+		return (std.StringTreeNode._Node*)node;
 	}
 
-	internal static unsafe std.hlc* awxi(std.hbk* self, std.hlc* result, std.hbs._Node* node, bool leftish)
+	internal static unsafe std.StringSetInsertResult* InsertStringTreeNode(std.StringSet* self, std.StringSetInsertResult* result, std.StringTreeNode._Node* node, bool leftish)
 	{
 		void** parent = null;
 		void*** link = (void***)self;

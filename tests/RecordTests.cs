@@ -259,10 +259,10 @@ public unsafe class RecordTests
 		Assert.True(Module1.CopyRangeWithAllocator(items + 2, items + 3, copies + 2, null) == copies + 3);
 		Assert.Equal(new long[] { 1, 2, 3, 4, 5, 6, 7, 8, 9 }, new[] { ((long*)copies)[0], ((long*)copies)[1], ((long*)copies)[2], ((long*)copies)[3], ((long*)copies)[4], ((long*)copies)[5], ((long*)copies)[6], ((long*)copies)[7], ((long*)copies)[8] });
 
-		std.hbm* vector = Native.New<std.hbm>();
+		std.ProcessItemVector* vector = Native.New<std.ProcessItemVector>();
 		*(ProcessItem**)vector = copies;
 		Assert.True(Module1.GetElementAt(vector, 2) == copies + 2);
-		std.hbo at = default, end = default;
+		std.ProcessItemIterator at = default, end = default;
 		Module1.SetItemIterator(&at, copies, null);
 		Module1.SetItemIterator(&end, copies + 2, null);
 		Assert.True(Module1.IsIteratorNotEqual(&at, &end));
@@ -272,16 +272,16 @@ public unsafe class RecordTests
 		Module1.AssignItemAt(null, item, copies + 2);
 		Assert.Equal(7L, ((long*)item)[0]);
 
-		std.hbk* keys = Native.New<std.hbk>();
-		std.hlc first, again, other;
-		Module1.InsertKeyAt(keys, &first, (std.hla*)Native.Strings<CStringT>("svchost.exe"));
-		Module1.InsertKeyAt(keys, &other, (std.hla*)Native.Strings<CStringT>("explorer.exe"));
-		Module1.InsertKeyAt(keys, &again, (std.hla*)Native.Strings<CStringT>("svchost.exe"));
+		std.StringSet* keys = Native.New<std.StringSet>();
+		std.StringSetInsertResult first, again, other;
+		Module1.InsertKeyAt(keys, &first, (std.StringSetKey*)Native.Strings<CStringT>("svchost.exe"));
+		Module1.InsertKeyAt(keys, &other, (std.StringSetKey*)Native.Strings<CStringT>("explorer.exe"));
+		Module1.InsertKeyAt(keys, &again, (std.StringSetKey*)Native.Strings<CStringT>("svchost.exe"));
 		Assert.Equal(new byte[] { 1, 1, 0 }, new[] { ((byte*)&first)[8], ((byte*)&other)[8], ((byte*)&again)[8] });
 		Assert.Equal(2L, ((long*)keys)[1]);
 		Assert.True(*(void**)&again == *(void**)&first);
-		std.haq node;
-		Module1.SetNodePointer(&node, *(std.hbs._Node**)&again, null);
+		std.StringSetConstIterator node;
+		Module1.SetNodePointer(&node, *(std.StringTreeNode._Node**)&again, null);
 		Assert.Equal("svchost.exe", Native.Text(Module1.GetValuePointer(&node)));
 	}
 }

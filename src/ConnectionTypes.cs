@@ -88,7 +88,7 @@ internal struct PolicyEventList
 [NativeCppClass]
 [DebugInfoInPDB]
 [MiscellaneousBits(64)]
-internal struct ContextBlockD
+internal struct PolicyPtrList
 {
 	private long data;
 }

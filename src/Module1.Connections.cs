@@ -496,7 +496,7 @@ internal partial class Module1
 		StringMapRemoveAll((CMapStringToPtr*)self);
 	}
 
-	internal static unsafe void ClearPolicyPtrList(ContextBlockD* self)
+	internal static unsafe void ClearPolicyPtrList(PolicyPtrList* self)
 	{
 		PtrListRemoveAll((CPtrList*)self);
 	}

@@ -163,12 +163,12 @@ internal partial class Module1
 		DestroyRecordFields((CStringT*)self, 2);
 	}
 
-	internal static unsafe void azhb(cjh* self)
+	internal static unsafe void azhb(ActDBRecordSet* self)
 	{
 		*(int*)self = 0;
 	}
 
-	internal static unsafe void azhg(jhk* self)
+	internal static unsafe void azhg(ContDBRecordSet* self)
 	{
 		*(int*)self = 0;
 	}

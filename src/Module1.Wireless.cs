@@ -4,12 +4,12 @@ using System.Runtime.InteropServices;
 
 internal partial class Module1
 {
-	internal static unsafe void FreeNode(std.StringTreeNodeAllocator* self, std.StringTreeNode._Node* _Ptr, ulong __unnamed001)
+	internal static unsafe void FreeNode(std.StringTreeNodeAllocator* self, std.StringTreeNode._Node* _Ptr, ulong size)
 	{
 		delete((void*)_Ptr);
 	}
 
-	internal static unsafe void FreeItem(std.ProcessItemAllocator* self, ProcessItem* _Ptr, ulong __unnamed001)
+	internal static unsafe void FreeItem(std.ProcessItemAllocator* self, ProcessItem* _Ptr, ulong size)
 	{
 		delete((void*)_Ptr);
 	}
@@ -469,22 +469,22 @@ internal partial class Module1
 		bbhc(inStr);
 	}
 
-	internal static unsafe __POSITION* AddTailElement(hpv* self, CStringT* newElement)
+	internal static unsafe __POSITION* AddTailElement(StringList* self, CStringT* newElement)
 	{
 		return PtrListAddTail((CPtrList*)self, (void*)newElement);
 	}
 
-	internal static unsafe CStringT* RemoveHeadElement(ContextBlockB* self)
+	internal static unsafe CStringT* RemoveHeadElement(StringQueue* self)
 	{
 		return (CStringT*)PtrListRemoveHead((CPtrList*)self);
 	}
 
-	internal static unsafe void ClearList(ContextBlockB* self)
+	internal static unsafe void ClearList(StringQueue* self)
 	{
 		PtrListRemoveAll((CPtrList*)self);
 	}
 
-	internal static unsafe void ClearListAlt(hpv* self)
+	internal static unsafe void ClearListAlt(StringList* self)
 	{
 		PtrListRemoveAll((CPtrList*)self);
 	}
@@ -676,14 +676,14 @@ internal partial class Module1
 		}
 	}
 
-	internal static unsafe int QueryRegistryValueSized(byte* __unnamed000, uint* __unnamed001, uint __unnamed002, char* pszKey)
+	internal static unsafe int QueryRegistryValueSized(byte* buffer, uint* size, uint maxSize, char* pszKey)
 	{
-		return axtm(1, __unnamed000, __unnamed001, __unnamed002, pszKey);
+		return axtm(1, buffer, size, maxSize, pszKey);
 	}
 
-	internal static unsafe int QueryRegistryValue(byte* __unnamed000, uint* __unnamed001, char* pszKey)
+	internal static unsafe int QueryRegistryValue(byte* buffer, uint* size, char* pszKey)
 	{
-		return axtm(0, __unnamed000, __unnamed001, (uint)(*(int*)__unnamed001), pszKey);
+		return axtm(0, buffer, size, (uint)(*(int*)size), pszKey);
 	}
 
 	internal static unsafe void RegisterStaticCleanup15()
@@ -982,7 +982,7 @@ internal partial class Module1
 		return self;
 	}
 
-	internal static unsafe void GetNextAdapterParam(ivs* self, __POSITION** rPosition, CStringT* rKey, tagADAPTER_PARAM_VAL** rValue)
+	internal static unsafe void GetNextAdapterParam(AdapterParamMap* self, __POSITION** rPosition, CStringT* rKey, tagADAPTER_PARAM_VAL** rValue)
 	{
 		StringMapGetNextAssoc((CMapStringToPtr*)self, rPosition, rKey, (void**)rValue);
 	}
@@ -1089,7 +1089,7 @@ internal partial class Module1
 		return 0u;
 	}
 
-	internal static unsafe void ClearIxiBuffer(CDWordArray* self)
+	internal static unsafe void ClearDWordArray(CDWordArray* self)
 	{
 		DWordArraySetSize(self, 0L, -1L);
 	}
@@ -1189,12 +1189,12 @@ internal partial class Module1
 		_atexit_m((delegate*<void>)(&azbx));
 	}
 
-	internal static unsafe void ClearJfpList(jfp* self)
+	internal static unsafe void ClearParentAttributeList(ParentAttributeList* self)
 	{
 		PtrListRemoveAll((CPtrList*)self);
 	}
 
-	internal static unsafe void ClearJfqList(jfq* self)
+	internal static unsafe void ClearActionPtrList(ActionPtrList* self)
 	{
 		PtrListRemoveAll((CPtrList*)self);
 	}
@@ -1254,22 +1254,22 @@ internal partial class Module1
 		return (azdb(self, Info) == 0) ? 1 : 0;
 	}
 
-	internal static unsafe __POSITION* AddTailParentAttribute(jfp* self, tagPARENT_ATTRIBUTE_ST* newElement)
+	internal static unsafe __POSITION* AddTailParentAttribute(ParentAttributeList* self, tagPARENT_ATTRIBUTE_ST* newElement)
 	{
 		return PtrListAddTail((CPtrList*)self, (void*)newElement);
 	}
 
-	internal static unsafe __POSITION* AddTailActionAttribute(jfr* self, tagACTION_ATTRIBUTE_ST* newElement)
+	internal static unsafe __POSITION* AddTailActionAttribute(ActionAttributeList* self, tagACTION_ATTRIBUTE_ST* newElement)
 	{
 		return PtrListAddTail((CPtrList*)self, (void*)newElement);
 	}
 
-	internal static unsafe void ClearJfsList(jfs* self)
+	internal static unsafe void ClearAttributePtrList(AttributePtrList* self)
 	{
 		PtrListRemoveAll((CPtrList*)self);
 	}
 
-	internal static unsafe void ClearJfrList(jfr* self)
+	internal static unsafe void ClearActionAttributeList(ActionAttributeList* self)
 	{
 		PtrListRemoveAll((CPtrList*)self);
 	}
@@ -1286,12 +1286,12 @@ internal partial class Module1
 
 	internal static unsafe void CloseActDBRecordSet(ActDBRsImpl* self)
 	{
-		azhb((cjh*)self);
+		azhb((ActDBRecordSet*)self);
 	}
 
 	internal static unsafe void CloseContDBRecordSet(ContDBRsImpl* self)
 	{
-		azhg((jhk*)self);
+		azhg((ContDBRecordSet*)self);
 	}
 
 	internal static unsafe void RegisterStaticCleanup32()
@@ -1309,12 +1309,12 @@ internal partial class Module1
 		_atexit_m((delegate*<void>)(&azks));
 	}
 
-	internal static unsafe void ClearCisList(cis* self)
+	internal static unsafe void ClearConnRuleList(ConnRuleList* self)
 	{
 		PtrListRemoveAll((CPtrList*)self);
 	}
 
-	internal static unsafe void ClearCimList(cim* self)
+	internal static unsafe void ClearOrderedConnRuleList(OrderedConnRuleList* self)
 	{
 		PtrListRemoveAll((CPtrList*)self);
 	}
@@ -1334,12 +1334,12 @@ internal partial class Module1
 		return (azle(self, info) == 0) ? 1 : 0;
 	}
 
-	internal static unsafe __POSITION* AddTailConnRule(cis* self, ConnRuleInfo* newElement)
+	internal static unsafe __POSITION* AddTailConnRule(ConnRuleList* self, ConnRuleInfo* newElement)
 	{
 		return PtrListAddTail((CPtrList*)self, (void*)newElement);
 	}
 
-	internal static unsafe __POSITION* InsertConnRuleAt(cim* self, __POSITION* position, ConnRuleInfo* newElement)
+	internal static unsafe __POSITION* InsertConnRuleAt(OrderedConnRuleList* self, __POSITION* position, ConnRuleInfo* newElement)
 	{
 		return PtrListInsertBefore((CPtrList*)self, position, (void*)newElement);
 	}

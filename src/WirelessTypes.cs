@@ -53,7 +53,7 @@ internal struct NBMProcessDlg
 [NativeCppClass]
 [DebugInfoInPDB]
 [MiscellaneousBits(64)]
-internal struct hpv
+internal struct StringList
 {
 	private long data;
 }
@@ -63,7 +63,7 @@ internal struct hpv
 [NativeCppClass]
 [DebugInfoInPDB]
 [MiscellaneousBits(64)]
-internal struct ContextBlockB
+internal struct StringQueue
 {
 	private long data;
 }
@@ -73,7 +73,7 @@ internal struct ContextBlockB
 [NativeCppClass]
 [DebugInfoInPDB]
 [MiscellaneousBits(64)]
-internal struct jfp
+internal struct ParentAttributeList
 {
 	private long data;
 }
@@ -83,7 +83,7 @@ internal struct jfp
 [NativeCppClass]
 [DebugInfoInPDB]
 [MiscellaneousBits(64)]
-internal struct jfq
+internal struct ActionPtrList
 {
 	private long data;
 }
@@ -93,7 +93,7 @@ internal struct jfq
 [NativeCppClass]
 [DebugInfoInPDB]
 [MiscellaneousBits(64)]
-internal struct jfr
+internal struct ActionAttributeList
 {
 	private long data;
 }
@@ -103,7 +103,7 @@ internal struct jfr
 [NativeCppClass]
 [DebugInfoInPDB]
 [MiscellaneousBits(64)]
-internal struct jfs
+internal struct AttributePtrList
 {
 	private long data;
 }
@@ -113,7 +113,7 @@ internal struct jfs
 [NativeCppClass]
 [DebugInfoInPDB]
 [MiscellaneousBits(64)]
-internal struct cis
+internal struct ConnRuleList
 {
 	private long data;
 }
@@ -123,7 +123,7 @@ internal struct cis
 [NativeCppClass]
 [DebugInfoInPDB]
 [MiscellaneousBits(64)]
-internal struct cim
+internal struct OrderedConnRuleList
 {
 	private long data;
 }
@@ -143,7 +143,7 @@ internal struct CStrEncList
 [NativeCppClass]
 [DebugInfoInPDB]
 [MiscellaneousBits(64)]
-internal struct ivs
+internal struct AdapterParamMap
 {
 	private long data;
 }
@@ -305,7 +305,7 @@ internal struct ContDBRsImpl
 [NativeCppClass]
 [DebugInfoInPDB]
 [MiscellaneousBits(64)]
-internal struct cjh
+internal struct ActDBRecordSet
 {
 	private long data;
 }
@@ -315,7 +315,7 @@ internal struct cjh
 [NativeCppClass]
 [DebugInfoInPDB]
 [MiscellaneousBits(64)]
-internal struct jhk
+internal struct ContDBRecordSet
 {
 	private long data;
 }

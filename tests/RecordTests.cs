@@ -175,34 +175,34 @@ public unsafe class RecordTests
 	[Fact]
 	public void PointerLists()
 	{
-		hpv* list = Native.New<hpv>();
+		StringList* list = Native.New<StringList>();
 		CStringT* first = Native.Strings<CStringT>("first"), second = Native.Strings<CStringT>("second");
 		Module1.AddTailElement(list, first);
 		Module1.AddTailElement(list, second);
-		Assert.True(Module1.RemoveHeadElement((ContextBlockB*)list) == first);
-		Assert.True(Module1.RemoveHeadElement((ContextBlockB*)list) == second);
+		Assert.True(Module1.RemoveHeadElement((StringQueue*)list) == first);
+		Assert.True(Module1.RemoveHeadElement((StringQueue*)list) == second);
 
-		cim* rules = Native.New<cim>();
+		OrderedConnRuleList* rules = Native.New<OrderedConnRuleList>();
 		ConnRuleInfo* a = Record<ConnRuleInfo>("a"), b = Record<ConnRuleInfo>("b"), c = Record<ConnRuleInfo>("c");
-		Module1.AddTailConnRule((cis*)rules, a);
-		__POSITION* atC = Module1.AddTailConnRule((cis*)rules, c);
+		Module1.AddTailConnRule((ConnRuleList*)rules, a);
+		__POSITION* atC = Module1.AddTailConnRule((ConnRuleList*)rules, c);
 		Module1.InsertConnRuleAt(rules, atC, b);
 		Module1.InsertConnRuleAt(rules, null, c);
 		string order = "";
 		while (((long*)rules)[2] != 0)
 		{
-			order += Native.Text((CStringT*)Module1.RemoveHeadElement((ContextBlockB*)rules) + 4);
+			order += Native.Text((CStringT*)Module1.RemoveHeadElement((StringQueue*)rules) + 4);
 		}
 		Assert.Equal("cabc", order);
 
 		CStrEncList* encoded = Native.New<CStrEncList>();
 		Module1.AddStrEncEntry(encoded, first);
-		CStringT* entry = Module1.RemoveHeadElement((ContextBlockB*)encoded);
+		CStringT* entry = Module1.RemoveHeadElement((StringQueue*)encoded);
 		Assert.True(entry != first);
 		Assert.Equal("first", Native.Text(entry));
 
-		Module1.AddTailParentAttribute((jfp*)list, null);
-		Module1.AddTailActionAttribute((jfr*)list, null);
+		Module1.AddTailParentAttribute((ParentAttributeList*)list, null);
+		Module1.AddTailActionAttribute((ActionAttributeList*)list, null);
 		Module1.ClearListAlt(list);
 		Assert.Equal(0L, ((long*)list)[2]);
 		Assert.True(*(void**)list == null);

@@ -13,12 +13,12 @@ internal struct MapDriveData
 	[SpecialName]
 	public unsafe static void CopyFrom(MapDriveData* target, MapDriveData* source)
 	{
-		Module1.azyv(target, source);
+		Module1.ConstructMapDriveData(target, source);
 	}
 
 	[SpecialName]
 	public unsafe static void Release(MapDriveData* value)
 	{
-		Module1.apde(value);
+		Module1.DestroyMapDriveData(value);
 	}
 }

@@ -78,12 +78,12 @@ internal partial class Module1
 
 	internal static unsafe int IsCounterEnabled(CRuleCounter* self)
 	{
-		return azpc(self, 1);
+		return TestCounterFlag(self, 1);
 	}
 
 	internal static unsafe int GetCounterValue(CRuleCounter* self)
 	{
-		return azpd(self);
+		return GetCounterCount(self);
 	}
 
 	internal static unsafe int TryLookupRuleMark(StringPtrMap* self, char* key, CRuleCounterMark** rValue)
@@ -98,7 +98,7 @@ internal partial class Module1
 
 	internal static unsafe int ShareDataEquals(ShareData* self, ShareData* Info)
 	{
-		return (azrd(self, Info) == 0) ? 1 : 0;
+		return (CompareShareData(self, Info) == 0) ? 1 : 0;
 	}
 
 	internal static unsafe ShareInfo* AssignShareInfo(ShareInfo* self, ShareInfo* Info)
@@ -107,13 +107,13 @@ internal partial class Module1
 		{
 			return self;
 		}
-		azrh(self, Info);
+		CopyShareInfo(self, Info);
 		return self;
 	}
 
 	internal static unsafe int ShareInfoEquals(ShareInfo* self, ShareInfo* Info)
 	{
-		return (azri(self, Info) == 0) ? 1 : 0;
+		return (CompareShareInfo(self, Info) == 0) ? 1 : 0;
 	}
 
 	internal static unsafe void RegisterVpnExit()
@@ -127,13 +127,13 @@ internal partial class Module1
 		{
 			return self;
 		}
-		azsx(self, Info);
+		CopyVpnInfo(self, Info);
 		return self;
 	}
 
 	internal static unsafe int VpnInfoEquals(VPNInfo* self, VPNInfo* Info)
 	{
-		return (azsy(self, Info) == 0) ? 1 : 0;
+		return (CompareVpnInfo(self, Info) == 0) ? 1 : 0;
 	}
 
 	internal static unsafe void RegisterHotSpotExit()
@@ -143,7 +143,7 @@ internal partial class Module1
 
 	internal static unsafe int HotSpotInfoEquals(HotSpotInfo* self, HotSpotInfo* Info)
 	{
-		return (azul(self, Info) == 0) ? 1 : 0;
+		return (CompareHotSpotInfo(self, Info) == 0) ? 1 : 0;
 	}
 
 	internal static unsafe void RegisterMapDriveDataExit()
@@ -163,7 +163,7 @@ internal partial class Module1
 
 	internal static unsafe int MapDriveDataEquals(MapDriveData* self, MapDriveData* Info)
 	{
-		return (azyy(self, Info) == 0) ? 1 : 0;
+		return (CompareMapDriveData(self, Info) == 0) ? 1 : 0;
 	}
 
 	internal static unsafe MapDriveInfo* AssignMapDriveInfo(MapDriveInfo* self, MapDriveInfo* Info)
@@ -172,13 +172,13 @@ internal partial class Module1
 		{
 			return self;
 		}
-		azzc(self, Info);
+		CopyMapDriveInfo(self, Info);
 		return self;
 	}
 
 	internal static unsafe int MapDriveInfoEquals(MapDriveInfo* self, MapDriveInfo* Info)
 	{
-		return (azzd(self, Info) == 0) ? 1 : 0;
+		return (CompareMapDriveInfo(self, Info) == 0) ? 1 : 0;
 	}
 
 	internal static unsafe long GetTimeValue(ATL.CTime* self)
@@ -206,7 +206,7 @@ internal partial class Module1
 			void* result;
 			if (data != null)
 			{
-				result = baay((ActionRecord*)data);
+				result = ConstructActionRecord((ActionRecord*)data);
 				constructed = true;
 				return (CObject*)result;
 			}
@@ -230,7 +230,7 @@ internal partial class Module1
 
 	internal static unsafe ActionRecord* FindActionRecord(ushort* hash)
 	{
-		return babs(hash);
+		return LookupActionRecord(hash);
 	}
 
 	internal static unsafe CArchive* WriteUnicodeString(CArchive* self, ATL.CStringT* str)
@@ -318,7 +318,7 @@ internal partial class Module1
 			void* result;
 			if (data != null)
 			{
-				result = baft((ConnMgrThread*)data);
+				result = ConstructConnMgrThread((ConnMgrThread*)data);
 				constructed = true;
 				return (CObject*)result;
 			}
@@ -399,7 +399,7 @@ internal partial class Module1
 
 	internal static unsafe ShareMgr.tagLAUNCH_SHARE_THREAD_INFO* CleanupShareThread(ShareMgr.tagLAUNCH_SHARE_THREAD_INFO* self)
 	{
-		azrf((ShareInfo*)self);
+		DestroyShareInfo((ShareInfo*)self);
 		return self;
 	}
 
@@ -461,14 +461,14 @@ internal partial class Module1
 
 	internal static unsafe MapDriveMgr.tagLAUNCH_MAP_THREAD_INFO* CleanupMapDriveThread(MapDriveMgr.tagLAUNCH_MAP_THREAD_INFO* self)
 	{
-		azza((MapDriveInfo*)self);
+		DestroyMapDriveInfo((MapDriveInfo*)self);
 		return self;
 	}
 
 	internal static unsafe void RequestMapDriveState(MapDriveMgr* self, MapDriveInfo* pInfo, int bStart)
 	{
-		bapl(self, pInfo, bStart, 1u);
-		bapl(self, pInfo, bStart, 3u);
+		RunMapDriveStep(self, pInfo, bStart, 1u);
+		RunMapDriveStep(self, pInfo, bStart, 3u);
 	}
 
 	internal static unsafe void GetMapDriveEntry(MapDriveInfoMap* self, __POSITION** rPosition, ATL.CStringT* rKey, MapDriveInfo** rValue)
@@ -483,7 +483,7 @@ internal partial class Module1
 
 	internal static unsafe AFX_MSGMAP* GetPolicyMessageMap(PolicyMgr* self)
 	{
-		return baro();
+		return GetPolicyThisMessageMap();
 	}
 
 	internal static unsafe void ClearPolicyEventList(PolicyEventList* self)
@@ -503,13 +503,13 @@ internal partial class Module1
 
 	internal static unsafe int IsAdapterAllowed(PolicyMgr* self, AdapterInfo* info)
 	{
-		return baso(self, info);
+		return IsAdapterTimeoutClear(self, info);
 	}
 
 	internal static unsafe int IsAdapterFullyAllowed(PolicyMgr* self, AdapterInfo* info)
 	{
 		int result;
-		if (baso(self, info) != 0 && baso(self, info) != 0 && basr(self, info) != 0)
+		if (IsAdapterTimeoutClear(self, info) != 0 && IsAdapterTimeoutClear(self, info) != 0 && IsPolicyEventQueueEmpty(self, info) != 0)
 		{
 			result = 1;
 		}
@@ -522,7 +522,7 @@ internal partial class Module1
 
 	internal static unsafe long OnPolicyMessage(PolicyMgr* self, ulong wParam, long lParam)
 	{
-		basx(self);
+		TakePendingPolicyEvents(self);
 		return 1L;
 	}
 

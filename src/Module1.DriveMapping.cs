@@ -4,7 +4,7 @@ using ATL;
 
 internal partial class Module1
 {
-	internal static unsafe void bapl(MapDriveMgr* self, MapDriveInfo* info, int bStart, uint step)
+	internal static unsafe void RunMapDriveStep(MapDriveMgr* self, MapDriveInfo* info, int bStart, uint step)
 	{
 		*StringMapGetSlot((CMapStringToPtr*)self, GetString((CSimpleStringT*)info)) = (bStart != 0) ? info : null;
 	}

@@ -12,17 +12,17 @@ internal partial class Module1
 
 	private static unsafe AFX_MSGMAP* policyMessageMap;
 
-	internal static unsafe int azpc(CRuleCounter* self, uint mask)
+	internal static unsafe int TestCounterFlag(CRuleCounter* self, uint mask)
 	{
 		return IsCounterFlagSet(self, (CRuleCounter.counterData_t*)self, mask);
 	}
 
-	internal static unsafe int azpd(CRuleCounter* self)
+	internal static unsafe int GetCounterCount(CRuleCounter* self)
 	{
 		return ((int*)self)[1];
 	}
 
-	internal static unsafe ActionRecord* baay(ActionRecord* self)
+	internal static unsafe ActionRecord* ConstructActionRecord(ActionRecord* self)
 	{
 		if (actionRecordClass == null)
 		{
@@ -35,7 +35,7 @@ internal partial class Module1
 		return self;
 	}
 
-	internal static unsafe ActionRecord* babs(ushort* hash)
+	internal static unsafe ActionRecord* LookupActionRecord(ushort* hash)
 	{
 		foreach (IntPtr record in actionRecords)
 		{
@@ -47,7 +47,7 @@ internal partial class Module1
 		return null;
 	}
 
-	internal static unsafe ConnMgrThread* baft(ConnMgrThread* self)
+	internal static unsafe ConnMgrThread* ConstructConnMgrThread(ConnMgrThread* self)
 	{
 		if (connMgrThreadClass == null)
 		{
@@ -74,7 +74,7 @@ internal partial class Module1
 		return (AFX_MSGMAP*)map;
 	}
 
-	internal static unsafe AFX_MSGMAP* baro()
+	internal static unsafe AFX_MSGMAP* GetPolicyThisMessageMap()
 	{
 		if (policyMessageMap == null)
 		{

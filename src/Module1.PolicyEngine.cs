@@ -4,18 +4,18 @@ using ATL;
 
 internal partial class Module1
 {
-	internal static unsafe int baso(PolicyMgr* self, AdapterInfo* info)
+	internal static unsafe int IsAdapterTimeoutClear(PolicyMgr* self, AdapterInfo* info)
 	{
 		void* timeout;
 		return (StringMapLookup((CMapStringToPtr*)self, GetString((CSimpleStringT*)info), &timeout) == 0) ? 1 : 0;
 	}
 
-	internal static unsafe int basr(PolicyMgr* self, AdapterInfo* info)
+	internal static unsafe int IsPolicyEventQueueEmpty(PolicyMgr* self, AdapterInfo* info)
 	{
 		return (((long*)self)[4] == 0L) ? 1 : 0;
 	}
 
-	internal static unsafe void basx(PolicyMgr* self)
+	internal static unsafe void TakePendingPolicyEvents(PolicyMgr* self)
 	{
 		PtrListRemoveAll((CPtrList*)((byte*)self + 16));
 	}

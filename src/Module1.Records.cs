@@ -43,117 +43,117 @@ internal partial class Module1
 		}
 	}
 
-	internal static unsafe int azrd(ShareData* a, ShareData* b)
+	internal static unsafe int CompareShareData(ShareData* a, ShareData* b)
 	{
 		return CompareRecordFields((CStringT*)a, (CStringT*)b, 5);
 	}
 
-	internal static unsafe int azri(ShareInfo* a, ShareInfo* b)
+	internal static unsafe int CompareShareInfo(ShareInfo* a, ShareInfo* b)
 	{
 		return CompareRecordFields((CStringT*)a, (CStringT*)b, 5);
 	}
 
-	internal static unsafe int azsy(VPNInfo* a, VPNInfo* b)
+	internal static unsafe int CompareVpnInfo(VPNInfo* a, VPNInfo* b)
 	{
 		return CompareRecordFields((CStringT*)a, (CStringT*)b, 5);
 	}
 
-	internal static unsafe int azul(HotSpotInfo* a, HotSpotInfo* b)
+	internal static unsafe int CompareHotSpotInfo(HotSpotInfo* a, HotSpotInfo* b)
 	{
 		return CompareRecordFields((CStringT*)a, (CStringT*)b, 5);
 	}
 
-	internal static unsafe int azyy(MapDriveData* a, MapDriveData* b)
+	internal static unsafe int CompareMapDriveData(MapDriveData* a, MapDriveData* b)
 	{
 		return CompareRecordFields((CStringT*)a, (CStringT*)b, 5);
 	}
 
-	internal static unsafe int azzd(MapDriveInfo* a, MapDriveInfo* b)
+	internal static unsafe int CompareMapDriveInfo(MapDriveInfo* a, MapDriveInfo* b)
 	{
 		return CompareRecordFields((CStringT*)a, (CStringT*)b, 5);
 	}
 
-	internal static unsafe int axyy(HttpInfo* a, HttpInfo* b)
+	internal static unsafe int CompareHttpInfo(HttpInfo* a, HttpInfo* b)
 	{
 		return CompareRecordFields((CStringT*)a, (CStringT*)b, 5);
 	}
 
-	internal static unsafe int azcw(ActDBInfo* a, ActDBInfo* b)
+	internal static unsafe int CompareActDBInfo(ActDBInfo* a, ActDBInfo* b)
 	{
 		return CompareRecordFields((CStringT*)a, (CStringT*)b, 5);
 	}
 
-	internal static unsafe int azdb(ContDBInfo* a, ContDBInfo* b)
+	internal static unsafe int CompareContDBInfo(ContDBInfo* a, ContDBInfo* b)
 	{
 		return CompareRecordFields((CStringT*)a, (CStringT*)b, 5);
 	}
 
-	internal static unsafe int azle(ConnRuleInfo* a, ConnRuleInfo* b)
+	internal static unsafe int CompareConnRuleInfo(ConnRuleInfo* a, ConnRuleInfo* b)
 	{
 		return CompareRecordFields((CStringT*)a, (CStringT*)b, 5);
 	}
 
-	internal static unsafe void azrh(ShareInfo* dest, ShareInfo* src)
+	internal static unsafe void CopyShareInfo(ShareInfo* dest, ShareInfo* src)
 	{
 		CopyRecordFields((CStringT*)dest, (CStringT*)src, 5, false);
 	}
 
-	internal static unsafe void azsx(VPNInfo* dest, VPNInfo* src)
+	internal static unsafe void CopyVpnInfo(VPNInfo* dest, VPNInfo* src)
 	{
 		CopyRecordFields((CStringT*)dest, (CStringT*)src, 5, false);
 	}
 
-	internal static unsafe void azzc(MapDriveInfo* dest, MapDriveInfo* src)
+	internal static unsafe void CopyMapDriveInfo(MapDriveInfo* dest, MapDriveInfo* src)
 	{
 		CopyRecordFields((CStringT*)dest, (CStringT*)src, 5, false);
 	}
 
-	internal static unsafe void axxb(AdapterInfo* dest, AdapterInfo* src)
+	internal static unsafe void CopyAdapterInfo(AdapterInfo* dest, AdapterInfo* src)
 	{
 		CopyRecordFields((CStringT*)dest, (CStringT*)src, 5, false);
 	}
 
-	internal static unsafe void axyx(HttpInfo* dest, HttpInfo* src)
+	internal static unsafe void CopyHttpInfo(HttpInfo* dest, HttpInfo* src)
 	{
 		CopyRecordFields((CStringT*)dest, (CStringT*)src, 5, false);
 	}
 
-	internal static unsafe void azda(ContDBInfo* dest, ContDBInfo* src)
+	internal static unsafe void CopyContDBInfo(ContDBInfo* dest, ContDBInfo* src)
 	{
 		CopyRecordFields((CStringT*)dest, (CStringT*)src, 5, false);
 	}
 
-	internal static unsafe void azld(ConnRuleInfo* dest, ConnRuleInfo* src)
+	internal static unsafe void CopyConnRuleInfo(ConnRuleInfo* dest, ConnRuleInfo* src)
 	{
 		CopyRecordFields((CStringT*)dest, (CStringT*)src, 5, false);
 	}
 
-	internal static unsafe void azyv(MapDriveData* dest, MapDriveData* src)
+	internal static unsafe void ConstructMapDriveData(MapDriveData* dest, MapDriveData* src)
 	{
 		CopyRecordFields((CStringT*)dest, (CStringT*)src, 5, true);
 	}
 
-	internal static unsafe void bbsq(PeerInfoDisplayList.ColumnSpec* dest, PeerInfoDisplayList.ColumnSpec* src)
+	internal static unsafe void ConstructColumnSpec(PeerInfoDisplayList.ColumnSpec* dest, PeerInfoDisplayList.ColumnSpec* src)
 	{
 		CopyRecordFields((CStringT*)dest, (CStringT*)src, 2, true);
 	}
 
-	internal static unsafe void azrf(ShareInfo* record)
+	internal static unsafe void DestroyShareInfo(ShareInfo* record)
 	{
 		DestroyRecordFields((CStringT*)record, 5);
 	}
 
-	internal static unsafe void azza(MapDriveInfo* record)
+	internal static unsafe void DestroyMapDriveInfo(MapDriveInfo* record)
 	{
 		DestroyRecordFields((CStringT*)record, 5);
 	}
 
-	internal static unsafe void apde(MapDriveData* record)
+	internal static unsafe void DestroyMapDriveData(MapDriveData* record)
 	{
 		DestroyRecordFields((CStringT*)record, 5);
 	}
 
-	internal static unsafe void bbsr(PeerInfoDisplayList.ColumnSpec* record)
+	internal static unsafe void DestroyColumnSpec(PeerInfoDisplayList.ColumnSpec* record)
 	{
 		DestroyRecordFields((CStringT*)record, 2);
 	}

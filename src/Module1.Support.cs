@@ -7,7 +7,7 @@ using ATL;
 
 internal partial class Module1
 {
-	internal static int adlo, adma, aegd;
+	internal static int adapterInfoInitialized, adapterInfoResult, cachedAdapterCount;
 
 	private static unsafe AFX_MSGMAP* configurePageMessageMap, helpPageMessageMap, mainDlgMessageMap, processDlgMessageMap;
 
@@ -23,9 +23,9 @@ internal partial class Module1
 		return (os.Platform == PlatformID.Win32NT && os.Version.Major == 5 && os.Version.Minor == 0) ? 1 : 0;
 	}
 
-	internal static int axtk()
+	internal static int EnumerateAdapters()
 	{
-		aegd = NetworkInterface.GetAllNetworkInterfaces().Length;
+		cachedAdapterCount = NetworkInterface.GetAllNetworkInterfaces().Length;
 		return 1;
 	}
 
@@ -37,7 +37,7 @@ internal partial class Module1
 		return "HKEY_CURRENT_USER\\" + path.Substring(0, Math.Max(split, 0));
 	}
 
-	internal static unsafe int axtm(int bSized, byte* buf, uint* size, uint max, char* key)
+	internal static unsafe int ReadRegistryValue(int bSized, byte* buf, uint* size, uint max, char* key)
 	{
 		string valueName;
 		string keyName = RegistryKeyName(new string(key), out valueName);
@@ -55,7 +55,7 @@ internal partial class Module1
 		return 1;
 	}
 
-	internal static unsafe void axjw(Registry* self, CStringT* path, byte* data, uint size)
+	internal static unsafe void WriteRegistryBinaryValue(Registry* self, CStringT* path, byte* data, uint size)
 	{
 		string valueName;
 		string keyName = RegistryKeyName(new string(GetString((CSimpleStringT*)path)), out valueName);
@@ -74,7 +74,7 @@ internal partial class Module1
 		SetStringText(str, Encoding.Default.GetString(p, nBytes));
 	}
 
-	internal static unsafe void bbhc(char* s)
+	internal static unsafe void LogDbg(char* s)
 	{
 		Trace.WriteLine(new string(s));
 	}
@@ -94,7 +94,7 @@ internal partial class Module1
 		return null;
 	}
 
-	internal static unsafe sbyte* ayxh(IEEnumerator* self)
+	internal static unsafe sbyte* GetSsidString(IEEnumerator* self)
 	{
 		byte* element = FindInformationElement((CByteArray*)self, 0);
 		if (element == null)
@@ -107,7 +107,7 @@ internal partial class Module1
 		return ssid;
 	}
 
-	internal static unsafe int ayde(CAvailNet* self, E_AUTH* auth, E_CRYPT* crypt)
+	internal static unsafe int GetRsnAuthAndCrypt(CAvailNet* self, E_AUTH* auth, E_CRYPT* crypt)
 	{
 		if (FindInformationElement((CByteArray*)self, 48) == null && FindInformationElement((CByteArray*)self, 221) == null)
 		{
@@ -118,27 +118,27 @@ internal partial class Module1
 		return 1;
 	}
 
-	internal static unsafe int aycu(CAvailNet* self)
+	internal static unsafe int GetPrivacyFlag(CAvailNet* self)
 	{
 		return *(int*)((byte*)self + 24);
 	}
 
-	internal static unsafe int ayvc(CWlNet* self, CWlNet* rhs)
+	internal static unsafe int AreSsidsEqual(CWlNet* self, CWlNet* rhs)
 	{
 		return (CompareRecordFields((CStringT*)self, (CStringT*)rhs, 1) == 0) ? 1 : 0;
 	}
 
-	internal static unsafe int ayvd(CWlNet* self, CWlNet* rhs)
+	internal static unsafe int AreBssidsEqual(CWlNet* self, CWlNet* rhs)
 	{
 		return (CompareRecordFields((CStringT*)self + 1, (CStringT*)rhs + 1, 1) == 0) ? 1 : 0;
 	}
 
-	internal static unsafe int azal(DPTNode* self, DPTNode* rhs)
+	internal static unsafe int CompareDptNodeNames(DPTNode* self, DPTNode* rhs)
 	{
 		return CompareRecordFields((CStringT*)self, (CStringT*)rhs, 1);
 	}
 
-	internal static unsafe void azje(CStrEncList* self, CStringT* str)
+	internal static unsafe void AddStringCopy(CStrEncList* self, CStringT* str)
 	{
 		CStringT* copy = (CStringT*)@new((ulong)sizeof(CStringT));
 		ConstructString(copy, str);
@@ -146,7 +146,7 @@ internal partial class Module1
 	}
 
 	// appends a group to the action data's word array: its count, then its ids
-	internal static unsafe void bbxt(ActionData* self, int count, params int[] ids)
+	internal static unsafe void AppendActionIds(ActionData* self, int count, params int[] ids)
 	{
 		long size = ((long*)self)[1];
 		WordArraySetSize((CWordArray*)self, size + 1 + ids.Length, -1L);
@@ -158,22 +158,22 @@ internal partial class Module1
 		}
 	}
 
-	internal static unsafe void bbxu(tagACTION_ATTRIBUTE_ST* self)
+	internal static unsafe void DestroyAttributeStrings(tagACTION_ATTRIBUTE_ST* self)
 	{
 		DestroyRecordFields((CStringT*)self, 2);
 	}
 
-	internal static unsafe void azhb(ActDBRecordSet* self)
+	internal static unsafe void CloseActDBRecords(ActDBRecordSet* self)
 	{
 		*(int*)self = 0;
 	}
 
-	internal static unsafe void azhg(ContDBRecordSet* self)
+	internal static unsafe void CloseContDBRecords(ContDBRecordSet* self)
 	{
 		*(int*)self = 0;
 	}
 
-	internal static unsafe AFX_MSGMAP* awlr()
+	internal static unsafe AFX_MSGMAP* GetConfigurePageThisMessageMap()
 	{
 		if (configurePageMessageMap == null)
 		{
@@ -182,7 +182,7 @@ internal partial class Module1
 		return configurePageMessageMap;
 	}
 
-	internal static unsafe AFX_MSGMAP* awpk()
+	internal static unsafe AFX_MSGMAP* GetHelpPageThisMessageMap()
 	{
 		if (helpPageMessageMap == null)
 		{
@@ -191,7 +191,7 @@ internal partial class Module1
 		return helpPageMessageMap;
 	}
 
-	internal static unsafe AFX_MSGMAP* awrh()
+	internal static unsafe AFX_MSGMAP* GetMainDlgThisMessageMap()
 	{
 		if (mainDlgMessageMap == null)
 		{
@@ -200,7 +200,7 @@ internal partial class Module1
 		return mainDlgMessageMap;
 	}
 
-	internal static unsafe AFX_MSGMAP* awui()
+	internal static unsafe AFX_MSGMAP* GetProcessDlgThisMessageMap()
 	{
 		if (processDlgMessageMap == null)
 		{

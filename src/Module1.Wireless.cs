@@ -122,7 +122,7 @@ internal partial class Module1
 
 	internal static unsafe AFX_MSGMAP* GetConfigurePageMessageMap(NBMConfigurePageDlg* self)
 	{
-		return awlr();
+		return GetConfigurePageThisMessageMap();
 	}
 
 	internal static unsafe void OnConfigurePageTimer(NBMConfigurePageDlg* self, ulong nIDEvent)
@@ -255,7 +255,7 @@ internal partial class Module1
 
 	internal static unsafe AFX_MSGMAP* GetHelpPageMessageMap(NBMHelpPageDlg* self)
 	{
-		return awpk();
+		return GetHelpPageThisMessageMap();
 	}
 
 	internal static unsafe HBRUSH__* OnHelpPageCtlColor(NBMHelpPageDlg* self, CDC* pDC, CWnd* pWnd, uint nCtlColor)
@@ -270,7 +270,7 @@ internal partial class Module1
 
 	internal static unsafe AFX_MSGMAP* GetMainDlgMessageMap(NBMMainDlg* self)
 	{
-		return awrh();
+		return GetMainDlgThisMessageMap();
 	}
 
 	internal static unsafe void OnMainNotifyDefault(NBMMainDlg* self, tagNMHDR* pNMHDR, long* pResult)
@@ -312,7 +312,7 @@ internal partial class Module1
 
 	internal static unsafe AFX_MSGMAP* GetProcessDlgMessageMap(NBMProcessDlg* self)
 	{
-		return awui();
+		return GetProcessDlgThisMessageMap();
 	}
 
 	internal static unsafe std.StringSetValue* GetListValuePointer(std.StringSetIterator* self)
@@ -466,7 +466,7 @@ internal partial class Module1
 
 	internal static unsafe void LogDbgC(char* inStr)
 	{
-		bbhc(inStr);
+		LogDbg(inStr);
 	}
 
 	internal static unsafe __POSITION* AddTailElement(StringList* self, CStringT* newElement)
@@ -582,7 +582,7 @@ internal partial class Module1
 	{
 		int length = GetStringLength((CSimpleStringT*)value);
 		char* lpsz = GetStringBuffer((CSimpleStringT*)value, length);
-		axjw(self, path, (byte*)lpsz, (uint)((length + 1) * 2L));
+		WriteRegistryBinaryValue(self, path, (byte*)lpsz, (uint)((length + 1) * 2L));
 		ReleaseStringBuffer((CSimpleStringT*)value, length);
 	}
 
@@ -669,21 +669,21 @@ internal partial class Module1
 
 	internal static void EnsureAdapterInfoInitialized()
 	{
-		if (adlo == 0)
+		if (adapterInfoInitialized == 0)
 		{
-			adlo = 1;
-			adma = axtk();
+			adapterInfoInitialized = 1;
+			adapterInfoResult = EnumerateAdapters();
 		}
 	}
 
 	internal static unsafe int QueryRegistryValueSized(byte* buffer, uint* size, uint maxSize, char* pszKey)
 	{
-		return axtm(1, buffer, size, maxSize, pszKey);
+		return ReadRegistryValue(1, buffer, size, maxSize, pszKey);
 	}
 
 	internal static unsafe int QueryRegistryValue(byte* buffer, uint* size, char* pszKey)
 	{
-		return axtm(0, buffer, size, (uint)(*(int*)size), pszKey);
+		return ReadRegistryValue(0, buffer, size, (uint)(*(int*)size), pszKey);
 	}
 
 	internal static unsafe void RegisterStaticCleanup15()
@@ -702,7 +702,7 @@ internal partial class Module1
 		{
 			return self;
 		}
-		axxb(self, info);
+		CopyAdapterInfo(self, info);
 		return self;
 	}
 
@@ -722,13 +722,13 @@ internal partial class Module1
 		{
 			return self;
 		}
-		axyx(self, Info);
+		CopyHttpInfo(self, Info);
 		return self;
 	}
 
 	internal static unsafe int AreHttpInfosEqual(HttpInfo* self, HttpInfo* Info)
 	{
-		return (axyy(self, Info) == 0) ? 1 : 0;
+		return (CompareHttpInfo(self, Info) == 0) ? 1 : 0;
 	}
 
 	internal static unsafe void RegisterStaticCleanup18()
@@ -748,7 +748,7 @@ internal partial class Module1
 
 	internal static int GetCachedAdapterCount()
 	{
-		return aegd;
+		return cachedAdapterCount;
 	}
 
 	internal static uint SwapUInt32Bytes(uint val)
@@ -763,8 +763,8 @@ internal partial class Module1
 
 	internal static unsafe int GetNetAuthAndCrypt(CAvailNet* self, E_AUTH* auth, E_CRYPT* crypt)
 	{
-		int result = ayde(self, auth, crypt);
-		if (result == 0 && aycu(self) != 0)
+		int result = GetRsnAuthAndCrypt(self, auth, crypt);
+		if (result == 0 && GetPrivacyFlag(self) != 0)
 		{
 			*(int*)auth = 0;
 			*(int*)crypt = 1;
@@ -1103,7 +1103,7 @@ internal partial class Module1
 	{
 		int notEqual = 0;
 		int result;
-		if (ayvc(self, rhs) != 0 && ayvd(self, rhs) != 0)
+		if (AreSsidsEqual(self, rhs) != 0 && AreBssidsEqual(self, rhs) != 0)
 		{
 			result = 1;
 		}
@@ -1137,7 +1137,7 @@ internal partial class Module1
 
 	internal static unsafe int CopySsidFromIe(IEEnumerator* self, CStringT* ssid)
 	{
-		sbyte* ptr = ayxh(self);
+		sbyte* ptr = GetSsidString(self);
 		if (ptr == null)
 		{
 			EmptyString((CSimpleStringT*)ssid);
@@ -1165,7 +1165,7 @@ internal partial class Module1
 
 	internal static unsafe int CompareDptNodes(DPTNode* self, DPTNode* rhs)
 	{
-		return azal(self, rhs);
+		return CompareDptNodeNames(self, rhs);
 	}
 
 	internal static unsafe void ConvertNameToTString(DPTNode* self, int nBytes, byte* pName, CStringT* strName)
@@ -1201,17 +1201,17 @@ internal partial class Module1
 
 	internal static unsafe void InitializeActionData(ActionData* self)
 	{
-		bbxt(self, 3, 0, 2, 1);
-		bbxt(self, 4, 3, 11, 4, 5);
-		bbxt(self, 1, 6);
-		bbxt(self, 1, 7);
-		bbxt(self, 1, 8);
-		bbxt(self, 1, 10);
+		AppendActionIds(self, 3, 0, 2, 1);
+		AppendActionIds(self, 4, 3, 11, 4, 5);
+		AppendActionIds(self, 1, 6);
+		AppendActionIds(self, 1, 7);
+		AppendActionIds(self, 1, 8);
+		AppendActionIds(self, 1, 10);
 	}
 
 	internal static unsafe void* DestroyActionAttribute(tagACTION_ATTRIBUTE_ST* self, uint flags)
 	{
-		bbxu(self);
+		DestroyAttributeStrings(self);
 		if ((flags & 1) != 0)
 		{
 			delete((void*)self);
@@ -1221,7 +1221,7 @@ internal partial class Module1
 
 	internal static unsafe void* DestroyParentAttribute(tagPARENT_ATTRIBUTE_ST* self, uint flags)
 	{
-		bbxu((tagACTION_ATTRIBUTE_ST*)self);
+		DestroyAttributeStrings((tagACTION_ATTRIBUTE_ST*)self);
 		if ((flags & 1) != 0)
 		{
 			delete((void*)self);
@@ -1231,12 +1231,12 @@ internal partial class Module1
 
 	internal static unsafe void ResetParentAttribute(tagPARENT_ATTRIBUTE_ST* self)
 	{
-		bbxu((tagACTION_ATTRIBUTE_ST*)self);
+		DestroyAttributeStrings((tagACTION_ATTRIBUTE_ST*)self);
 	}
 
 	internal static unsafe int AreActDBInfosEqual(ActDBInfo* self, ActDBInfo* Info)
 	{
-		return (azcw(self, Info) == 0) ? 1 : 0;
+		return (CompareActDBInfo(self, Info) == 0) ? 1 : 0;
 	}
 
 	internal static unsafe ContDBInfo* AssignContDBInfo(ContDBInfo* self, ContDBInfo* Info)
@@ -1245,13 +1245,13 @@ internal partial class Module1
 		{
 			return self;
 		}
-		azda(self, Info);
+		CopyContDBInfo(self, Info);
 		return self;
 	}
 
 	internal static unsafe int AreContDBInfosEqual(ContDBInfo* self, ContDBInfo* Info)
 	{
-		return (azdb(self, Info) == 0) ? 1 : 0;
+		return (CompareContDBInfo(self, Info) == 0) ? 1 : 0;
 	}
 
 	internal static unsafe __POSITION* AddTailParentAttribute(ParentAttributeList* self, tagPARENT_ATTRIBUTE_ST* newElement)
@@ -1286,12 +1286,12 @@ internal partial class Module1
 
 	internal static unsafe void CloseActDBRecordSet(ActDBRsImpl* self)
 	{
-		azhb((ActDBRecordSet*)self);
+		CloseActDBRecords((ActDBRecordSet*)self);
 	}
 
 	internal static unsafe void CloseContDBRecordSet(ContDBRsImpl* self)
 	{
-		azhg((ContDBRecordSet*)self);
+		CloseContDBRecords((ContDBRecordSet*)self);
 	}
 
 	internal static unsafe void RegisterStaticCleanup32()
@@ -1301,7 +1301,7 @@ internal partial class Module1
 
 	internal static unsafe void AddStrEncEntry(CStrEncList* self, CStringT* strEnc)
 	{
-		azje(self, strEnc);
+		AddStringCopy(self, strEnc);
 	}
 
 	internal static unsafe void RegisterStaticCleanup33()
@@ -1325,13 +1325,13 @@ internal partial class Module1
 		{
 			return self;
 		}
-		azld(self, info);
+		CopyConnRuleInfo(self, info);
 		return self;
 	}
 
 	internal static unsafe int AreConnRuleInfosEqual(ConnRuleInfo* self, ConnRuleInfo* info)
 	{
-		return (azle(self, info) == 0) ? 1 : 0;
+		return (CompareConnRuleInfo(self, info) == 0) ? 1 : 0;
 	}
 
 	internal static unsafe __POSITION* AddTailConnRule(ConnRuleList* self, ConnRuleInfo* newElement)

@@ -23,13 +23,13 @@ internal struct PeerInfoDisplayList
 		[SpecialName]
 		public unsafe static void CopyFrom(ColumnSpec* target, ColumnSpec* source)
 		{
-			Module1.bbsq(target, source);
+			Module1.ConstructColumnSpec(target, source);
 		}
 
 		[SpecialName]
 		public unsafe static void Release(ColumnSpec* value)
 		{
-			Module1.bbsr(value);
+			Module1.DestroyColumnSpec(value);
 		}
 	}
 }

@@ -10,7 +10,7 @@ internal partial class Module1
 {
 	internal static unsafe void RegisterRuleCounterExit()
 	{
-		_atexit_m(&aznw);
+		_atexit_m(&RuleCounterExit);
 	}
 
 	internal static unsafe int IsRuleMarkUnset(CRuleCounterMark* self)
@@ -93,7 +93,7 @@ internal partial class Module1
 
 	internal static unsafe void RegisterRuleCounterShutdown()
 	{
-		_atexit_m(&azqz);
+		_atexit_m(&RuleCounterShutdown);
 	}
 
 	internal static unsafe int ShareDataEquals(ShareData* self, ShareData* Info)
@@ -118,7 +118,7 @@ internal partial class Module1
 
 	internal static unsafe void RegisterVpnExit()
 	{
-		_atexit_m(&azsu);
+		_atexit_m(&VpnExit);
 	}
 
 	internal static unsafe VPNInfo* AssignVpnInfo(VPNInfo* self, VPNInfo* Info)
@@ -138,7 +138,7 @@ internal partial class Module1
 
 	internal static unsafe void RegisterHotSpotExit()
 	{
-		_atexit_m(&azuh);
+		_atexit_m(&HotSpotExit);
 	}
 
 	internal static unsafe int HotSpotInfoEquals(HotSpotInfo* self, HotSpotInfo* Info)
@@ -148,17 +148,17 @@ internal partial class Module1
 
 	internal static unsafe void RegisterMapDriveDataExit()
 	{
-		_atexit_m(&azvu);
+		_atexit_m(&MapDriveDataExit);
 	}
 
 	internal static unsafe void RegisterShareInfoExit()
 	{
-		_atexit_m(&azxh);
+		_atexit_m(&ShareInfoExit);
 	}
 
 	internal static unsafe void RegisterMapDriveInfoExit()
 	{
-		_atexit_m(&azyu);
+		_atexit_m(&MapDriveInfoExit);
 	}
 
 	internal static unsafe int MapDriveDataEquals(MapDriveData* self, MapDriveData* Info)
@@ -194,7 +194,7 @@ internal partial class Module1
 
 	internal static unsafe void RegisterActionExit()
 	{
-		_atexit_m(&baaw);
+		_atexit_m(&ActionExit);
 	}
 
 	internal static unsafe CObject* CreateActionRecord()
@@ -478,7 +478,7 @@ internal partial class Module1
 
 	internal static unsafe void RegisterPolicyExit()
 	{
-		_atexit_m(&bard);
+		_atexit_m(&PolicyExit);
 	}
 
 	internal static unsafe AFX_MSGMAP* GetPolicyMessageMap(PolicyMgr* self)
@@ -528,12 +528,12 @@ internal partial class Module1
 
 	internal static unsafe void RegisterPolicyMapExit()
 	{
-		_atexit_m(&batt);
+		_atexit_m(&PolicyMapExit);
 	}
 
 	internal static unsafe void RegisterPolicyDataExit()
 	{
-		_atexit_m(&batv);
+		_atexit_m(&PolicyDataExit);
 	}
 
 	internal static unsafe __POSITION* AddEventToList(PolicyEventList* self, CEvG* newElement)
@@ -567,7 +567,7 @@ internal partial class Module1
 
 	internal static unsafe void RegisterEventExit()
 	{
-		_atexit_m(&bays);
+		_atexit_m(&EventExit);
 	}
 
 	internal static unsafe int IsAddrChangeReady(CEvG_Impl_AddrCh* self)
@@ -581,7 +581,7 @@ internal partial class Module1
 
 	internal static unsafe void RegisterRuntimeExit()
 	{
-		_atexit_m(&bbba);
+		_atexit_m(&RuntimeExit);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
@@ -1072,6 +1072,6 @@ internal partial class Module1
 
 	internal static unsafe void RegisterFinalExit()
 	{
-		_atexit_m(&bbfc);
+		_atexit_m(&FinalExit);
 	}
 }

@@ -3,207 +3,207 @@
 // here they have nothing to destroy: their bodies are empty.
 internal partial class Module1
 {
-	internal static void aznw()
+	internal static void RuleCounterExit()
 	{
 	}
 
-	internal static void azqz()
+	internal static void RuleCounterShutdown()
 	{
 	}
 
-	internal static void azsu()
+	internal static void VpnExit()
 	{
 	}
 
-	internal static void azuh()
+	internal static void HotSpotExit()
 	{
 	}
 
-	internal static void azvu()
+	internal static void MapDriveDataExit()
 	{
 	}
 
-	internal static void azxh()
+	internal static void ShareInfoExit()
 	{
 	}
 
-	internal static void azyu()
+	internal static void MapDriveInfoExit()
 	{
 	}
 
-	internal static void baaw()
+	internal static void ActionExit()
 	{
 	}
 
-	internal static void bard()
+	internal static void PolicyExit()
 	{
 	}
 
-	internal static void batt()
+	internal static void PolicyMapExit()
 	{
 	}
 
-	internal static void batv()
+	internal static void PolicyDataExit()
 	{
 	}
 
-	internal static void bays()
+	internal static void EventExit()
 	{
 	}
 
-	internal static void bbba()
+	internal static void RuntimeExit()
 	{
 	}
 
-	internal static void bbfc()
+	internal static void FinalExit()
 	{
 	}
 
-	internal static void awlf()
+	internal static void ConfigurePageExitHandler()
 	{
 	}
 
-	internal static void awox()
+	internal static void HelpPageExitHandler()
 	{
 	}
 
-	internal static void awqz()
+	internal static void MainDlgExitHandler()
 	{
 	}
 
-	internal static void awtx()
+	internal static void ProcessDlgExitHandler()
 	{
 	}
 
-	internal static void awwh()
+	internal static void StaticCleanup1()
 	{
 	}
 
-	internal static void awzl()
+	internal static void StaticCleanup2()
 	{
 	}
 
-	internal static void axba()
+	internal static void StaticCleanup3()
 	{
 	}
 
-	internal static void axcs()
+	internal static void StaticCleanup4()
 	{
 	}
 
-	internal static void axey()
+	internal static void StaticCleanup5()
 	{
 	}
 
-	internal static void axgh()
+	internal static void StaticCleanup6()
 	{
 	}
 
-	internal static void axhw()
+	internal static void StaticCleanup7()
 	{
 	}
 
-	internal static void axjf()
+	internal static void StaticCleanup8()
 	{
 	}
 
-	internal static void axlo()
+	internal static void StaticCleanup9()
 	{
 	}
 
-	internal static void axmy()
+	internal static void StaticCleanup10()
 	{
 	}
 
-	internal static void axoi()
+	internal static void StaticCleanup11()
 	{
 	}
 
-	internal static void axpy()
+	internal static void StaticCleanup12()
 	{
 	}
 
-	internal static void axrs()
+	internal static void StaticCleanup13()
 	{
 	}
 
-	internal static void axth()
+	internal static void StaticCleanup14()
 	{
 	}
 
-	internal static void axvd()
+	internal static void StaticCleanup15()
 	{
 	}
 
-	internal static void axwx()
+	internal static void StaticCleanup16()
 	{
 	}
 
-	internal static void axyq()
+	internal static void StaticCleanup17()
 	{
 	}
 
-	internal static void aybd()
+	internal static void StaticCleanup18()
 	{
 	}
 
-	internal static void aycl()
+	internal static void StaticCleanup19()
 	{
 	}
 
-	internal static void ayfh()
+	internal static void StaticCleanup20()
 	{
 	}
 
-	internal static void aygq()
+	internal static void StaticCleanup21()
 	{
 	}
 
-	internal static void ayij()
+	internal static void StaticCleanup22()
 	{
 	}
 
-	internal static void ayjr()
+	internal static void StaticCleanup23()
 	{
 	}
 
-	internal static void ayla()
+	internal static void StaticCleanup24()
 	{
 	}
 
-	internal static void ayog()
+	internal static void StaticCleanup25()
 	{
 	}
 
-	internal static void ayuw()
+	internal static void StaticCleanup26()
 	{
 	}
 
-	internal static void aywn()
+	internal static void StaticCleanup27()
 	{
 	}
 
-	internal static void ayyt()
+	internal static void StaticCleanup28()
 	{
 	}
 
-	internal static void azaf()
+	internal static void StaticCleanup29()
 	{
 	}
 
-	internal static void azbx()
+	internal static void StaticCleanup30()
 	{
 	}
 
-	internal static void azfi()
+	internal static void StaticCleanup31()
 	{
 	}
 
-	internal static void aziz()
+	internal static void StaticCleanup32()
 	{
 	}
 
-	internal static void azks()
+	internal static void StaticCleanup33()
 	{
 	}
 }

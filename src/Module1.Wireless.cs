@@ -108,7 +108,7 @@ internal partial class Module1
 
 	internal static unsafe void RegisterConfigurePageExitHandler()
 	{
-		_atexit_m((delegate*<void>)(&awlf));
+		_atexit_m((delegate*<void>)(&ConfigurePageExitHandler));
 	}
 
 	internal static unsafe CRuntimeClass* GetConfigurePageRuntimeClass()
@@ -241,7 +241,7 @@ internal partial class Module1
 
 	internal static unsafe void RegisterHelpPageExitHandler()
 	{
-		_atexit_m((delegate*<void>)(&awox));
+		_atexit_m((delegate*<void>)(&HelpPageExitHandler));
 	}
 
 	internal static unsafe CRuntimeClass* GetHelpPageRuntimeClass()
@@ -265,7 +265,7 @@ internal partial class Module1
 
 	internal static unsafe void RegisterMainDlgExitHandler()
 	{
-		_atexit_m((delegate*<void>)(&awqz));
+		_atexit_m((delegate*<void>)(&MainDlgExitHandler));
 	}
 
 	internal static unsafe AFX_MSGMAP* GetMainDlgMessageMap(NBMMainDlg* self)
@@ -298,7 +298,7 @@ internal partial class Module1
 
 	internal static unsafe void RegisterProcessDlgExitHandler()
 	{
-		_atexit_m((delegate*<void>)(&awtx));
+		_atexit_m((delegate*<void>)(&ProcessDlgExitHandler));
 	}
 
 	internal static unsafe CRuntimeClass* GetProcessDlgRuntimeClass()
@@ -327,7 +327,7 @@ internal partial class Module1
 
 	internal static unsafe void RegisterStaticCleanup1()
 	{
-		_atexit_m((delegate*<void>)(&awwh));
+		_atexit_m((delegate*<void>)(&StaticCleanup1));
 	}
 
 	internal static ushort SwapUInt16Bytes(ushort val)
@@ -447,17 +447,17 @@ internal partial class Module1
 
 	internal static unsafe void RegisterStaticCleanup2()
 	{
-		_atexit_m((delegate*<void>)(&awzl));
+		_atexit_m((delegate*<void>)(&StaticCleanup2));
 	}
 
 	internal static unsafe void RegisterStaticCleanup3()
 	{
-		_atexit_m((delegate*<void>)(&axba));
+		_atexit_m((delegate*<void>)(&StaticCleanup3));
 	}
 
 	internal static unsafe void RegisterStaticCleanup4()
 	{
-		_atexit_m((delegate*<void>)(&axcs));
+		_atexit_m((delegate*<void>)(&StaticCleanup4));
 	}
 
 	internal static unsafe void InitializeDebugLog(char* lpszLogFile, int bEnhanced, char* lpszPrefix)
@@ -496,7 +496,7 @@ internal partial class Module1
 
 	internal static unsafe void RegisterStaticCleanup5()
 	{
-		_atexit_m((delegate*<void>)(&axey));
+		_atexit_m((delegate*<void>)(&StaticCleanup5));
 	}
 
 	internal static unsafe uint FormatMessage(uint dwFlags, void* lpSource, uint dwMessageId, uint dwLanguageId, char* lpBuffer, uint nSize, sbyte** Arguments)
@@ -506,7 +506,7 @@ internal partial class Module1
 
 	internal static unsafe void RegisterStaticCleanup6()
 	{
-		_atexit_m((delegate*<void>)(&axgh));
+		_atexit_m((delegate*<void>)(&StaticCleanup6));
 	}
 
 	internal static uint GetLegacyAdapterFlag512()
@@ -570,12 +570,12 @@ internal partial class Module1
 
 	internal static unsafe void RegisterStaticCleanup7()
 	{
-		_atexit_m((delegate*<void>)(&axhw));
+		_atexit_m((delegate*<void>)(&StaticCleanup7));
 	}
 
 	internal static unsafe void RegisterStaticCleanup8()
 	{
-		_atexit_m((delegate*<void>)(&axjf));
+		_atexit_m((delegate*<void>)(&StaticCleanup8));
 	}
 
 	internal static unsafe void SetRegistryStringValue(Registry* self, CStringT* path, CStringT* value)
@@ -588,12 +588,12 @@ internal partial class Module1
 
 	internal static unsafe void RegisterStaticCleanup9()
 	{
-		_atexit_m((delegate*<void>)(&axlo));
+		_atexit_m((delegate*<void>)(&StaticCleanup9));
 	}
 
 	internal static unsafe void RegisterStaticCleanup10()
 	{
-		_atexit_m((delegate*<void>)(&axmy));
+		_atexit_m((delegate*<void>)(&StaticCleanup10));
 	}
 
 	internal static int IsAdapterWireless(int iType)
@@ -630,7 +630,7 @@ internal partial class Module1
 
 	internal static unsafe void RegisterStaticCleanup11()
 	{
-		_atexit_m((delegate*<void>)(&axoi));
+		_atexit_m((delegate*<void>)(&StaticCleanup11));
 	}
 
 	internal static unsafe char* __insecure__wcsupr(char* _String)
@@ -645,7 +645,7 @@ internal partial class Module1
 
 	internal static unsafe void RegisterStaticCleanup12()
 	{
-		_atexit_m((delegate*<void>)(&axpy));
+		_atexit_m((delegate*<void>)(&StaticCleanup12));
 	}
 
 	internal static unsafe int PingHostStub(CBasePing* self, char* pstrHost)
@@ -655,7 +655,7 @@ internal partial class Module1
 
 	internal static unsafe void RegisterStaticCleanup13()
 	{
-		_atexit_m((delegate*<void>)(&axrs));
+		_atexit_m((delegate*<void>)(&StaticCleanup13));
 	}
 
 	internal static unsafe void ReportExceptionStub(CException* self)
@@ -664,7 +664,7 @@ internal partial class Module1
 
 	internal static unsafe void RegisterStaticCleanup14()
 	{
-		_atexit_m((delegate*<void>)(&axth));
+		_atexit_m((delegate*<void>)(&StaticCleanup14));
 	}
 
 	internal static void EnsureAdapterInfoInitialized()
@@ -688,12 +688,12 @@ internal partial class Module1
 
 	internal static unsafe void RegisterStaticCleanup15()
 	{
-		_atexit_m((delegate*<void>)(&axvd));
+		_atexit_m((delegate*<void>)(&StaticCleanup15));
 	}
 
 	internal static unsafe void RegisterStaticCleanup16()
 	{
-		_atexit_m((delegate*<void>)(&axwx));
+		_atexit_m((delegate*<void>)(&StaticCleanup16));
 	}
 
 	internal static unsafe AdapterInfo* AssignAdapterInfo(AdapterInfo* self, AdapterInfo* info)
@@ -713,7 +713,7 @@ internal partial class Module1
 
 	internal static unsafe void RegisterStaticCleanup17()
 	{
-		_atexit_m((delegate*<void>)(&axyq));
+		_atexit_m((delegate*<void>)(&StaticCleanup17));
 	}
 
 	internal static unsafe HttpInfo* AssignHttpInfo(HttpInfo* self, HttpInfo* Info)
@@ -733,7 +733,7 @@ internal partial class Module1
 
 	internal static unsafe void RegisterStaticCleanup18()
 	{
-		_atexit_m((delegate*<void>)(&aybd));
+		_atexit_m((delegate*<void>)(&StaticCleanup18));
 	}
 
 	internal static float ceil(float _X)
@@ -743,7 +743,7 @@ internal partial class Module1
 
 	internal static unsafe void RegisterStaticCleanup19()
 	{
-		_atexit_m((delegate*<void>)(&aycl));
+		_atexit_m((delegate*<void>)(&StaticCleanup19));
 	}
 
 	internal static int GetCachedAdapterCount()
@@ -774,7 +774,7 @@ internal partial class Module1
 
 	internal static unsafe void RegisterStaticCleanup20()
 	{
-		_atexit_m((delegate*<void>)(&ayfh));
+		_atexit_m((delegate*<void>)(&StaticCleanup20));
 	}
 
 	internal static byte chspec_ctlchan(ushort chspec)
@@ -943,7 +943,7 @@ internal partial class Module1
 
 	internal static unsafe void RegisterStaticCleanup21()
 	{
-		_atexit_m((delegate*<void>)(&aygq));
+		_atexit_m((delegate*<void>)(&StaticCleanup21));
 	}
 
 	internal static unsafe CRuntimeClass* GetBaseRuntimeClass()
@@ -953,12 +953,12 @@ internal partial class Module1
 
 	internal static unsafe void RegisterStaticCleanup22()
 	{
-		_atexit_m((delegate*<void>)(&ayij));
+		_atexit_m((delegate*<void>)(&StaticCleanup22));
 	}
 
 	internal static unsafe void RegisterStaticCleanup23()
 	{
-		_atexit_m((delegate*<void>)(&ayjr));
+		_atexit_m((delegate*<void>)(&StaticCleanup23));
 	}
 
 	internal static unsafe void RemoveFile(char* lpszFile)
@@ -973,7 +973,7 @@ internal partial class Module1
 
 	internal static unsafe void RegisterStaticCleanup24()
 	{
-		_atexit_m((delegate*<void>)(&ayla));
+		_atexit_m((delegate*<void>)(&StaticCleanup24));
 	}
 
 	internal static unsafe tagADAPTER_PARAM_VAL* InitAdapterParamValue(tagADAPTER_PARAM_VAL* self)
@@ -994,7 +994,7 @@ internal partial class Module1
 
 	internal static unsafe void RegisterStaticCleanup25()
 	{
-		_atexit_m((delegate*<void>)(&ayog));
+		_atexit_m((delegate*<void>)(&StaticCleanup25));
 	}
 
 	internal static uint ChannelToFrequency(uint channel)
@@ -1096,7 +1096,7 @@ internal partial class Module1
 
 	internal static unsafe void RegisterStaticCleanup26()
 	{
-		_atexit_m((delegate*<void>)(&ayuw));
+		_atexit_m((delegate*<void>)(&StaticCleanup26));
 	}
 
 	internal static unsafe int AreWlNetsEqual(CWlNet* self, CWlNet* rhs)
@@ -1117,7 +1117,7 @@ internal partial class Module1
 
 	internal static unsafe void RegisterStaticCleanup27()
 	{
-		_atexit_m((delegate*<void>)(&aywn));
+		_atexit_m((delegate*<void>)(&StaticCleanup27));
 	}
 
 	internal static uint SwapUInt32BytesAlt(uint val)
@@ -1155,12 +1155,12 @@ internal partial class Module1
 
 	internal static unsafe void RegisterStaticCleanup28()
 	{
-		_atexit_m((delegate*<void>)(&ayyt));
+		_atexit_m((delegate*<void>)(&StaticCleanup28));
 	}
 
 	internal static unsafe void RegisterStaticCleanup29()
 	{
-		_atexit_m((delegate*<void>)(&azaf));
+		_atexit_m((delegate*<void>)(&StaticCleanup29));
 	}
 
 	internal static unsafe int CompareDptNodes(DPTNode* self, DPTNode* rhs)
@@ -1186,7 +1186,7 @@ internal partial class Module1
 
 	internal static unsafe void RegisterStaticCleanup30()
 	{
-		_atexit_m((delegate*<void>)(&azbx));
+		_atexit_m((delegate*<void>)(&StaticCleanup30));
 	}
 
 	internal static unsafe void ClearParentAttributeList(ParentAttributeList* self)
@@ -1276,7 +1276,7 @@ internal partial class Module1
 
 	internal static unsafe void RegisterStaticCleanup31()
 	{
-		_atexit_m((delegate*<void>)(&azfi));
+		_atexit_m((delegate*<void>)(&StaticCleanup31));
 	}
 
 	internal static unsafe int TryLockSyncObject(CSyncObject* self, int timeout, int* result)
@@ -1296,7 +1296,7 @@ internal partial class Module1
 
 	internal static unsafe void RegisterStaticCleanup32()
 	{
-		_atexit_m((delegate*<void>)(&aziz));
+		_atexit_m((delegate*<void>)(&StaticCleanup32));
 	}
 
 	internal static unsafe void AddStrEncEntry(CStrEncList* self, CStringT* strEnc)
@@ -1306,7 +1306,7 @@ internal partial class Module1
 
 	internal static unsafe void RegisterStaticCleanup33()
 	{
-		_atexit_m((delegate*<void>)(&azks));
+		_atexit_m((delegate*<void>)(&StaticCleanup33));
 	}
 
 	internal static unsafe void ClearConnRuleList(ConnRuleList* self)

@@ -13,7 +13,7 @@ internal partial class Module1
 		_atexit_m(&RuleCounterExit);
 	}
 
-	internal static unsafe int IsRuleMarkUnset(CRuleCounterMark* self)
+	internal static unsafe int IsRuleMarkSet(CRuleCounterMark* self)
 	{
 		return !IsStringEmpty((ATL.CSimpleStringT*)self) ? 1 : 0;
 	}

@@ -25,7 +25,7 @@ internal partial class Module1
 		return (std.StringSetValue*)(*(long*)self + 24L);
 	}
 
-	internal static unsafe std.StringSetConstIterator* ClearContainer(std.StringSetConstIterator* self)
+	internal static unsafe std.StringSetConstIterator* ResetConstIterator(std.StringSetConstIterator* self)
 	{
 		ResetIterator((std.StringSetIterator*)self);
 		return self;
@@ -37,7 +37,7 @@ internal partial class Module1
 		return self;
 	}
 
-	internal static unsafe std.StringSetIterator* SetListNodeIterator(std.StringSetIterator* self, std.StringTreeNode._Node* _Pnode, std.StringTreeBase* _Plist)
+	internal static unsafe std.StringSetIterator* SetTreeNodeIterator(std.StringSetIterator* self, std.StringTreeNode._Node* _Pnode, std.StringTreeBase* _Plist)
 	{
 		*(long*)self = (long)_Pnode;
 		return self;
@@ -53,7 +53,7 @@ internal partial class Module1
 		DestroyString((CStringT*)_Pdest);
 	}
 
-	internal static unsafe CStringT* CastToAtlObject(std.StringSetValue* _Val)
+	internal static unsafe CStringT* CastToString(std.StringSetValue* _Val)
 	{
 		return (CStringT*)_Val;
 	}
@@ -135,7 +135,7 @@ internal partial class Module1
 		return (ProcessItem*)((long)(_Pos * 24) + *(long*)self);
 	}
 
-	internal static unsafe void ConstructElementRange(std.ProcessItemVector* self, ProcessItem* first, ProcessItem* last)
+	internal static unsafe void DestroyElementRange(std.ProcessItemVector* self, ProcessItem* first, ProcessItem* last)
 	{
 	}
 
@@ -315,12 +315,12 @@ internal partial class Module1
 		return GetProcessDlgThisMessageMap();
 	}
 
-	internal static unsafe std.StringSetValue* GetListValuePointer(std.StringSetIterator* self)
+	internal static unsafe std.StringSetValue* GetIteratorValuePointer(std.StringSetIterator* self)
 	{
 		return (std.StringSetValue*)(*(long*)self + 24L);
 	}
 
-	internal static unsafe std.StringSetValue* GetListValuePointerAlt(std.StringSetIterator* self)
+	internal static unsafe std.StringSetValue* GetIteratorValuePointerAlt(std.StringSetIterator* self)
 	{
 		return (std.StringSetValue*)(*(long*)self + 24L);
 	}
@@ -372,7 +372,7 @@ internal partial class Module1
 		return self;
 	}
 
-	internal static unsafe CStringT* PassThroughAtlObject(CStringT* _Arg)
+	internal static unsafe CStringT* PassThroughString(CStringT* _Arg)
 	{
 		return _Arg;
 	}
@@ -393,7 +393,7 @@ internal partial class Module1
 		return result;
 	}
 
-	internal static unsafe std.StringSetUncheckedIterator* ClearListBuffer(std.StringSetUncheckedIterator* self)
+	internal static unsafe std.StringSetUncheckedIterator* ResetUncheckedIterator(std.StringSetUncheckedIterator* self)
 	{
 		ResetTreeIterator((std.StringSetIterator*)self);
 		return self;
@@ -404,7 +404,7 @@ internal partial class Module1
 		return 1152921504606846975;
 	}
 
-	internal static unsafe std.StringSetConstIterator* ClearIteratorList(std.StringSetConstIterator* self)
+	internal static unsafe std.StringSetConstIterator* ResetTreeConstIterator(std.StringSetConstIterator* self)
 	{
 		ResetTreeIterator((std.StringSetIterator*)self);
 		return self;
@@ -415,7 +415,7 @@ internal partial class Module1
 		return 1152921504606846975;
 	}
 
-	internal static unsafe std.StringSetUncheckedIterator* PassThroughListPointer(std.StringSetUncheckedIterator* _Arg)
+	internal static unsafe std.StringSetUncheckedIterator* PassThroughIteratorPointer(std.StringSetUncheckedIterator* _Arg)
 	{
 		return _Arg;
 	}
@@ -425,7 +425,7 @@ internal partial class Module1
 		return _Arg;
 	}
 
-	internal static unsafe std.StringSetUncheckedIterator* PassThroughListPointerAlt(std.StringSetUncheckedIterator* _Arg)
+	internal static unsafe std.StringSetUncheckedIterator* PassThroughIteratorPointerAlt(std.StringSetUncheckedIterator* _Arg)
 	{
 		return _Arg;
 	}
@@ -648,7 +648,7 @@ internal partial class Module1
 		_atexit_m((delegate*<void>)(&StaticCleanup12));
 	}
 
-	internal static unsafe int PingHostStub(CBasePing* self, char* pstrHost)
+	internal static unsafe int PingHost(CBasePing* self, char* pstrHost)
 	{
 		return 0;
 	}
@@ -658,7 +658,7 @@ internal partial class Module1
 		_atexit_m((delegate*<void>)(&StaticCleanup13));
 	}
 
-	internal static unsafe void ReportExceptionStub(CException* self)
+	internal static unsafe void ReportException(CException* self)
 	{
 	}
 

@@ -22,9 +22,8 @@ public unsafe class RecordTests
 		Module1.ClearCounterFlag(counter, (CRuleCounter.counterData_t*)counter, 1);
 		Assert.Equal(0, Module1.IsCounterEnabled(counter));
 
-		// IsRuleMarkUnset answers 1 while the mark holds a uid, as its first-commit body does
 		CRuleCounterMark* mark = Native.Strings<CRuleCounterMark>("uid-1");
-		Assert.Equal(1, Module1.IsRuleMarkUnset(mark));
+		Assert.Equal(1, Module1.IsRuleMarkSet(mark));
 		Assert.Equal(1, Module1.IsRuleMarkMatching(mark, Native.Strings<CStringT>("uid-1")));
 		Assert.Equal(0, Module1.IsRuleMarkMatching(mark, Native.Strings<CStringT>("uid-2")));
 
@@ -45,7 +44,7 @@ public unsafe class RecordTests
 	{
 		CRuleCounterMark* mark = Native.Strings<CRuleCounterMark>("uid-1");
 		Module1.ResetRuleMark(mark);
-		Assert.Equal(0, Module1.IsRuleMarkUnset(mark));
+		Assert.Equal(0, Module1.IsRuleMarkSet(mark));
 		Assert.Equal(0, Module1.IsRuleMarkMatching(mark, Native.Strings<CStringT>("")));
 		Module1.ReleaseRuleMark(mark);
 	}

@@ -20,16 +20,7 @@ internal partial class Module1
 
 	internal static unsafe int IsRuleMarkMatching(CRuleCounterMark* self, ATL.CStringT* strRuleUid)
 	{
-		int result;
-		if (IsStringEmpty((ATL.CSimpleStringT*)self) || CompareString((ATL.CStringT*)self, GetString((ATL.CSimpleStringT*)strRuleUid)) != 0)
-		{
-			result = 0;
-		}
-		else
-		{
-			result = 1;
-		}
-		return result;
+		return (IsStringEmpty((ATL.CSimpleStringT*)self) || CompareString((ATL.CStringT*)self, GetString((ATL.CSimpleStringT*)strRuleUid)) != 0) ? 0 : 1;
 	}
 
 	internal static unsafe void ResetRuleMark(CRuleCounterMark* self)
@@ -44,26 +35,17 @@ internal partial class Module1
 
 	internal static unsafe int IsCounterFlagSet(CRuleCounter* self, CRuleCounter.counterData_t* cd, uint nMask)
 	{
-		int result;
-		if ((*(byte*)cd & (ulong)nMask) == 0L)
-		{
-			result = 0;
-		}
-		else
-		{
-			result = 1;
-		}
-		return result;
+		return ((*(byte*)cd & nMask) == 0) ? 0 : 1;
 	}
 
 	internal static unsafe void SetCounterFlag(CRuleCounter* self, CRuleCounter.counterData_t* cd, uint nMask)
 	{
-		*(sbyte*)cd = (sbyte)((long)(*(byte*)cd) | ((long)nMask));
+		*(byte*)cd = (byte)(*(byte*)cd | nMask);
 	}
 
 	internal static unsafe void ClearCounterFlag(CRuleCounter* self, CRuleCounter.counterData_t* cd, uint nMask)
 	{
-		*(sbyte*)cd = (sbyte)((long)(*(byte*)cd) & ~((long)nMask));
+		*(byte*)cd = (byte)(*(byte*)cd & ~nMask);
 	}
 
 	internal static unsafe void ClearPointerMap(StringPtrMap* self)
@@ -405,7 +387,7 @@ internal partial class Module1
 
 	internal static unsafe void* DestroyShareThreadInfo(ShareMgr.tagLAUNCH_SHARE_THREAD_INFO* self, uint flags)
 	{
-		CleanupShareThread((ShareMgr.tagLAUNCH_SHARE_THREAD_INFO*)self);
+		CleanupShareThread(self);
 		if ((flags & 1) != 0)
 		{
 			delete(self);
@@ -508,16 +490,7 @@ internal partial class Module1
 
 	internal static unsafe int IsAdapterFullyAllowed(PolicyMgr* self, AdapterInfo* info)
 	{
-		int result;
-		if (IsAdapterTimeoutClear(self, info) != 0 && IsAdapterTimeoutClear(self, info) != 0 && IsPolicyEventQueueEmpty(self, info) != 0)
-		{
-			result = 1;
-		}
-		else
-		{
-			result = 0;
-		}
-		return result;
+		return (IsAdapterTimeoutClear(self, info) != 0 && IsAdapterTimeoutClear(self, info) != 0 && IsPolicyEventQueueEmpty(self, info) != 0) ? 1 : 0;
 	}
 
 	internal static unsafe long OnPolicyMessage(PolicyMgr* self, ulong wParam, long lParam)
@@ -538,7 +511,7 @@ internal partial class Module1
 
 	internal static unsafe __POSITION* AddEventToList(PolicyEventList* self, CEvG* newElement)
 	{
-		return PtrListAddTail((CPtrList*)self, (void*)newElement);
+		return PtrListAddTail((CPtrList*)self, newElement);
 	}
 
 	internal static unsafe int TryGetAdapterTimeout(AdapterTimeoutMap* self, char* key, PolicyMgr.ADAPTER_IP_TIMEOUT_TAG** rValue)
@@ -562,7 +535,7 @@ internal partial class Module1
 		{
 			AfxThrowInvalidArgException();
 		}
-		return ((*(int*)pElement1 != *(int*)pElement2) ? 0 : 1);
+		return ((*pElement1 != *pElement2) ? 0 : 1);
 	}
 
 	internal static unsafe void RegisterEventExit()
@@ -587,61 +560,25 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static bool IsDllMainReasonSet()
 	{
-		int result;
-		if (__native_dllmain_reason != uint.MaxValue)
-		{
-			result = 1;
-		}
-		else
-		{
-			result = 0;
-		}
-		return result != 0;
+		return __native_dllmain_reason != uint.MaxValue;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static bool IsDllProcessAttach()
 	{
-		int result;
-		if (__native_dllmain_reason == 1)
-		{
-			result = 1;
-		}
-		else
-		{
-			result = 0;
-		}
-		return result != 0;
+		return __native_dllmain_reason == 1;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static bool IsDllProcessDetach()
 	{
-		int result;
-		if (__native_dllmain_reason == 0)
-		{
-			result = 1;
-		}
-		else
-		{
-			result = 0;
-		}
-		return result != 0;
+		return __native_dllmain_reason == 0;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static bool IsVcclritReasonSet()
 	{
-		int result;
-		if (__native_vcclrit_reason != uint.MaxValue)
-		{
-			result = 1;
-		}
-		else
-		{
-			result = 0;
-		}
-		return result != 0;
+		return __native_vcclrit_reason != uint.MaxValue;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
@@ -655,16 +592,7 @@ internal partial class Module1
 		{
 			return true;
 		}
-		int result;
-		if (__native_dllmain_reason == 1 || __native_dllmain_reason == 0)
-		{
-			result = 0;
-		}
-		else
-		{
-			result = 1;
-		}
-		return result != 0;
+		return __native_dllmain_reason != 1 && __native_dllmain_reason != 0;
 	}
 
 	internal static void ThrowNestedLoadFailure(Exception innerException, Exception nestedException)
@@ -698,16 +626,7 @@ internal partial class Module1
 	[SecuritySafeCritical]
 	internal static bool IsStartupPending()
 	{
-		int result;
-		if ((HasPerProcessInitializers() && !perProcessInitialized) || (HasNativeInitializers() && !nativeInitialized && __native_startup_state == __enative_startup_state.__uninitialized))
-		{
-			result = 1;
-		}
-		else
-		{
-			result = 0;
-		}
-		return result != 0;
+		return (HasPerProcessInitializers() && !perProcessInitialized) || (HasNativeInitializers() && !nativeInitialized && __native_startup_state == __enative_startup_state.__uninitialized);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
@@ -924,16 +843,7 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static bool HasLockObject()
 	{
-		int result;
-		if (GetLockObject() != null)
-		{
-			result = 1;
-		}
-		else
-		{
-			result = 0;
-		}
-		return result != 0;
+		return GetLockObject() != null;
 	}
 
 	[SecurityCritical]
@@ -945,15 +855,14 @@ internal partial class Module1
 			SetStoredValue(new object());
 			lockScopeCount = 0;
 		}
-		int count = lockScopeCount + 1;
-		lockScopeCount = count;
+		lockScopeCount++;
 	}
 
 	[DebuggerStepThrough]
 	[SecurityCritical]
 	internal static void ReleaseLockScope()
 	{
-		lockScopeCount += -1;
+		lockScopeCount--;
 		if (lockScopeCount == 0)
 		{
 			FreeLockObject();
@@ -1022,9 +931,8 @@ internal partial class Module1
 	[SecurityCritical]
 	internal static unsafe int _initatexit_m()
 	{
-		bool expected = true;
 		int result = 0;
-		if (AcquireAndCheckLock() == expected)
+		if (AcquireAndCheckLock())
 		{
 			IntPtr block = Marshal.AllocHGlobal(256);
 			__onexitbegin_m = (delegate*<void>*)EncodePointer(block.ToPointer());
@@ -1039,9 +947,8 @@ internal partial class Module1
 	[SecurityCritical]
 	internal static unsafe int _initatexit_app_domain()
 	{
-		bool expected = true;
 		int result;
-		if (AcquireAndCheckLock() != expected)
+		if (!AcquireAndCheckLock())
 		{
 			result = 1;
 		}

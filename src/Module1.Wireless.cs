@@ -6,12 +6,12 @@ internal partial class Module1
 {
 	internal static unsafe void FreeNode(std.StringTreeNodeAllocator* self, std.StringTreeNode._Node* _Ptr, ulong size)
 	{
-		delete((void*)_Ptr);
+		delete(_Ptr);
 	}
 
 	internal static unsafe void FreeItem(std.ProcessItemAllocator* self, ProcessItem* _Ptr, ulong size)
 	{
-		delete((void*)_Ptr);
+		delete(_Ptr);
 	}
 
 	internal static unsafe std.StringSetConstIterator* SetNodePointer(std.StringSetConstIterator* self, std.StringTreeNode._Node* _Pnode, std.StringTreeBase* _Plist)
@@ -72,8 +72,7 @@ internal partial class Module1
 
 	internal static unsafe std._Nonscalar_ptr_iterator_tag MakeIteratorTag(ProcessItem* first, ProcessItem* last)
 	{
-		std._Nonscalar_ptr_iterator_tag tag = default(std._Nonscalar_ptr_iterator_tag);
-		return tag;
+		return default(std._Nonscalar_ptr_iterator_tag);
 	}
 
 	internal static unsafe sbyte* PassThroughSbytePointer(sbyte* _Arg)
@@ -91,9 +90,9 @@ internal partial class Module1
 		DestroyString((CStringT*)self);
 		if ((flags & 1) != 0)
 		{
-			delete((void*)self);
+			delete(self);
 		}
-		return (void*)self;
+		return self;
 	}
 
 	internal static unsafe void DestroyValue(std.StringSetValue* self)
@@ -108,7 +107,7 @@ internal partial class Module1
 
 	internal static unsafe void RegisterConfigurePageExitHandler()
 	{
-		_atexit_m((delegate*<void>)(&ConfigurePageExitHandler));
+		_atexit_m(&ConfigurePageExitHandler);
 	}
 
 	internal static unsafe CRuntimeClass* GetConfigurePageRuntimeClass()
@@ -159,7 +158,7 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static unsafe bool IsIteratorNotEqual(std.ProcessItemIterator* self, std.ProcessItemIterator* _Right)
 	{
-		return (byte)((((byte)((*(long*)self == *(long*)_Right) ? 1 : 0) == 0) ? 1 : 0)) != 0;
+		return *(long*)self != *(long*)_Right;
 	}
 
 	internal static unsafe ulong GetMaxAllocCount(std.ProcessItemAllocator* self)
@@ -170,7 +169,7 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static unsafe bool IsIteratorEqual(std.ProcessItemIterator* self, std.ProcessItemIterator* _Right)
 	{
-		return (byte)((*(long*)self == *(long*)_Right) ? 1 : 0) != 0;
+		return *(long*)self == *(long*)_Right;
 	}
 
 	internal static unsafe ProcessItem* PassThroughItemPointer(ProcessItem* _Val)
@@ -190,10 +189,7 @@ internal partial class Module1
 
 	internal static unsafe ProcessItem* CopyRangeToDest(ProcessItem* _First, ProcessItem* _Last, ProcessItem* _Dest)
 	{
-		std._Nonscalar_ptr_iterator_tag tag = default(std._Nonscalar_ptr_iterator_tag);
-		std._Nonscalar_ptr_iterator_tag _Tag;
-		_Tag = ((std._Nonscalar_ptr_iterator_tag)tag);
-		return AssignItemRange(_First, _Last, _Dest, _Tag);
+		return AssignItemRange(_First, _Last, _Dest, default(std._Nonscalar_ptr_iterator_tag));
 	}
 
 	internal static unsafe void AssignItemAt(std.ProcessItemAllocator* self, ProcessItem* _Ptr, ProcessItem* _Val)
@@ -213,10 +209,7 @@ internal partial class Module1
 
 	internal static unsafe ProcessItem* CopyRangeWithAllocator(ProcessItem* _First, ProcessItem* _Last, ProcessItem* _Dest, std.ProcessItemAllocator* _Al)
 	{
-		std._Nonscalar_ptr_iterator_tag tag = default(std._Nonscalar_ptr_iterator_tag);
-		std._Nonscalar_ptr_iterator_tag _Tag;
-		_Tag = ((std._Nonscalar_ptr_iterator_tag)tag);
-		return ConstructItemRange(_First, _Last, _Dest, _Al, 0L, _Tag);
+		return ConstructItemRange(_First, _Last, _Dest, _Al, 0L, default(std._Nonscalar_ptr_iterator_tag));
 	}
 
 	internal static unsafe ProcessItem* ForwardItemPointerC(ProcessItem* _Arg)
@@ -241,7 +234,7 @@ internal partial class Module1
 
 	internal static unsafe void RegisterHelpPageExitHandler()
 	{
-		_atexit_m((delegate*<void>)(&HelpPageExitHandler));
+		_atexit_m(&HelpPageExitHandler);
 	}
 
 	internal static unsafe CRuntimeClass* GetHelpPageRuntimeClass()
@@ -265,7 +258,7 @@ internal partial class Module1
 
 	internal static unsafe void RegisterMainDlgExitHandler()
 	{
-		_atexit_m((delegate*<void>)(&MainDlgExitHandler));
+		_atexit_m(&MainDlgExitHandler);
 	}
 
 	internal static unsafe AFX_MSGMAP* GetMainDlgMessageMap(NBMMainDlg* self)
@@ -298,7 +291,7 @@ internal partial class Module1
 
 	internal static unsafe void RegisterProcessDlgExitHandler()
 	{
-		_atexit_m((delegate*<void>)(&ProcessDlgExitHandler));
+		_atexit_m(&ProcessDlgExitHandler);
 	}
 
 	internal static unsafe CRuntimeClass* GetProcessDlgRuntimeClass()
@@ -327,7 +320,7 @@ internal partial class Module1
 
 	internal static unsafe void RegisterStaticCleanup1()
 	{
-		_atexit_m((delegate*<void>)(&StaticCleanup1));
+		_atexit_m(&StaticCleanup1);
 	}
 
 	internal static ushort SwapUInt16Bytes(ushort val)
@@ -358,7 +351,6 @@ internal partial class Module1
 
 	internal static unsafe std.StringTreeNode* InitNodeFromValue(std.StringTreeNode* self, std.StringTreeNodeArg* _Parg, std.StringAllocator* _Al)
 	{
-		std.StringTreeNodeArg value = *_Parg;
 		return self;
 	}
 
@@ -447,17 +439,17 @@ internal partial class Module1
 
 	internal static unsafe void RegisterStaticCleanup2()
 	{
-		_atexit_m((delegate*<void>)(&StaticCleanup2));
+		_atexit_m(&StaticCleanup2);
 	}
 
 	internal static unsafe void RegisterStaticCleanup3()
 	{
-		_atexit_m((delegate*<void>)(&StaticCleanup3));
+		_atexit_m(&StaticCleanup3);
 	}
 
 	internal static unsafe void RegisterStaticCleanup4()
 	{
-		_atexit_m((delegate*<void>)(&StaticCleanup4));
+		_atexit_m(&StaticCleanup4);
 	}
 
 	internal static unsafe void InitializeDebugLog(char* lpszLogFile, int bEnhanced, char* lpszPrefix)
@@ -471,7 +463,7 @@ internal partial class Module1
 
 	internal static unsafe __POSITION* AddTailElement(StringList* self, CStringT* newElement)
 	{
-		return PtrListAddTail((CPtrList*)self, (void*)newElement);
+		return PtrListAddTail((CPtrList*)self, newElement);
 	}
 
 	internal static unsafe CStringT* RemoveHeadElement(StringQueue* self)
@@ -496,7 +488,7 @@ internal partial class Module1
 
 	internal static unsafe void RegisterStaticCleanup5()
 	{
-		_atexit_m((delegate*<void>)(&StaticCleanup5));
+		_atexit_m(&StaticCleanup5);
 	}
 
 	internal static unsafe uint FormatMessage(uint dwFlags, void* lpSource, uint dwMessageId, uint dwLanguageId, char* lpBuffer, uint nSize, sbyte** Arguments)
@@ -506,27 +498,23 @@ internal partial class Module1
 
 	internal static unsafe void RegisterStaticCleanup6()
 	{
-		_atexit_m((delegate*<void>)(&StaticCleanup6));
+		_atexit_m(&StaticCleanup6);
 	}
 
 	internal static uint GetLegacyAdapterFlag512()
 	{
-		int flag;
-		flag = (((IsVista() == 0 && Is2K() == 0) ? 1 : 0) != 0) ? 512 : 0;
-		return (uint)flag;
+		return (IsVista() == 0 && Is2K() == 0) ? 512u : 0u;
 	}
 
 	internal static uint GetLegacyAdapterFlag256()
 	{
-		int flag;
-		flag = (((IsVista() == 0 && Is2K() == 0) ? 1 : 0) != 0) ? 256 : 0;
-		return (uint)flag;
+		return (IsVista() == 0 && Is2K() == 0) ? 256u : 0u;
 	}
 
 	internal static unsafe int CompareIntegerElements(void* elem1, void* elem2)
 	{
-		uint left = (uint)(*(int*)elem1);
-		uint right = (uint)(*(int*)elem2);
+		uint left = *(uint*)elem1;
+		uint right = *(uint*)elem2;
 		if (left == right)
 		{
 			return 0;
@@ -543,7 +531,7 @@ internal partial class Module1
 	{
 		if (lpsz != null)
 		{
-			delete((void*)lpsz);
+			delete(lpsz);
 		}
 	}
 
@@ -560,7 +548,7 @@ internal partial class Module1
 	{
 		if (lpsz != null)
 		{
-			delete((void*)lpsz);
+			delete(lpsz);
 		}
 	}
 
@@ -570,12 +558,12 @@ internal partial class Module1
 
 	internal static unsafe void RegisterStaticCleanup7()
 	{
-		_atexit_m((delegate*<void>)(&StaticCleanup7));
+		_atexit_m(&StaticCleanup7);
 	}
 
 	internal static unsafe void RegisterStaticCleanup8()
 	{
-		_atexit_m((delegate*<void>)(&StaticCleanup8));
+		_atexit_m(&StaticCleanup8);
 	}
 
 	internal static unsafe void SetRegistryStringValue(Registry* self, CStringT* path, CStringT* value)
@@ -588,49 +576,37 @@ internal partial class Module1
 
 	internal static unsafe void RegisterStaticCleanup9()
 	{
-		_atexit_m((delegate*<void>)(&StaticCleanup9));
+		_atexit_m(&StaticCleanup9);
 	}
 
 	internal static unsafe void RegisterStaticCleanup10()
 	{
-		_atexit_m((delegate*<void>)(&StaticCleanup10));
+		_atexit_m(&StaticCleanup10);
 	}
 
 	internal static int IsAdapterWireless(int iType)
 	{
-		int flag = 0;
-		int result = ((iType != 4) ? flag : 1);
-		flag = result;
-		return result;
+		return (iType == 4) ? 1 : 0;
 	}
 
 	internal static int IsAdapterEthernet(int iType)
 	{
-		int flag = 0;
-		int result = ((iType != 2) ? flag : 1);
-		flag = result;
-		return result;
+		return (iType == 2) ? 1 : 0;
 	}
 
 	internal static int IsAdapterWWan(int iType)
 	{
-		int flag = 0;
-		int result = ((iType != 5) ? flag : 1);
-		flag = result;
-		return result;
+		return (iType == 5) ? 1 : 0;
 	}
 
 	internal static int IsAdapterVirtualWireless(int iType)
 	{
-		int flag = 0;
-		int result = ((iType != 8) ? flag : 1);
-		flag = result;
-		return result;
+		return (iType == 8) ? 1 : 0;
 	}
 
 	internal static unsafe void RegisterStaticCleanup11()
 	{
-		_atexit_m((delegate*<void>)(&StaticCleanup11));
+		_atexit_m(&StaticCleanup11);
 	}
 
 	internal static unsafe char* __insecure__wcsupr(char* _String)
@@ -645,7 +621,7 @@ internal partial class Module1
 
 	internal static unsafe void RegisterStaticCleanup12()
 	{
-		_atexit_m((delegate*<void>)(&StaticCleanup12));
+		_atexit_m(&StaticCleanup12);
 	}
 
 	internal static unsafe int PingHost(CBasePing* self, char* pstrHost)
@@ -655,7 +631,7 @@ internal partial class Module1
 
 	internal static unsafe void RegisterStaticCleanup13()
 	{
-		_atexit_m((delegate*<void>)(&StaticCleanup13));
+		_atexit_m(&StaticCleanup13);
 	}
 
 	internal static unsafe void ReportException(CException* self)
@@ -664,7 +640,7 @@ internal partial class Module1
 
 	internal static unsafe void RegisterStaticCleanup14()
 	{
-		_atexit_m((delegate*<void>)(&StaticCleanup14));
+		_atexit_m(&StaticCleanup14);
 	}
 
 	internal static void EnsureAdapterInfoInitialized()
@@ -683,17 +659,17 @@ internal partial class Module1
 
 	internal static unsafe int QueryRegistryValue(byte* buffer, uint* size, char* pszKey)
 	{
-		return ReadRegistryValue(0, buffer, size, (uint)(*(int*)size), pszKey);
+		return ReadRegistryValue(0, buffer, size, *size, pszKey);
 	}
 
 	internal static unsafe void RegisterStaticCleanup15()
 	{
-		_atexit_m((delegate*<void>)(&StaticCleanup15));
+		_atexit_m(&StaticCleanup15);
 	}
 
 	internal static unsafe void RegisterStaticCleanup16()
 	{
-		_atexit_m((delegate*<void>)(&StaticCleanup16));
+		_atexit_m(&StaticCleanup16);
 	}
 
 	internal static unsafe AdapterInfo* AssignAdapterInfo(AdapterInfo* self, AdapterInfo* info)
@@ -713,7 +689,7 @@ internal partial class Module1
 
 	internal static unsafe void RegisterStaticCleanup17()
 	{
-		_atexit_m((delegate*<void>)(&StaticCleanup17));
+		_atexit_m(&StaticCleanup17);
 	}
 
 	internal static unsafe HttpInfo* AssignHttpInfo(HttpInfo* self, HttpInfo* Info)
@@ -733,7 +709,7 @@ internal partial class Module1
 
 	internal static unsafe void RegisterStaticCleanup18()
 	{
-		_atexit_m((delegate*<void>)(&StaticCleanup18));
+		_atexit_m(&StaticCleanup18);
 	}
 
 	internal static float ceil(float _X)
@@ -743,7 +719,7 @@ internal partial class Module1
 
 	internal static unsafe void RegisterStaticCleanup19()
 	{
-		_atexit_m((delegate*<void>)(&StaticCleanup19));
+		_atexit_m(&StaticCleanup19);
 	}
 
 	internal static int GetCachedAdapterCount()
@@ -774,7 +750,7 @@ internal partial class Module1
 
 	internal static unsafe void RegisterStaticCleanup20()
 	{
-		_atexit_m((delegate*<void>)(&StaticCleanup20));
+		_atexit_m(&StaticCleanup20);
 	}
 
 	internal static byte chspec_ctlchan(ushort chspec)
@@ -890,8 +866,7 @@ internal partial class Module1
 		}
 		else
 		{
-			ushort invalid = 255;
-			result = invalid;
+			result = 255;
 		}
 		return result;
 	}
@@ -943,7 +918,7 @@ internal partial class Module1
 
 	internal static unsafe void RegisterStaticCleanup21()
 	{
-		_atexit_m((delegate*<void>)(&StaticCleanup21));
+		_atexit_m(&StaticCleanup21);
 	}
 
 	internal static unsafe CRuntimeClass* GetBaseRuntimeClass()
@@ -953,12 +928,12 @@ internal partial class Module1
 
 	internal static unsafe void RegisterStaticCleanup22()
 	{
-		_atexit_m((delegate*<void>)(&StaticCleanup22));
+		_atexit_m(&StaticCleanup22);
 	}
 
 	internal static unsafe void RegisterStaticCleanup23()
 	{
-		_atexit_m((delegate*<void>)(&StaticCleanup23));
+		_atexit_m(&StaticCleanup23);
 	}
 
 	internal static unsafe void RemoveFile(char* lpszFile)
@@ -973,7 +948,7 @@ internal partial class Module1
 
 	internal static unsafe void RegisterStaticCleanup24()
 	{
-		_atexit_m((delegate*<void>)(&StaticCleanup24));
+		_atexit_m(&StaticCleanup24);
 	}
 
 	internal static unsafe tagADAPTER_PARAM_VAL* InitAdapterParamValue(tagADAPTER_PARAM_VAL* self)
@@ -994,7 +969,7 @@ internal partial class Module1
 
 	internal static unsafe void RegisterStaticCleanup25()
 	{
-		_atexit_m((delegate*<void>)(&StaticCleanup25));
+		_atexit_m(&StaticCleanup25);
 	}
 
 	internal static uint ChannelToFrequency(uint channel)
@@ -1096,28 +1071,17 @@ internal partial class Module1
 
 	internal static unsafe void RegisterStaticCleanup26()
 	{
-		_atexit_m((delegate*<void>)(&StaticCleanup26));
+		_atexit_m(&StaticCleanup26);
 	}
 
 	internal static unsafe int AreWlNetsEqual(CWlNet* self, CWlNet* rhs)
 	{
-		int notEqual = 0;
-		int result;
-		if (AreSsidsEqual(self, rhs) != 0 && AreBssidsEqual(self, rhs) != 0)
-		{
-			result = 1;
-		}
-		else
-		{
-			int fallback = notEqual;
-			result = fallback;
-		}
-		return result;
+		return (AreSsidsEqual(self, rhs) != 0 && AreBssidsEqual(self, rhs) != 0) ? 1 : 0;
 	}
 
 	internal static unsafe void RegisterStaticCleanup27()
 	{
-		_atexit_m((delegate*<void>)(&StaticCleanup27));
+		_atexit_m(&StaticCleanup27);
 	}
 
 	internal static uint SwapUInt32BytesAlt(uint val)
@@ -1143,8 +1107,8 @@ internal partial class Module1
 			EmptyString((CSimpleStringT*)ssid);
 			return 0;
 		}
-		AssignAnsiString((CStringT*)ssid, ptr);
-		DeleteArray((void*)ptr);
+		AssignAnsiString(ssid, ptr);
+		DeleteArray(ptr);
 		return 1;
 	}
 
@@ -1155,12 +1119,12 @@ internal partial class Module1
 
 	internal static unsafe void RegisterStaticCleanup28()
 	{
-		_atexit_m((delegate*<void>)(&StaticCleanup28));
+		_atexit_m(&StaticCleanup28);
 	}
 
 	internal static unsafe void RegisterStaticCleanup29()
 	{
-		_atexit_m((delegate*<void>)(&StaticCleanup29));
+		_atexit_m(&StaticCleanup29);
 	}
 
 	internal static unsafe int CompareDptNodes(DPTNode* self, DPTNode* rhs)
@@ -1173,7 +1137,7 @@ internal partial class Module1
 		EmptyString((CSimpleStringT*)strName);
 		if (nBytes > 0)
 		{
-			if (IsTextUnicode((void*)pName, nBytes, null) != 0)
+			if (IsTextUnicode(pName, nBytes, null) != 0)
 			{
 				ConvertWideToTString((char*)pName, (int)((uint)nBytes >> 1), strName);
 			}
@@ -1186,7 +1150,7 @@ internal partial class Module1
 
 	internal static unsafe void RegisterStaticCleanup30()
 	{
-		_atexit_m((delegate*<void>)(&StaticCleanup30));
+		_atexit_m(&StaticCleanup30);
 	}
 
 	internal static unsafe void ClearParentAttributeList(ParentAttributeList* self)
@@ -1214,9 +1178,9 @@ internal partial class Module1
 		DestroyAttributeStrings(self);
 		if ((flags & 1) != 0)
 		{
-			delete((void*)self);
+			delete(self);
 		}
-		return (void*)self;
+		return self;
 	}
 
 	internal static unsafe void* DestroyParentAttribute(tagPARENT_ATTRIBUTE_ST* self, uint flags)
@@ -1224,9 +1188,9 @@ internal partial class Module1
 		DestroyAttributeStrings((tagACTION_ATTRIBUTE_ST*)self);
 		if ((flags & 1) != 0)
 		{
-			delete((void*)self);
+			delete(self);
 		}
-		return (void*)self;
+		return self;
 	}
 
 	internal static unsafe void ResetParentAttribute(tagPARENT_ATTRIBUTE_ST* self)
@@ -1256,12 +1220,12 @@ internal partial class Module1
 
 	internal static unsafe __POSITION* AddTailParentAttribute(ParentAttributeList* self, tagPARENT_ATTRIBUTE_ST* newElement)
 	{
-		return PtrListAddTail((CPtrList*)self, (void*)newElement);
+		return PtrListAddTail((CPtrList*)self, newElement);
 	}
 
 	internal static unsafe __POSITION* AddTailActionAttribute(ActionAttributeList* self, tagACTION_ATTRIBUTE_ST* newElement)
 	{
-		return PtrListAddTail((CPtrList*)self, (void*)newElement);
+		return PtrListAddTail((CPtrList*)self, newElement);
 	}
 
 	internal static unsafe void ClearAttributePtrList(AttributePtrList* self)
@@ -1276,7 +1240,7 @@ internal partial class Module1
 
 	internal static unsafe void RegisterStaticCleanup31()
 	{
-		_atexit_m((delegate*<void>)(&StaticCleanup31));
+		_atexit_m(&StaticCleanup31);
 	}
 
 	internal static unsafe int TryLockSyncObject(CSyncObject* self, int timeout, int* result)
@@ -1296,7 +1260,7 @@ internal partial class Module1
 
 	internal static unsafe void RegisterStaticCleanup32()
 	{
-		_atexit_m((delegate*<void>)(&StaticCleanup32));
+		_atexit_m(&StaticCleanup32);
 	}
 
 	internal static unsafe void AddStrEncEntry(CStrEncList* self, CStringT* strEnc)
@@ -1306,7 +1270,7 @@ internal partial class Module1
 
 	internal static unsafe void RegisterStaticCleanup33()
 	{
-		_atexit_m((delegate*<void>)(&StaticCleanup33));
+		_atexit_m(&StaticCleanup33);
 	}
 
 	internal static unsafe void ClearConnRuleList(ConnRuleList* self)
@@ -1336,12 +1300,12 @@ internal partial class Module1
 
 	internal static unsafe __POSITION* AddTailConnRule(ConnRuleList* self, ConnRuleInfo* newElement)
 	{
-		return PtrListAddTail((CPtrList*)self, (void*)newElement);
+		return PtrListAddTail((CPtrList*)self, newElement);
 	}
 
 	internal static unsafe __POSITION* InsertConnRuleAt(OrderedConnRuleList* self, __POSITION* position, ConnRuleInfo* newElement)
 	{
-		return PtrListInsertBefore((CPtrList*)self, position, (void*)newElement);
+		return PtrListInsertBefore((CPtrList*)self, position, newElement);
 	}
 
 	internal static unsafe ATL.CTimeSpan* ResetTimeSpan(ATL.CTimeSpan* self)

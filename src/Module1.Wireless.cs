@@ -4,7 +4,7 @@ using System.Runtime.InteropServices;
 
 internal partial class Module1
 {
-	internal static unsafe void FreeNode(std.StringTreeNodeAllocator* self, std.StringTreeNode._Node* _Ptr, ulong size)
+	internal static unsafe void FreeNode(std.StringTreeNodeAllocator* self, std.StringTree._Node* _Ptr, ulong size)
 	{
 		delete(_Ptr);
 	}
@@ -14,7 +14,7 @@ internal partial class Module1
 		delete(_Ptr);
 	}
 
-	internal static unsafe std.StringSetConstIterator* SetNodePointer(std.StringSetConstIterator* self, std.StringTreeNode._Node* _Pnode, std.StringTreeBase* _Plist)
+	internal static unsafe std.StringSetConstIterator* SetNodePointer(std.StringSetConstIterator* self, std.StringTree._Node* _Pnode, std.StringTreeBase* _Plist)
 	{
 		*(long*)self = (long)_Pnode;
 		return self;
@@ -37,7 +37,7 @@ internal partial class Module1
 		return self;
 	}
 
-	internal static unsafe std.StringSetIterator* SetTreeNodeIterator(std.StringSetIterator* self, std.StringTreeNode._Node* _Pnode, std.StringTreeBase* _Plist)
+	internal static unsafe std.StringSetIterator* SetTreeNodeIterator(std.StringSetIterator* self, std.StringTree._Node* _Pnode, std.StringTreeBase* _Plist)
 	{
 		*(long*)self = (long)_Pnode;
 		return self;
@@ -349,7 +349,7 @@ internal partial class Module1
 		return self;
 	}
 
-	internal static unsafe std.StringTreeNode* InitNodeFromValue(std.StringTreeNode* self, std.StringTreeNodeArg* _Parg, std.StringAllocator* _Al)
+	internal static unsafe std.StringTree* InitNodeFromValue(std.StringTree* self, std.StringTreeNodeArg* _Parg, std.StringAllocator* _Al)
 	{
 		return self;
 	}

@@ -98,7 +98,7 @@ namespace std
 	[NativeCppClass]
 	[DebugInfoInPDB]
 	[MiscellaneousBits(64)]
-	internal struct StringTreeNode
+	internal struct StringTree
 	{
 		// left, parent, right, then the CString value at 24
 		[NativeCppClass]
@@ -240,17 +240,17 @@ internal partial class Module1
 		ResetIterator(self);
 	}
 
-	internal static unsafe std.StringTreeNode._Node* NewStringTreeNode(std.StringTreeBase* self, std.StringSetKey* val)
+	internal static unsafe std.StringTree._Node* NewStringTreeNode(std.StringTreeBase* self, std.StringSetKey* val)
 	{
 		void** node = (void**)@new(32uL);
 		node[0] = null;
 		node[1] = null;
 		node[2] = null;
 		ConstructString((CStringT*)(node + 3), (CStringT*)val);
-		return (std.StringTreeNode._Node*)node;
+		return (std.StringTree._Node*)node;
 	}
 
-	internal static unsafe std.StringSetInsertResult* InsertStringTreeNode(std.StringSet* self, std.StringSetInsertResult* result, std.StringTreeNode._Node* node, bool leftish)
+	internal static unsafe std.StringSetInsertResult* InsertStringTreeNode(std.StringSet* self, std.StringSetInsertResult* result, std.StringTree._Node* node, bool leftish)
 	{
 		void** parent = null;
 		void*** link = (void***)self;

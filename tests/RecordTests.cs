@@ -280,7 +280,7 @@ public unsafe class RecordTests
 		Assert.Equal(2L, ((long*)keys)[1]);
 		Assert.True(*(void**)&again == *(void**)&first);
 		std.StringSetConstIterator node;
-		Module1.SetNodePointer(&node, *(std.StringTreeNode._Node**)&again, null);
+		Module1.SetNodePointer(&node, *(std.StringTree._Node**)&again, null);
 		Assert.Equal("svchost.exe", Native.Text(Module1.GetValuePointer(&node)));
 	}
 }

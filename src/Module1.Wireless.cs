@@ -224,7 +224,7 @@ internal partial class Module1
 
 	internal static unsafe void MoveItemAt(std.ProcessItemAllocator* _Alval, ProcessItem* _Pdest, ProcessItem* _Src)
 	{
-		MoveConstructItem(_Alval, _Pdest, _Src);
+		ConstructItem(_Alval, _Pdest, _Src);
 	}
 
 	internal static unsafe ProcessItem* ForwardItemPointerD(ProcessItem* _Arg)
@@ -387,7 +387,7 @@ internal partial class Module1
 
 	internal static unsafe std.StringSetUncheckedIterator* ResetUncheckedIterator(std.StringSetUncheckedIterator* self)
 	{
-		ResetTreeIterator((std.StringSetIterator*)self);
+		ResetIterator((std.StringSetIterator*)self);
 		return self;
 	}
 
@@ -398,7 +398,7 @@ internal partial class Module1
 
 	internal static unsafe std.StringSetConstIterator* ResetTreeConstIterator(std.StringSetConstIterator* self)
 	{
-		ResetTreeIterator((std.StringSetIterator*)self);
+		ResetIterator((std.StringSetIterator*)self);
 		return self;
 	}
 

@@ -201,11 +201,6 @@ internal partial class Module1
 		*dest = *src;
 	}
 
-	internal static unsafe void MoveConstructItem(std.ProcessItemAllocator* al, ProcessItem* dest, ProcessItem* src)
-	{
-		ConstructItem(al, dest, src);
-	}
-
 	internal static unsafe ProcessItem* AssignItem(ProcessItem* dest, ProcessItem* src)
 	{
 		*dest = *src;
@@ -233,11 +228,6 @@ internal partial class Module1
 	internal static unsafe void ResetIterator(std.StringSetIterator* self)
 	{
 		*(long*)self = 0L;
-	}
-
-	internal static unsafe void ResetTreeIterator(std.StringSetIterator* self)
-	{
-		ResetIterator(self);
 	}
 
 	internal static unsafe std.StringTree._Node* NewStringTreeNode(std.StringTreeBase* self, std.StringSetKey* val)

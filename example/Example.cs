@@ -1,4 +1,4 @@
-// Calls a few of the module's jobs the way a caller does and prints the results.
+// Calls a few of the module's functions the way a caller does and prints the results.
 using System;
 using ATL;
 

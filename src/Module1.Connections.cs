@@ -671,10 +671,10 @@ internal partial class Module1
 	}
 
 	[SecurityCritical]
-	internal static unsafe void ReportDefaultDomainFailure(CrtImplementationDetails.LanguageSupport* self)
+	internal static unsafe void InitializeDefaultDomain(CrtImplementationDetails.LanguageSupport* self)
 	{
 		SetGcHandleTarget((GcHandleHolder*)self, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
-		InitializeDefaultDomain();
+		InitializePerProcess();
 	}
 
 	[DebuggerStepThrough]
@@ -725,7 +725,7 @@ internal partial class Module1
 	[DebuggerStepThrough]
 	[SecurityCritical]
 	[ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
-	internal static unsafe void HandleUnloadFailure(CrtImplementationDetails.LanguageSupport* self, Exception innerException)
+	internal static unsafe void CleanupFailedLoad(CrtImplementationDetails.LanguageSupport* self, Exception innerException)
 	{
 		try
 		{
@@ -780,7 +780,7 @@ internal partial class Module1
 		{
 			if (incremented)
 			{
-				HandleUnloadFailure(self, innerException);
+				CleanupFailedLoad(self, innerException);
 			}
 			ThrowModuleLoadFailure(GetGcHandleTarget((GcHandleHolder*)self), innerException);
 		}

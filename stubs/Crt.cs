@@ -236,7 +236,7 @@ internal partial class Module1
 		return false;
 	}
 
-	internal static void InitializeDefaultDomain()
+	internal static void InitializePerProcess()
 	{
 		_initatexit_m();
 		_initatexit_app_domain();
@@ -248,7 +248,7 @@ internal partial class Module1
 	{
 		if (IsStartupPending())
 		{
-			ReportDefaultDomainFailure(self);
+			InitializeDefaultDomain(self);
 		}
 		RegisterUnloadEvents(self);
 		moduleEntered = 1;

@@ -1,6 +1,9 @@
 using System;
 using Xunit;
 
+// the module's state is process-wide, and Mono can crash unloading a domain while other tests run
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 public unsafe class ModuleTests
 {
 	[Fact]

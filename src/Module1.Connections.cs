@@ -820,7 +820,7 @@ internal partial class Module1
 
 	[DebuggerStepThrough]
 	[SecurityCritical]
-	internal static unsafe ValueType GetStoredValue()
+	internal static unsafe ValueType GetLockHandle()
 	{
 		if (lockObjectHandle != null)
 		{
@@ -832,10 +832,10 @@ internal partial class Module1
 
 	[SecurityCritical]
 	[DebuggerStepThrough]
-	internal static unsafe void SetStoredValue(object value)
+	internal static unsafe void SetLockObject(object value)
 	{
 		lockObjectHandle = null;
-		SetLockObject(value);
+		AllocateLockHandle(value);
 	}
 
 	[SecuritySafeCritical]
@@ -852,7 +852,7 @@ internal partial class Module1
 	{
 		if (!HasLockObject())
 		{
-			SetStoredValue(new object());
+			SetLockObject(new object());
 			lockScopeCount = 0;
 		}
 		lockScopeCount++;

@@ -259,14 +259,14 @@ internal partial class Module1
 		RunExitCallbacks(null);
 	}
 
-	internal static unsafe void SetLockObject(object value)
+	internal static unsafe void AllocateLockHandle(object value)
 	{
 		lockObjectHandle = GCHandle.ToIntPtr(GCHandle.Alloc(value)).ToPointer();
 	}
 
 	internal static object GetLockObject()
 	{
-		ValueType handle = GetStoredValue();
+		ValueType handle = GetLockHandle();
 		return (handle == null) ? null : ((GCHandle)handle).Target;
 	}
 

@@ -476,7 +476,7 @@ internal partial class Module1
 		PtrListRemoveAll((CPtrList*)self);
 	}
 
-	internal static unsafe void ClearListAlt(StringList* self)
+	internal static unsafe void ClearList(StringList* self)
 	{
 		PtrListRemoveAll((CPtrList*)self);
 	}
@@ -938,10 +938,10 @@ internal partial class Module1
 
 	internal static unsafe void RemoveFile(char* lpszFile)
 	{
-		uint fileAttributesW = GetFileAttributesW(lpszFile);
-		if ((fileAttributesW & 1) != 0)
+		uint attributes = GetFileAttributesW(lpszFile);
+		if ((attributes & 1) != 0)
 		{
-			SetFileAttributesW(lpszFile, fileAttributesW & 0xFFFFFFFEu);
+			SetFileAttributesW(lpszFile, attributes & 0xFFFFFFFEu);
 		}
 		FileRemove(lpszFile, 0L);
 	}

@@ -202,7 +202,7 @@ public unsafe class RecordTests
 
 		Module1.AddTailParentAttribute((ParentAttributeList*)list, null);
 		Module1.AddTailActionAttribute((ActionAttributeList*)list, null);
-		Module1.ClearListAlt(list);
+		Module1.ClearList(list);
 		Assert.Equal(0L, ((long*)list)[2]);
 		Assert.True(*(void**)list == null);
 	}

@@ -185,16 +185,9 @@ internal partial class Module1
 		bool constructed = false;
 		try
 		{
-			void* result;
-			if (data != null)
-			{
-				result = ConstructActionRecord((ActionRecord*)data);
-				constructed = true;
-				return (CObject*)result;
-			}
-			result = null;
+			CObject* result = (data != null) ? (CObject*)ConstructActionRecord((ActionRecord*)data) : null;
 			constructed = true;
-			return (CObject*)result;
+			return result;
 		}
 		finally
 		{
@@ -297,16 +290,9 @@ internal partial class Module1
 		bool constructed = false;
 		try
 		{
-			void* result;
-			if (data != null)
-			{
-				result = ConstructConnMgrThread((ConnMgrThread*)data);
-				constructed = true;
-				return (CObject*)result;
-			}
-			result = null;
+			CObject* result = (data != null) ? (CObject*)ConstructConnMgrThread((ConnMgrThread*)data) : null;
 			constructed = true;
-			return (CObject*)result;
+			return result;
 		}
 		finally
 		{
@@ -935,7 +921,7 @@ internal partial class Module1
 		if (AcquireAndCheckLock())
 		{
 			IntPtr block = Marshal.AllocHGlobal(256);
-			__onexitbegin_m = (delegate*<void>*)EncodePointer(block.ToPointer());
+			__onexitbegin_m = EncodePointer(block.ToPointer());
 			__onexitend_m = __onexitbegin_m;
 			__exit_list_size = 32uL;
 			result = 1;
@@ -947,20 +933,14 @@ internal partial class Module1
 	[SecurityCritical]
 	internal static unsafe int _initatexit_app_domain()
 	{
-		int result;
-		if (!AcquireAndCheckLock())
-		{
-			result = 1;
-		}
-		else
+		if (AcquireAndCheckLock())
 		{
 			IntPtr block = Marshal.AllocHGlobal(256);
-			__onexitbegin_app_domain = (delegate*<void>*)EncodePointer(block.ToPointer());
+			__onexitbegin_app_domain = EncodePointer(block.ToPointer());
 			__onexitend_app_domain = __onexitbegin_app_domain;
 			__exit_list_size_app_domain = 32uL;
-			result = 1;
 		}
-		return result;
+		return 1;
 	}
 
 	[DebuggerStepThrough]

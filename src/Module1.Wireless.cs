@@ -519,12 +519,7 @@ internal partial class Module1
 		{
 			return 0;
 		}
-		int result = -1;
-		if (left >= right)
-		{
-			result = -result;
-		}
-		return result;
+		return (left < right) ? -1 : 1;
 	}
 
 	internal static unsafe void DeleteWideCharString(char* lpsz)
@@ -537,9 +532,8 @@ internal partial class Module1
 
 	internal static unsafe sbyte* GetMultiByteString(char* lpsz)
 	{
-		sbyte* ptr;
 		int length = WideCharToMultiByte(0u, 0u, lpsz, -1, null, 0, null, null);
-		ptr = (sbyte*)NewArray((ulong)length);
+		sbyte* ptr = (sbyte*)NewArray((ulong)length);
 		WideCharToMultiByte(0u, 0u, lpsz, -1, ptr, length, null, null);
 		return ptr;
 	}
@@ -859,16 +853,7 @@ internal partial class Module1
 				chanspec = (ushort)(chanspec | 0x100u);
 			}
 		}
-		ushort result;
-		if (!wf_chspec_malformed(chanspec))
-		{
-			result = chanspec;
-		}
-		else
-		{
-			result = 255;
-		}
-		return result;
+		return wf_chspec_malformed(chanspec) ? (ushort)255 : chanspec;
 	}
 
 	internal static ushort chspec_to_legacy(ushort chspec)
@@ -976,24 +961,19 @@ internal partial class Module1
 	{
 		if (channel != 0 && channel <= 255)
 		{
-			uint result;
 			if (channel < 14)
 			{
-				result = channel * 5 + 2407;
+				return channel * 5 + 2407;
 			}
-			else if (channel == 14)
+			if (channel == 14)
 			{
-				result = 2484u;
+				return 2484u;
 			}
-			else if (channel < 200)
+			if (channel < 200)
 			{
-				result = (channel + 1000) * 5;
+				return (channel + 1000) * 5;
 			}
-			else
-			{
-				result = (1256 - channel) * 5;
-			}
-			return result;
+			return (1256 - channel) * 5;
 		}
 		return 0u;
 	}
@@ -1091,12 +1071,7 @@ internal partial class Module1
 
 	internal static unsafe uint ReadIeUint32(IEEnumerator* self, byte* ie, int len)
 	{
-		int value = 0;
-		if ((uint)len >= 4u)
-		{
-			value = *(int*)ie;
-		}
-		return (uint)value;
+		return ((uint)len >= 4u) ? *(uint*)ie : 0u;
 	}
 
 	internal static unsafe int CopySsidFromIe(IEEnumerator* self, CStringT* ssid)
